@@ -1,0 +1,45 @@
+public class FELevelSelect : UnityEngine.MonoBehaviour
+{
+    public FELevelSummary levelSummary;
+    private int series = 1;
+    private TFLevelManager.AreaType selectedArea = TFLevelManager.AreaType.freestyle;
+    private void Awake()
+    {
+        // When the scene is opened on its own rather than through UtilsLoadScene, it waits for
+        // both scenes and then enters by itself.
+        if (!UtilsLoadScene.LoadedByUtilsLoadScene(base.name))
+        {
+            UtilsScene.CallWhenLoaded(new string[]
+			{
+				"LevelDefinitions",
+				"CommonBackground"
+			}, 
+            new UtilsScene.SceneLoaded(this.EnterScreenFromEditor), 
+            null);
+        }
+    }
+    
+    private void EnterScreenFromEditor(object userData)
+    {
+        this.OnEnter();
+    }
+
+    private void OnEnter()
+    {
+        UtilsMonoSceneSingleton<FEInfoBar>.Instance.Visible = true;
+        // Restores the last series and area shown. The defaults are series 1 and area value 3.
+        this.series = TDPlayerPrefs.GetInt("LvlSel_CurSeries", 1);
+        this.selectedArea = (TFLevelManager.AreaType)TDPlayerPrefs.GetInt("LvlSel_CurArea", 3);
+        if (this.levelSummary)
+        {
+            TFLevelManager instance = UtilsMonoSceneSingleton<TFLevelManager>.Instance;
+            // Moves to the next level in the area before the summary reads it.
+            instance.SetLevelToNextInArea(this.series, this.selectedArea);
+            this.levelSummary.UpdateState();
+        }
+        FECommonBackground.Show();
+        if (TFLevelManager.GetLevelInProgressState() == TFLevelManager.LevelInProgressStates.Scored)
+        {
+        }
+    }
+}
