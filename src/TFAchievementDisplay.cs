@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Prime31;
 
 /// <summary>
 /// Queued banner. display[0] is the one on screen, and it is removed only when its hide tween

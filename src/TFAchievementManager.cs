@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Prime31;
 
 public class TFAchievementManager
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Prime31;
 
 public class TFChallangeObjectFallOnHead:TFChallengeBase
 {

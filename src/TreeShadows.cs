@@ -50,8 +50,8 @@ public class TreeShadows : MonoBehaviour
 			// Removes every child, shadow or not, which lets PlaceTreeShadows place the shadows
 			// again.
 			if (treeTransform.childCount > 0) {
-				foreach (Transform shadow in treeTransform) {
-					DestroyImmediate(shadow.gameObject);
+				for (int i = treeTransform.childCount - 1; i >= 0; --i) {
+					DestroyImmediate(treeTransform.GetChild(i).gameObject);
 				}
 			}
 		}

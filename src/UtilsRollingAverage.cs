@@ -28,7 +28,7 @@ public class UtilsRollingAverage {
             for (int i = 0; i < samples.Length; ++i) {
                 samples[i] = v;
             }
-            total = v * samples.Length;
+            total = v * (samples.Length - ignoreLast);
         }
 
         public float Average {
@@ -83,7 +83,7 @@ public class UtilsRollingAverage {
             for (int i = 0; i < samples.Length; ++i) {
                 samples[i] = v;
             }
-            total = v * samples.Length;
+            total = v * (samples.Length - ignoreLast);
         }
 
         public Vector3 Average {

@@ -1,0 +1,282 @@
+// Stand-in for UnityEngine (headless): textures (pixels in memory, PNG encode and decode),
+// materials, shaders, meshes and WWW (answered by EngineHost.WebResponder; no network).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
+		public int anisoLevel = 1;
+	}
+
+	public class Texture2D : Texture
+	{
+		Color[] pixels;
+		public TextureFormat format;
+		public int appliedCount;
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+		{
+			this.format = format;
+			Allocate(width, height);
+		}
+		void Allocate(int w, int h)
+		{
+			base.width = w;
+			base.height = h;
+			pixels = new Color[w * h];
+			for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.white;
+		}
+		public bool Resize(int width, int height) { Allocate(width, height); return true; }
+
+		public Color GetPixel(int x, int y)
+		{
+			x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
+			return pixels[y * width + x];
+		}
+		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
+		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
+		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+		{
+			Color[] block = new Color[blockWidth * blockHeight];
+			for (int j = 0; j < blockHeight; j++)
+				for (int i = 0; i < blockWidth; i++) block[j * blockWidth + i] = GetPixel(x + i, y + j);
+			return block;
+		}
+		public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		{
+			for (int j = 0; j < blockHeight; j++)
+				for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+		}
+		public Color32[] GetPixels32() { return Array.ConvertAll(pixels, c => (Color32)c); }
+		public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
+		public void Apply() { appliedCount++; }
+		public void Apply(bool updateMipmaps) { Apply(); }
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { Apply(); }
+
+		/// Reads from the active render texture; with nothing rendered, the screen is black.
+		public void ReadPixels(Rect source, int destX, int destY)
+		{
+			RenderTexture rt = RenderTexture.active;
+			for (int j = 0; j < (int)source.height; j++)
+				for (int i = 0; i < (int)source.width; i++)
+					SetPixel(destX + i, destY + j, rt != null ? rt.color : Color.black);
+		}
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
+
+		public byte[] EncodeToPNG()
+		{
+			byte[] raw = new byte[height * (width * 4 + 1)];
+			int k = 0;
+			for (int y = height - 1; y >= 0; y--)
+			{
+				raw[k++] = 0;
+				for (int x = 0; x < width; x++)
+				{
+					Color32 c = pixels[y * width + x];
+					raw[k++] = c.r; raw[k++] = c.g; raw[k++] = c.b; raw[k++] = c.a;
+				}
+			}
+			MemoryStream png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+			byte[] header = new byte[13];
+			WriteInt(header, 0, width); WriteInt(header, 4, height);
+			header[8] = 8; header[9] = 6;
+			WriteChunk(png, "IHDR", header);
+			MemoryStream z = new MemoryStream();
+			using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
+			WriteChunk(png, "IDAT", z.ToArray());
+			WriteChunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+
+		/// Decodes an 8-bit, non-interlaced PNG (grey, RGB, grey+alpha or RGBA).
+		public bool LoadImage(byte[] data)
+		{
+			if (data == null || data.Length < 8 || data[0] != 137 || data[1] != 80) return false;
+			int pos = 8, w = 0, h = 0, colorType = 0;
+			MemoryStream idat = new MemoryStream();
+			while (pos + 8 <= data.Length)
+			{
+				int len = ReadInt(data, pos);
+				string type = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
+				if (type == "IHDR") { w = ReadInt(data, pos + 8); h = ReadInt(data, pos + 12); colorType = data[pos + 17]; if (data[pos + 16] != 8 || data[pos + 20] != 0) return false; }
+				else if (type == "IDAT") idat.Write(data, pos + 8, len);
+				else if (type == "IEND") break;
+				pos += 12 + len;
+			}
+			int channels = colorType == 0 ? 1 : colorType == 2 ? 3 : colorType == 4 ? 2 : colorType == 6 ? 4 : 0;
+			if (channels == 0 || w <= 0 || h <= 0) return false;
+			idat.Position = 0;
+			MemoryStream rawStream = new MemoryStream();
+			using (ZLibStream zs = new ZLibStream(idat, CompressionMode.Decompress)) zs.CopyTo(rawStream);
+			byte[] raw = rawStream.ToArray();
+			int stride = w * channels;
+			byte[] prev = new byte[stride], line = new byte[stride];
+			Allocate(w, h);
+			for (int y = 0; y < h; y++)
+			{
+				int filter = raw[y * (stride + 1)];
+				Array.Copy(raw, y * (stride + 1) + 1, line, 0, stride);
+				for (int i = 0; i < stride; i++)
+				{
+					int a = i >= channels ? line[i - channels] : 0, b = prev[i], c = i >= channels ? prev[i - channels] : 0;
+					int p = filter == 1 ? a : filter == 2 ? b : filter == 3 ? (a + b) / 2 : filter == 4 ? Paeth(a, b, c) : 0;
+					line[i] = (byte)(line[i] + p);
+				}
+				for (int x = 0; x < w; x++)
+				{
+					int o = x * channels;
+					byte r = line[o], g = channels >= 3 ? line[o + 1] : r, bl = channels >= 3 ? line[o + 2] : r;
+					byte al = channels == 4 ? line[o + 3] : channels == 2 ? line[o + 1] : (byte)255;
+					pixels[(h - 1 - y) * w + x] = new Color32(r, g, bl, al);
+				}
+				byte[] t = prev; prev = line; line = t;
+			}
+			return true;
+		}
+
+		static int Paeth(int a, int b, int c)
+		{
+			int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
+			return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
+		}
+		static void WriteInt(byte[] b, int o, int v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
+		static int ReadInt(byte[] b, int o) { return (b[o] << 24) | (b[o + 1] << 16) | (b[o + 2] << 8) | b[o + 3]; }
+		static void WriteChunk(Stream s, string type, byte[] data)
+		{
+			byte[] len = new byte[4]; WriteInt(len, 0, data.Length);
+			s.Write(len, 0, 4);
+			byte[] td = new byte[4 + data.Length];
+			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, td, 0);
+			Array.Copy(data, 0, td, 4, data.Length);
+			s.Write(td, 0, td.Length);
+			byte[] crc = new byte[4]; WriteInt(crc, 0, (int)Crc(td));
+			s.Write(crc, 0, 4);
+		}
+		static uint Crc(byte[] data)
+		{
+			uint c = 0xffffffff;
+			foreach (byte b in data)
+			{
+				c ^= b;
+				for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xedb88320 ^ (c >> 1) : c >> 1;
+			}
+			return c ^ 0xffffffff;
+		}
+	}
+
+	/// A render target; with no renderer it holds one clear colour.
+	public class RenderTexture : Texture
+	{
+		public static RenderTexture active;
+		public Color color = Color.black;
+		public int depth;
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+		public bool Create() { return true; }
+		public void Release() { }
+		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
+		public static void ReleaseTemporary(RenderTexture temp) { }
+	}
+
+	public class Shader : Object
+	{
+		public Shader(string name) { this.name = name; }
+		public static Shader Find(string name) { return Resources.Load(name, typeof(Shader)) as Shader; }
+	}
+
+	public class Material : Object
+	{
+		public Shader shader;
+		public Texture mainTexture;
+		public Color color = Color.white;
+		public Vector2 mainTextureOffset;
+		public Vector2 mainTextureScale = Vector2.one;
+		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Material"; }
+		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; }
+		public void SetColor(string propertyName, Color c) { if (propertyName == "_Color") color = c; properties[propertyName] = c; }
+		public Color GetColor(string propertyName) { object v; return propertyName == "_Color" ? color : properties.TryGetValue(propertyName, out v) ? (Color)v : Color.clear; }
+		public void SetFloat(string propertyName, float v) { properties[propertyName] = v; }
+		public float GetFloat(string propertyName) { object v; return properties.TryGetValue(propertyName, out v) ? (float)v : 0f; }
+		public void SetTexture(string propertyName, Texture t) { if (propertyName == "_MainTex") mainTexture = t; properties[propertyName] = t; }
+		public Texture GetTexture(string propertyName) { object v; return propertyName == "_MainTex" ? mainTexture : properties.TryGetValue(propertyName, out v) ? (Texture)v : null; }
+		public bool HasProperty(string propertyName) { return propertyName == "_Color" || propertyName == "_MainTex" || properties.ContainsKey(propertyName); }
+	}
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public Vector3[] normals = new Vector3[0];
+		public Vector2[] uv = new Vector2[0];
+		public Color[] colors = new Color[0];
+		public int[] triangles = new int[0];
+		public Bounds bounds;
+		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+		public void RecalculateBounds()
+		{
+			if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
+			Bounds b = new Bounds(vertices[0], Vector3.zero);
+			foreach (Vector3 v in vertices) b.Encapsulate(v);
+			bounds = b;
+		}
+		public void RecalculateNormals() { normals = new Vector3[vertices.Length]; for (int i = 0; i < normals.Length; i++) normals[i] = Vector3.back; }
+	}
+
+	/// A download: answered on the next frame by EngineHost.WebResponder; with none, or a null
+	/// answer, it fails as with no network.
+	public class WWW : IDisposable
+	{
+		internal static readonly List<WWW> pending = new List<WWW>();
+		readonly string address;
+		int readyFrame;
+		bool done;
+		byte[] data;
+		string failure;
+
+		public WWW(string url)
+		{
+			address = url;
+			readyFrame = Time.frameCount + 1;
+			pending.Add(this);
+		}
+		internal void Tick()
+		{
+			if (done || Time.frameCount < readyFrame) return;
+			done = true;
+			pending.Remove(this);
+			data = EngineHost.WebResponder != null ? EngineHost.WebResponder(address) : null;
+			if (data == null) failure = "Could not resolve host: " + new Uri(address, UriKind.RelativeOrAbsolute);
+		}
+		public string url { get { return address; } }
+		public bool isDone { get { return done; } }
+		public float progress { get { return done ? 1f : 0f; } }
+		public string error { get { return failure; } }
+		public byte[] bytes { get { return data ?? new byte[0]; } }
+		public string text { get { return data == null ? string.Empty : System.Text.Encoding.UTF8.GetString(data); } }
+		public Texture2D texture
+		{
+			get
+			{
+				Texture2D tex = new Texture2D(2, 2);
+				LoadImageIntoTexture(tex);
+				return tex;
+			}
+		}
+		public void LoadImageIntoTexture(Texture2D tex)
+		{
+			if (data == null || !tex.LoadImage(data)) Debug.LogError("Could not load the image from " + address);
+		}
+		public void Dispose() { pending.Remove(this); }
+	}
+}
