@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,7 +8,7 @@ public class EngineJobsTests : GameTest
 		UtilsPrefabSingleton s = null;
 		EngineHost.Build(() => {
 			s = Make(name).AddComponent<UtilsPrefabSingleton>();
-			typeof(UtilsPrefabSingleton).GetField("singletonName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(s, name);
+			EngineHost.SetField(s, "singletonName", name);
 		});
 		return s;
 	}

@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +22,56 @@ public abstract class GameTest : IDisposable
 		Directory.CreateDirectory(dataPath);
 		Environment.SetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH", dataPath);
 		EngineHost.Reset();
+		ResetStatics();
+	}
+
+	static Dictionary<FieldInfo, object> initialStatics;
+
+	/// <summary>
+	/// The game's static state back to its start values, as in a new run of the program.
+	/// </summary>
+	static void ResetStatics()
+	{
+		if (initialStatics == null)
+		{
+			initialStatics = new Dictionary<FieldInfo, object>();
+			foreach (Type t in typeof(FirstScene).Assembly.GetTypes())
+			{
+				if (t.ContainsGenericParameters) continue;
+				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral) initialStatics[f] = Copy(f.GetValue(null));
+			}
+			return;
+		}
+		foreach (KeyValuePair<FieldInfo, object> p in initialStatics)
+		{
+			if (!p.Key.IsInitOnly) p.Key.SetValue(null, Copy(p.Value));
+			else if (p.Value is IList || p.Value is IDictionary) Refill(p.Key.GetValue(null), p.Value);
+		}
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array) return ((Array)value).Clone();
+		if (!(value is IList || value is IDictionary)) return value;
+		object copy = Activator.CreateInstance(value.GetType());
+		Refill(copy, value);
+		return copy;
+	}
+
+	static void Refill(object target, object source)
+	{
+		if (target is IDictionary)
+		{
+			((IDictionary)target).Clear();
+			foreach (DictionaryEntry e in (IDictionary)source) ((IDictionary)target).Add(e.Key, e.Value);
+		}
+		else
+		{
+			((IList)target).Clear();
+			foreach (object o in (IList)source) ((IList)target).Add(o);
+		}
 	}
 
 	public virtual void Dispose()

@@ -408,6 +408,17 @@ namespace UnityEngine
 		/// Registers a scene under a name; scenes are numbered in registration order.
 		public static void RegisterScene(string name, Action builder) { World.scenes.Add(new KeyValuePair<string, Action>(name, builder)); }
 
+		/// Sets a serialized field (private ones too) the way a scene's data does.
+		public static void SetField(object target, string field, object value)
+		{
+			for (Type t = target.GetType(); t != null; t = t.BaseType)
+			{
+				System.Reflection.FieldInfo f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(target, value); return; }
+			}
+			throw new MissingFieldException(target.GetType().Name, field);
+		}
+
 		/// Runs code that creates objects the way a scene load does: Awake and OnEnable come after it.
 		public static void Build(Action builder) { World.Build(builder); }
 
