@@ -308,7 +308,7 @@ public class AdColonyProvider : AdvertProvider
         switch (type)
         {
             case Advertising.AdvertTypes.FullScreen:
-                if (!IsAvailiableFullScreen(location))
+                if (!IsAvailiable(type, location))
                 {
                     return;
                 }
