@@ -63,7 +63,7 @@ public class AdColonyProvider : AdvertProvider
 
         lastShowState = success ? Advertising.States.FinshedOK : Advertising.States.FinshedNotOK;
 
-        AddReward(location, success ? amount : 0);
+        AddReward(showingLocation, success ? amount : 0);
 
         UtilsMonoSingleton<Advertising>.Instance.AdvertClosed(success ? Advertising.CloseReasons.WatchedOK : Advertising.CloseReasons.WatchedNotOK);
     }

@@ -15,5 +15,9 @@ public static class PhiGame
 		}
 		initialised = true;
 		Debug.Log("PhiGame.Init");
+		AdColonyProvider.StartUp();
+		if (Application.platform == RuntimePlatform.Android && !TFGooglePlayServices.Exists()) {
+			new GameObject("TFGooglePlayServices", typeof(TFGooglePlayServices));
+		}
 	}
 }

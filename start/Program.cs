@@ -34,5 +34,8 @@ public static class Program
 		}
 		GameObject guiCamera = new GameObject("GUI_Camera", typeof(Camera));
 		EngineHost.SetField(guiCamera.AddComponent<UtilsPrefabSingleton>(), "singletonName", "GUI_Camera");
+		GameObject user = new GameObject("UIUser", typeof(UIUser));
+		EngineHost.SetField(user.AddComponent<UtilsPrefabSingleton>(), "singletonName", "UIUser");
+		user.GetComponent<UIUser>().Cameras.Add(guiCamera.GetComponent<Camera>());
 	}
 }

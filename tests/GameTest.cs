@@ -80,6 +80,22 @@ public abstract class GameTest : IDisposable
 		try { Directory.Delete(dataPath, true); } catch (IOException) { }
 	}
 
+	/// <summary>
+	/// The GUI as a scene holds it: an orthographic GUI camera at z -10 (64 pixels a world unit, the
+	/// screen's centre at the origin) and the UIUser casting through it.
+	/// </summary>
+	protected static UIUser Gui()
+	{
+		GameObject cam = Make("GUI_Camera", null, typeof(Camera), typeof(UtilsPrefabSingleton));
+		cam.transform.position = new Vector3(0f, 0f, -10f);
+		EngineHost.SetField(cam.GetComponent<UtilsPrefabSingleton>(), "singletonName", "GUI_Camera");
+		GameObject user = Make("UIUser", null, typeof(UIUser), typeof(UtilsPrefabSingleton));
+		EngineHost.SetField(user.GetComponent<UtilsPrefabSingleton>(), "singletonName", "UIUser");
+		user.GetComponent<UIUser>().Cameras.Add(cam.GetComponent<Camera>());
+		user.GetComponent<UIUser>().layerMask = ~(1 << LayerMask.NameToLayer("hidden"));
+		return user.GetComponent<UIUser>();
+	}
+
 	/// <summary>A new object under parent (or a root) with the given components.</summary>
 	protected static GameObject Make(string name, Transform parent = null, params Type[] components)
 	{

@@ -9,25 +9,9 @@ public class PageRecorder : MonoBehaviour
 	void OnSetUpPage(TFPages.SetupPage setup) { log.Add(name + ":" + setup.page); }
 }
 
-/// <summary>
-/// The GUI as a scene holds it: an orthographic GUI camera at z -10 (64 pixels a world unit, the
-/// screen's centre at the origin) and the UIUser casting through it.
-/// </summary>
 public class InputJobsTests : GameTest
 {
 	public InputJobsTests() { PageRecorder.log.Clear(); }
-
-	static UIUser Gui()
-	{
-		GameObject cam = Make("GUI_Camera", null, typeof(Camera), typeof(UtilsPrefabSingleton));
-		cam.transform.position = new Vector3(0f, 0f, -10f);
-		EngineHost.SetField(cam.GetComponent<UtilsPrefabSingleton>(), "singletonName", "GUI_Camera");
-		GameObject user = Make("UIUser", null, typeof(UIUser), typeof(UtilsPrefabSingleton));
-		EngineHost.SetField(user.GetComponent<UtilsPrefabSingleton>(), "singletonName", "UIUser");
-		user.GetComponent<UIUser>().Cameras.Add(cam.GetComponent<Camera>());
-		user.GetComponent<UIUser>().layerMask = ~(1 << LayerMask.NameToLayer("hidden"));
-		return user.GetComponent<UIUser>();
-	}
 
 	/// <summary>A screen hidden until entered; its content holds a 1x1 button at the centre.</summary>
 	static void ScreenWithButton(string name, System.Type button)

@@ -16,14 +16,13 @@ public static class EtceteraAndroid
 	}
 }
 
-/// <summary>
-/// The plug-in's answers. Handlers stay across a world reset: the game subscribes static handlers
-/// only once.
-/// </summary>
+/// <summary>The plug-in's answers.</summary>
 public static class EtceteraAndroidManager
 {
 	public static event Action<string> alertButtonClickedEvent;
 	public static event Action alertCancelledEvent;
+
+	static EtceteraAndroidManager() { EngineHost.OnReset += () => { alertButtonClickedEvent = null; alertCancelledEvent = null; }; }
 
 	/// <summary>The player pressed the alert's button with this label.</summary>
 	public static void AnswerAlert(string buttonLabel)
