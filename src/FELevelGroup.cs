@@ -98,7 +98,7 @@ public class FELevelGroup : UtilsMonoSceneSingleton<FELevelGroup>
     {
         if (this.hideWhenRun)
         {
-            UtilsShowHide.MoveToLayer(this.hideWhenRun.transform, UnityEngine.LayerMask.NameToLayer("hidden"));
+            UtilsLayer.MoveToLayer(this.hideWhenRun.transform, UnityEngine.LayerMask.NameToLayer("hidden"));
         }
     }
 

@@ -282,7 +282,7 @@ public class FEPopUp : UtilsMonoSceneSingleton<FEPopUp>
   
   // A pop up is being closed.  Either one off many, or the last one to clean up.
   //  
-  public void Hide(HideCompleted callback, object userData)
+  public void Hide(HideCompleted callback, object userData = null)
   {
       animating = true;
       TFSoundMgr.Instance.PlayFESound( "General_SlideBack", 1f, 1f );
@@ -307,7 +307,7 @@ public class FEPopUp : UtilsMonoSceneSingleton<FEPopUp>
       popUpStack[popUpStack.Count - 1].userData = userData;
   }  
 
-  public void TweenHeightTo(float height, Action<AbstractGoTween> onComplete)
+  public void TweenHeightTo(float height, Action<AbstractGoTween> onComplete = null)
   {
     // During a show, the height is stored on the entry and ShowNextPopUp tweens to it. onComplete
     // is dropped.

@@ -107,8 +107,9 @@ public class FERechallengeDialog : MonoBehaviour
            avatars[avatar].gameObject.SetActive(true);
            if (FBUser.MainUser != null && !FBUser.MainUser.IsDefaultPicture())
            {
-              avatars[avatar++].Bitmap = FBUser.MainUser.GetPicture();
+              avatars[avatar].Bitmap = FBUser.MainUser.GetPicture();
            }     
+           avatar++;
          }
          while(avatar < avatars.Length)
          {
@@ -157,7 +158,7 @@ public class FERechallengeDialog : MonoBehaviour
       }
       // Campaign series 5 uses "leaderboard0", and endless levels use a per-level ID. Other levels
       // submit no score.
-      if (level.LevelArea == TFLevelManager.AreaType.campaign && level.LevelSeries == 5)
+      if (level.LevelArea == TFLevelManager.AreaType.arena && level.LevelSeries == 5)
       {
          // Original leaderboard
          DLeaderboard.GetLeaderboard("leaderboard0").SubmitScore(ourScore, metaData);

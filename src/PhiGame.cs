@@ -16,6 +16,8 @@ public static class PhiGame
 		initialised = true;
 		Debug.Log("PhiGame.Init");
 		AdColonyProvider.StartUp();
+		FBUserBasic.Initialize();
+		User.Init();
 		if (Application.platform == RuntimePlatform.Android && !TFGooglePlayServices.Exists()) {
 			new GameObject("TFGooglePlayServices", typeof(TFGooglePlayServices));
 		}

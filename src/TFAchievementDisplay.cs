@@ -119,6 +119,18 @@ public class TFAchievementDisplay : UtilsMonoSceneSingleton<TFAchievementDisplay
 			user1.gameObject.SetActive(user1.Bitmap!=null && userDesKey);
 			user2.gameObject.SetActive(user2.Bitmap!=null && userDesKey);
 
+			// d.id must index achievementIcons. User notifications leave id at 0.
+			if(achievementIcons[d.id] != null)
+			{
+				if (achievement1)
+				{
+					achievement1.Bitmap = achievementIcons[d.id];
+				}
+				if (achievement2)
+				{
+					achievement2.Bitmap = achievementIcons[d.id];
+				}
+			}
 			if (achievement1)
 			{
 				achievement1.gameObject.SetActive(achievement1.Bitmap!=null && !userDesKey);
@@ -146,18 +158,6 @@ public class TFAchievementDisplay : UtilsMonoSceneSingleton<TFAchievementDisplay
 				d.notificationDisplayedDelegate(d.userData);
 			}
 													
-			// d.id must index achievementIcons. User notifications leave id at 0.
-			if(achievementIcons[d.id] != null)
-			{
-				if (achievement1)
-				{
-					achievement1.Bitmap = achievementIcons[d.id];
-				}
-				if (achievement2)
-				{
-					achievement2.Bitmap = achievementIcons[d.id];
-				}
-			}
 
 			//play sound
 			TFSoundMgr.Instance.PlaySound("AchievmentBanner", 

@@ -8,6 +8,7 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
 {
     const   int             numConfigBits = 16;
     public const    int     numLevelsPlayedInConsecutiveGameMode = 5;               // changing this number will require extensive test
+    public const    int     CONSECUTIVE_MODE_NUM = numLevelsPlayedInConsecutiveGameMode;   // the name the series screens read
     #region Public Properties
     public Transform seriesParent;                                      //the gameObject that contains all the series gameObjects
     #endregion

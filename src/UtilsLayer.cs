@@ -1,11 +1,11 @@
 using UnityEngine;
 
-public class UtilsLayer {
+public static class UtilsLayer {
 
 	/// <summary>
 	/// Sets the layer on root and every descendant, inactive children included, recursively.
 	/// </summary>
-	public static void MoveToLayer( Transform root, int layer)
+	public static void MoveToLayer(this Transform root, int layer)
 	{
 	    root.gameObject.layer = layer;
 	

@@ -12,6 +12,9 @@ public class Facebook
 
 	static Facebook() { EngineHost.OnReset += () => instance.Posted.Clear(); }
 
+	/// <summary>Nobody is logged in.</summary>
+	public bool isSessionValid() { return false; }
+
 	/// <summary>The handler gets (error, result).</summary>
 	public void post(string graphPath, Action<string, object> completionHandler)
 	{

@@ -274,9 +274,10 @@ namespace UnityEngine
 				return tex;
 			}
 		}
+		/// As in Unity, data that is not an image gives an 8x8 texture (Unity's question mark).
 		public void LoadImageIntoTexture(Texture2D tex)
 		{
-			if (data == null || !tex.LoadImage(data)) Debug.LogError("Could not load the image from " + address);
+			if (data == null || !tex.LoadImage(data)) { Debug.LogError("Could not load the image from " + address); tex.Resize(8, 8); }
 		}
 		public void Dispose() { pending.Remove(this); }
 	}

@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Records the slide's completion messages that reach its object.</summary>
+public class TransitionRecorder : MonoBehaviour
+{
+	public static readonly List<string> log = new List<string>();
+	void OnScreenTransitionEnterComplete() { log.Add(name + ".EnterComplete"); }
+}
+
+public class FrontEndServicesTests : GameTest
+{
+	public FrontEndServicesTests() { TransitionRecorder.log.Clear(); }
+
+	static int Layer(string name) { return LayerMask.NameToLayer(name); }
+	static UIUser User() { return UtilsPrefabSingleton.instances["UIUser"].GetComponent<UIUser>(); }
+	static CCText Text(string name, Transform parent) { return Make(name, parent, typeof(CCText)).GetComponent<CCText>(); }
+	static TDQuad Quad(string name, Transform parent) { return Make(name, parent, typeof(TDQuad)).GetComponent<TDQuad>(); }
+
+	/// <summary>
+	/// What the pop-ups need, as the scenes hold it: the GUI camera (64 pixels a world unit) and the
+	/// UIUser, the sound manager, the info bar, and the pop-up scene with its borders and camera.
+	/// </summary>
+	static FEPopUp PopUpScenes()
+	{
+		GameObject cam = Make("GUI_Camera", null, typeof(Camera), typeof(UtilsPrefabSingleton));
+		cam.transform.position = new Vector3(0f, 0f, -10f);
+		EngineHost.SetField(cam.GetComponent<UtilsPrefabSingleton>(), "singletonName", "GUI_Camera");
+		GameObject user = Make("UIUser", null, typeof(UIUser), typeof(UtilsPrefabSingleton));
+		EngineHost.SetField(user.GetComponent<UtilsPrefabSingleton>(), "singletonName", "UIUser");
+		user.GetComponent<UIUser>().Cameras.Add(cam.GetComponent<Camera>());
+		user.GetComponent<UIUser>().layerMask = ~(1 << Layer("hidden"));
+		Make("Sound", null, typeof(TFSoundMgr));
+		FEInfoBar bar = Make("InfoBar", null, typeof(FEInfoBar)).GetComponent<FEInfoBar>();
+		bar.visibility = Make("Bar", bar.transform);
+		bar.coinsText = Text("Coins", bar.visibility.transform);
+		bar.coins2Text = Text("Coins2", bar.visibility.transform);
+		bar.petrolText = Text("Petrol", bar.visibility.transform);
+		FEPopUp popUp = Make("PopUp", null, typeof(FEPopUp)).GetComponent<FEPopUp>();
+		popUp.gameObject.AddComponent<UtilsScene>().startDisabled = true;
+		popUp.topBoarder = Quad("Top", popUp.transform);
+		popUp.bottomBoarder = Quad("Bottom", popUp.transform);
+		popUp.topBoarder2 = Quad("Top2", popUp.transform);
+		popUp.bottomBoarder2 = Quad("Bottom2", popUp.transform);
+		popUp.topAlpha = Quad("TopAlpha", popUp.transform);
+		popUp.bottomAlpha = Quad("BottomAlpha", popUp.transform);
+		popUp.popUpBackgroundCamera = Make("Background", popUp.transform, typeof(Camera)).GetComponent<Camera>();
+		return popUp;
+	}
+
+	/// <summary>The question's contents: its text and three buttons 3 units apart, the second at the centre.</summary>
+	static FEQuestion Question()
+	{
+		FEQuestion question = Make("Question", null, typeof(FEQuestion)).GetComponent<FEQuestion>();
+		question.visibility = Make("QuestionContents", question.transform);
+		question.questionText = Text("QuestionText", question.visibility.transform);
+		question.buttons = new GameObject[3];
+		question.buttonTexts = new CCText[3];
+		question.characters = new GameObject[0];
+		for (int i = 0; i < 3; ++i)
+		{
+			question.buttons[i] = Make("Button" + i, question.visibility.transform, typeof(BoxCollider), typeof(FEQuestion.Button));
+			question.buttons[i].transform.localPosition = new Vector3(3f * (i - 1), 0f, 0f);
+			question.buttonTexts[i] = Text("Label", question.buttons[i].transform);
+		}
+		return question;
+	}
+
+	static void Tap(float x, float y)
+	{
+		EngineHost.SetPointer(new Vector2(x, y), true);
+		EngineHost.Step();
+		EngineHost.SetPointer(new Vector2(x, y), false);
+		EngineHost.StepSeconds(1f);
+	}
+
+	[Fact]
+	public void PopUpShowsOnItsLayerTakesTheInputStacksAndHidesBackWithItsCallback()
+	{
+		FEPopUp popUp = null;
+		GameObject first = null, second = null, button = null;
+		EngineHost.Build(() => {
+			popUp = PopUpScenes();
+			first = Make("First");
+			button = Make("FirstButton", first.transform, typeof(BoxCollider));
+			second = Make("Second");
+		});
+		int screenMask = User().LayerMask;
+		List<object> hidden = new List<object>();
+		popUp.Show(300f, first);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(Layer("maskPopUp"), button.layer);
+		Assert.Equal((1 << Layer("maskPopUp")) | (1 << Layer("unmaskedPopUp")), (int)User().LayerMask);
+		Assert.Equal(Layer("unmaskedPopUp"), FEInfoBar.Instance.coinsText.gameObject.layer);
+		Assert.Equal(300f, popUp.Height);
+		popUp.Show(200f, second);
+		EngineHost.StepSeconds(1f);
+		Assert.True(second.layer == Layer("maskPopUp") && button.layer == Layer("hidden") && popUp.Height == 200f);
+		popUp.Hide(data => hidden.Add(data), "second");
+		EngineHost.StepSeconds(1f);
+		Assert.True(second.layer == Layer("hidden") && button.layer == Layer("maskPopUp") && popUp.Height == 300f);
+		popUp.Hide(data => hidden.Add(data), "first");
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(new object[] { "second", "first" }, hidden);
+		Assert.True(button.layer == Layer("hidden") && User().LayerMask == screenMask);
+		Assert.Equal(0, FEInfoBar.Instance.coinsText.gameObject.layer);
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void TappingTheSecondButtonOfAQuestionAnswersTwoWithTheUserData()
+	{
+		FEQuestion question = null;
+		EngineHost.Build(() => { PopUpScenes(); question = Question(); });
+		EngineHost.Step();
+		List<string> answers = new List<string>();
+		question.Ask("Quit the series?", "No", "Yes", (answer, data) => answers.Add(answer + " " + data), "series");
+		EngineHost.StepSeconds(1f);
+		Assert.True(question.IsOpen() && question.questionText.Text == "Quit the series?");
+		Assert.False(question.buttons[2].activeSelf);
+		Tap(480f, 320f);
+		Assert.Equal(new[] { "2 series" }, answers);
+		Assert.False(question.IsOpen() || question.IsVisible());
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void CoinsAreAwardedAndOnlyAnAffordableSpendIsTakenAndSaved()
+	{
+		FEQuestion question = null;
+		EngineHost.Build(() => { PopUpScenes(); question = Question(); });
+		EngineHost.Step();
+		FEInfoBar.AwardCoins(100);
+		Assert.Equal("100", FEInfoBar.Instance.coinsText.Text);
+		Assert.False(FEInfoBar.Instance.CanWeAfford(150));
+		Assert.False(FEInfoBar.Instance.SpendCoins(150));
+		Assert.True(question.IsOpen());
+		Assert.Equal(Language.Get("NotEnoughCoins"), question.questionText.Text);
+		Assert.True(FEInfoBar.Instance.CanWeAfford(60) && FEInfoBar.Instance.SpendCoins(60));
+		Assert.Equal("40", FEInfoBar.Instance.coinsText.Text);
+		Assert.Contains("i\tCoins\t40", System.IO.File.ReadAllLines(System.IO.Path.Combine(dataPath, "PlayerPrefs.txt")));
+		AssertNoExceptions();
+	}
+
+	[Fact]
+	public void ScreenSlidesInFromTheSideOfTheLastMoveAndSaysWhenItIsIn()
+	{
+		GameObject menu = null, options = null;
+		EngineHost.Build(() => {
+			Make("UI", null, typeof(UIUpdate));
+			foreach (string name in new[] { "Menu", "Options" })
+			{
+				GameObject screen = Make(name, null, typeof(FEScreenTransition), typeof(TransitionRecorder));
+				screen.AddComponent<UtilsScene>().startDisabled = true;
+				screen.transform.position = new Vector3(10f, 0f, 0f);
+				if (name == "Menu") menu = screen; else options = screen;
+			}
+		});
+		EngineHost.Step();
+		UtilsHistory.Instance.GoTo("Menu");
+		EngineHost.StepSeconds(1f);
+		UtilsHistory.Instance.GoTo("Options");
+		EngineHost.Step();
+		Assert.True(options.transform.position.x > 2000f);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(10f, options.transform.position.x, 3);
+		UtilsHistory.Instance.GoBack();
+		EngineHost.Step();
+		Assert.True(menu.transform.position.x < -2000f);
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(10f, menu.transform.position.x, 3);
+		Assert.Equal(new[] { "Menu.EnterComplete", "Options.EnterComplete", "Menu.EnterComplete" }, TransitionRecorder.log);
+		AssertNoExceptions();
+	}
+}
