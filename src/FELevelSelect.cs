@@ -27,9 +27,9 @@ public class FELevelSelect : UnityEngine.MonoBehaviour
     private void OnEnter()
     {
         UtilsMonoSceneSingleton<FEInfoBar>.Instance.Visible = true;
-        // Restores the last series and area shown. The defaults are series 1 and area value 3.
-        this.series = TDPlayerPrefs.GetInt("LvlSel_CurSeries", 1);
-        this.selectedArea = (TFLevelManager.AreaType)TDPlayerPrefs.GetInt("LvlSel_CurArea", 3);
+        // Restores the series and area of the level last chosen. The defaults are series 1 and area value 3.
+        this.series = TDPlayerPrefs.GetInt("LvlMan_CurSeries", 1);
+        this.selectedArea = (TFLevelManager.AreaType)TDPlayerPrefs.GetInt("LvlMan_CurArea", 3);
         if (this.levelSummary)
         {
             TFLevelManager instance = UtilsMonoSceneSingleton<TFLevelManager>.Instance;

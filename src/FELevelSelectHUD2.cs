@@ -33,9 +33,10 @@ public class FELevelSelectHUD2 : UnityEngine.MonoBehaviour
         UtilsMonoSceneSingleton<TFSoundMgr>.Instance.SetCamera(UtilsPrefabSingleton.instances["GUI_Camera"].gameObject.GetComponent<UnityEngine.Camera>());
         UtilsMonoSceneSingleton<TFSoundMgr>.Instance.PlayMusic("MainTheme", false);
         UtilsMonoSceneSingleton<FEInfoBar>.Instance.Visible = true;
+        // The overall board is the original one, numbered 0 rather than by a series.
+        this.overallLeaderboard = DLeaderboard.GetLeaderboard("leaderboard0");
         this.UpdateState();
-        // OnEnter and UpdateState dereference overallLeaderboard, so it must be set before OnEnter
-        // runs. It is unsubscribed in OnLeave.
+        // It is unsubscribed in OnLeave.
         this.overallLeaderboard.scoresUpdatedEvent += new DLeaderboard.ScoresUpdated(this.ScoresUpdated);
         FECommonBackground.Show();
     }

@@ -14,6 +14,7 @@ public class TFLevelDefinition : MonoBehaviour
 	public string lockedText;					// language key of the text shown while locked; none shows nothing
 	public bool scrollToStadiumAfterUnlockDlg;
 	public int unlockedAtPlayerLevel;			// the player level that unlocks it, 0 for none
+	public TFPowerUpBase.powerUpType[] bannedPowerUps = new TFPowerUpBase.powerUpType[0];	// the power-ups it does not allow
 
 	[System.NonSerialized]
 	public List<DChallengeBase> challenges = new List<DChallengeBase>();	// other players' challenges on this level
@@ -204,6 +205,11 @@ public class TFLevelDefinition : MonoBehaviour
 			}
 		}
 		return true;
+	}
+
+	public bool DoesLevelAllowPowerup(TFPowerUpBase.powerUpType powerUp)
+	{
+		return System.Array.IndexOf(bannedPowerUps, powerUp) < 0;
 	}
 
 	public bool IsLevelLoaded()

@@ -196,7 +196,7 @@ public class TFResultsScreenChallenges : UnityEngine.MonoBehaviour
 			
 			if (prevStars > currentStars)
 			{
-				TDPlayerPrefs.GetInt(key, currentStars);
+				TDPlayerPrefs.SetInt(key, currentStars);
 				prevStars = currentStars;
 			}
 			
@@ -258,7 +258,7 @@ public class TFResultsScreenChallenges : UnityEngine.MonoBehaviour
 			System.Collections.Generic.List<DChallengeBase> challenges = null;
 			DLeaderboard board = null;
 
-			if (level.LevelArea == TFLevelManager.AreaType.theme_park_adventure)
+			if (level.LevelArea == TFLevelManager.AreaType.arena)
 			{
 				string boardName = UtilsMonoSceneSingleton<TFLevelManager>.Instance.GetLeaderboardID(level.LevelSeries, level.LevelArea, -1);
 				board = DLeaderboard.GetLeaderboard(boardName);

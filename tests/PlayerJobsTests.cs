@@ -101,4 +101,59 @@ public class PlayerJobsTests : GameTest
 		Assert.False(banner.gameObject.activeSelf);
 		AssertNoExceptions();
 	}
+
+	[Fact]
+	public void RechallengeDialogPaysTheBeatenSubmitsTheScoreAndSendsTheChallenges()
+	{
+		FERechallengeDialog dialog = null;
+		FEQuestion question = null;
+		TFLevelDefinition level = null;
+		EngineHost.Build(() => {
+			Gui();
+			Make("Sounds", null, typeof(TFSoundMgr));
+			FEInfoBar bar = Part<FEInfoBar>("InfoBar", null);
+			bar.visibility = Make("Bar", bar.transform);
+			bar.coinsText = bar.coins2Text = bar.petrolText = Part<CCText>("Coins", bar.visibility.transform);
+			FEPopUp popUp = Part<FEPopUp>("PopUp", null);
+			popUp.gameObject.AddComponent<UtilsScene>().startDisabled = true;
+			popUp.topBoarder = popUp.bottomBoarder = popUp.topBoarder2 = popUp.bottomBoarder2 = popUp.topAlpha = popUp.bottomAlpha = Part<TDQuad>("Border", popUp.transform);
+			popUp.popUpBackgroundCamera = Part<Camera>("Background", popUp.transform);
+			question = Part<FEQuestion>("Question", null);
+			question.visibility = Make("QuestionContents", question.transform);
+			question.questionText = Part<CCText>("QuestionText", question.visibility.transform);
+			question.buttons = new[] { Make("Ok", question.visibility.transform) };
+			question.buttonTexts = new[] { Part<CCText>("OkText", question.buttons[0].transform) };
+			question.characters = new GameObject[0];
+			dialog = Part<FERechallengeDialog>("Rechallenge", null);
+			dialog.message = Part<CCText>("Message", dialog.transform);
+			dialog.fbButtons = Make("FBButtons", dialog.transform);
+			dialog.gcButtons = Make("GCButtons", dialog.transform);
+			dialog.avatars = new TDQStretch[4];
+			for (int i = 0; i < 4; i++) dialog.avatars[i] = Part<TDQStretch>("Avatar" + i, dialog.transform);
+			level = Part<TFLevelDefinition>("Level", null);
+			level.SetPlace(5, TFLevelManager.AreaType.arena, 1);
+		});
+		EngineHost.Step();
+		List<DChallengeBase> challenges = DLeaderboard.GetLeaderboard("leaderboard0").challenges;
+		FBUser ann = new FBUser(Friend("1", "http://pics/1"), "fb");
+		new DChallengeFB(challenges, ann, 1000, 50);
+		new DChallengeFB(challenges, new FBUser(Friend("2", "http://pics/2"), "fb"), 3000, 70);
+		bool finished = false;
+		Assert.True(dialog.Show(() => finished = true, challenges.ToArray(), 1200, 0, level));
+		EngineHost.StepSeconds(1f);
+		Assert.Contains("You beat Friend1's challenge by 200", dialog.message.Text);
+		Assert.Same(ann.GetPicture(), dialog.avatars[0].Bitmap);
+		Assert.Equal(new[] { true, true, false, false }, System.Array.ConvertAll(dialog.avatars, a => a.gameObject.activeSelf));
+		Assert.Equal(3000, Assert.Single(challenges).GetScore());
+		Assert.Equal(1200, DLeaderboard.GetLeaderboard("leaderboard0").GetOurScore());
+		dialog.SendMessage("OnAnswer2");
+		EngineHost.StepSeconds(1f);
+		Assert.Equal(50, FEInfoBar.GetCoins());
+		Assert.Equal(new[] { "me/apprequests?to=1&data=5,arena,1,1200,0" }, Facebook.instance.Posted);
+		Assert.Equal(Language.Get("ChallengeNotSent"), question.questionText.Text);
+		question.Answer(1);
+		EngineHost.StepSeconds(1f);
+		Assert.True(finished && !dialog.gameObject.activeSelf);
+		AssertNoExceptions();
+	}
 }
