@@ -102,9 +102,11 @@ public class EndlessDanger : UnityEngine.MonoBehaviour
 	public void 
 	SetDangerObjectList()
 	{
-		// Refreshed on level reset, which also drops the current target.
+		// Refreshed on level reset, which also drops the current target and picks the nearest one
+		// ahead.
 		dangers = UnityEngine.GameObject.FindGameObjectsWithTag("Danger");
 		dangerObject = null;
+		SetDangerObject();
 	}
 	
 	public void 

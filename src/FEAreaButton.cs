@@ -1,26 +1,22 @@
 using UnityEngine;
 
 /// <summary>
-/// A button for one area of the series its page shows. It shows the area's name and whether it is
-/// locked; a release on an unlocked area makes its first level current and goes to the area's screen.
+/// A button for one area of the series its page shows, labelled with the area's name. A release on
+/// an unlocked area makes its first level current and goes to the area's screen.
 /// </summary>
 public class FEAreaButton : MonoBehaviour
 {
 	public TFLevelManager.AreaType area = TFLevelManager.AreaType.freestyle;
 	public string gotoScene = "LevelSelectHUD3";
 	public CCText nameText;
-	public GameObject locked;
 
 	int series;
 
 	public void SetSeries(int series)
 	{
 		this.series = series;
-		TFLevelManager levelManager = UtilsMonoSceneSingleton<TFLevelManager>.Instance;
 		if (nameText)
-			nameText.Text = levelManager.GetGroupName(series, area);
-		if (locked)
-			locked.SetActive(!levelManager.IsLevelUnLocked(series, area, 1));
+			nameText.Text = UtilsMonoSceneSingleton<TFLevelManager>.Instance.GetGroupName(series, area);
 	}
 
 	void OnRelease(UIUser user)

@@ -257,7 +257,7 @@ public class FELevelIcon : UnityEngine.MonoBehaviour
             }
             else
             {
-                Go.to(base.transform, 1f, new GoTweenConfig().setEaseType(GoEaseType.FollowThroughBack).scale(new UnityEngine.Vector3(90.25f, 0.25f, 0f), true).setUpdateType(GoUpdateType.TimeScaleIndependentUpdate));
+                Go.to(base.transform, 1f, new GoTweenConfig().setEaseType(GoEaseType.FollowThroughBack).scale(new UnityEngine.Vector3(0.25f, 0.25f, 0f), true).setUpdateType(GoUpdateType.TimeScaleIndependentUpdate));
                 UtilsMonoSceneSingleton<TFSoundMgr>.Instance.PlayBtnAccept();
                 UtilsMonoSceneSingleton<TFSoundMgr>.Instance.PlayFESound("RevForward", 1f, 1f);
             }

@@ -63,7 +63,7 @@ public class Go : MonoBehaviour
 	internal static float Ease(GoEaseType type, float t)
 	{
 		const float s = 1.70158f;
-		if (t >= 1f) return type == GoEaseType.Punch ? 0f : 1f;
+		if (t >= 1f) return type == GoEaseType.Punch || type == GoEaseType.FollowThroughBack ? 0f : 1f;
 		float u = 1f - t;
 		switch (type)
 		{
@@ -75,9 +75,10 @@ public class Go : MonoBehaviour
 			case GoEaseType.QuartInOut: return t < 0.5f ? 8f * t * t * t * t : 1f - 8f * u * u * u * u;
 			case GoEaseType.ExpoOut: return 1f - Mathf.Pow(2f, -10f * t);
 			case GoEaseType.BackIn: return t * t * ((s + 1f) * t - s);
-			// Both overshoot the end and settle back onto it.
-			case GoEaseType.BackOut:
-			case GoEaseType.FollowThroughBack: return 1f + u * u * ((s + 1f) * -u + s);
+			// Overshoots the end and settles back onto it.
+			case GoEaseType.BackOut: return 1f + u * u * ((s + 1f) * -u + s);
+			// Goes out to the end value and follows through back onto the start.
+			case GoEaseType.FollowThroughBack: return Mathf.Sin(t * Mathf.PI);
 			case GoEaseType.BounceOut:
 				if (t < 1f / 2.75f) return 7.5625f * t * t;
 				if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
