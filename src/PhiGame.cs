@@ -18,6 +18,7 @@ public static class PhiGame
 		AdColonyProvider.StartUp();
 		FBUserBasic.Initialize();
 		User.Init();
+		TFAchievementManager.Init();
 		if (Application.platform == RuntimePlatform.Android && !TFGooglePlayServices.Exists()) {
 			new GameObject("TFGooglePlayServices", typeof(TFGooglePlayServices));
 		}

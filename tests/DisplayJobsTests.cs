@@ -30,12 +30,12 @@ public class DisplayJobsTests : GameTest
 	{
 		GameObject overlay = null;
 		TakeScreenShot shot = Build<TakeScreenShot>(s => {
-			s.camera = Make("ShotCamera", null, typeof(Camera)).GetComponent<Camera>();
+			s.camera = Add<Camera>("ShotCamera");
 			s.camera.gameObject.SetActive(false);
 			s.renderTexture = new RenderTexture(4, 2, 0) { color = Color.red };
 			s.makeActive = new[] { overlay = Make("Overlay") };
 			overlay.SetActive(false);
-			s.messageText = Make("Message", null, typeof(CCText)).GetComponent<CCText>();
+			s.messageText = Add<CCText>("Message");
 			s.width = 4;
 			s.height = 2;
 		});
@@ -90,7 +90,7 @@ public class DisplayJobsTests : GameTest
 	public void PlayMakerListLogsEveryStateMachine()
 	{
 		EngineHost.Build(() => {
-			Make("Menu", Make("Root").transform, typeof(PlayMakerFSM)).GetComponent<PlayMakerFSM>().FsmName = "Buttons";
+			Add<PlayMakerFSM>("Menu", Make("Root").transform).FsmName = "Buttons";
 			Make("DebugButton", null, typeof(DebugListPlayMakers));
 		});
 		GameObject.Find("DebugButton").SendMessage("OnRelease", null);

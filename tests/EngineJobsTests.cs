@@ -29,7 +29,7 @@ public class EngineJobsTests : GameTest
 	{
 		UtilsKeepLoaded kept = null;
 		GameObject plain = null;
-		EngineHost.RegisterScene("Front", () => { kept = Make("Kept", null, typeof(UtilsKeepLoaded)).GetComponent<UtilsKeepLoaded>(); plain = Make("Plain"); });
+		EngineHost.RegisterScene("Front", () => { kept = Add<UtilsKeepLoaded>("Kept"); plain = Make("Plain"); });
 		EngineHost.RegisterScene("Game", () => Make("GameRoot"));
 		Application.LoadLevel("Front");
 		EngineHost.Step();

@@ -15,65 +15,6 @@ public class FrontEndServicesTests : GameTest
 
 	static int Layer(string name) { return LayerMask.NameToLayer(name); }
 	static UIUser User() { return UtilsPrefabSingleton.instances["UIUser"].GetComponent<UIUser>(); }
-	static CCText Text(string name, Transform parent) { return Make(name, parent, typeof(CCText)).GetComponent<CCText>(); }
-	static TDQuad Quad(string name, Transform parent) { return Make(name, parent, typeof(TDQuad)).GetComponent<TDQuad>(); }
-
-	/// <summary>
-	/// What the pop-ups need, as the scenes hold it: the GUI camera (64 pixels a world unit) and the
-	/// UIUser, the sound manager, the info bar, and the pop-up scene with its borders and camera.
-	/// </summary>
-	static FEPopUp PopUpScenes()
-	{
-		GameObject cam = Make("GUI_Camera", null, typeof(Camera), typeof(UtilsPrefabSingleton));
-		cam.transform.position = new Vector3(0f, 0f, -10f);
-		EngineHost.SetField(cam.GetComponent<UtilsPrefabSingleton>(), "singletonName", "GUI_Camera");
-		GameObject user = Make("UIUser", null, typeof(UIUser), typeof(UtilsPrefabSingleton));
-		EngineHost.SetField(user.GetComponent<UtilsPrefabSingleton>(), "singletonName", "UIUser");
-		user.GetComponent<UIUser>().Cameras.Add(cam.GetComponent<Camera>());
-		user.GetComponent<UIUser>().layerMask = ~(1 << Layer("hidden"));
-		Make("Sound", null, typeof(TFSoundMgr));
-		FEInfoBar bar = Make("InfoBar", null, typeof(FEInfoBar)).GetComponent<FEInfoBar>();
-		bar.visibility = Make("Bar", bar.transform);
-		bar.coinsText = Text("Coins", bar.visibility.transform);
-		bar.coins2Text = Text("Coins2", bar.visibility.transform);
-		bar.petrolText = Text("Petrol", bar.visibility.transform);
-		FEPopUp popUp = Make("PopUp", null, typeof(FEPopUp)).GetComponent<FEPopUp>();
-		popUp.gameObject.AddComponent<UtilsScene>().startDisabled = true;
-		popUp.topBoarder = Quad("Top", popUp.transform);
-		popUp.bottomBoarder = Quad("Bottom", popUp.transform);
-		popUp.topBoarder2 = Quad("Top2", popUp.transform);
-		popUp.bottomBoarder2 = Quad("Bottom2", popUp.transform);
-		popUp.topAlpha = Quad("TopAlpha", popUp.transform);
-		popUp.bottomAlpha = Quad("BottomAlpha", popUp.transform);
-		popUp.popUpBackgroundCamera = Make("Background", popUp.transform, typeof(Camera)).GetComponent<Camera>();
-		return popUp;
-	}
-
-	/// <summary>The question's contents: its text and three buttons 3 units apart, the second at the centre.</summary>
-	static FEQuestion Question()
-	{
-		FEQuestion question = Make("Question", null, typeof(FEQuestion)).GetComponent<FEQuestion>();
-		question.visibility = Make("QuestionContents", question.transform);
-		question.questionText = Text("QuestionText", question.visibility.transform);
-		question.buttons = new GameObject[3];
-		question.buttonTexts = new CCText[3];
-		question.characters = new GameObject[0];
-		for (int i = 0; i < 3; ++i)
-		{
-			question.buttons[i] = Make("Button" + i, question.visibility.transform, typeof(BoxCollider), typeof(FEQuestion.Button));
-			question.buttons[i].transform.localPosition = new Vector3(3f * (i - 1), 0f, 0f);
-			question.buttonTexts[i] = Text("Label", question.buttons[i].transform);
-		}
-		return question;
-	}
-
-	static void Tap(float x, float y)
-	{
-		EngineHost.SetPointer(new Vector2(x, y), true);
-		EngineHost.Step();
-		EngineHost.SetPointer(new Vector2(x, y), false);
-		EngineHost.StepSeconds(1f);
-	}
 
 	[Fact]
 	public void PopUpShowsOnItsLayerTakesTheInputStacksAndHidesBackWithItsCallback()
@@ -112,7 +53,7 @@ public class FrontEndServicesTests : GameTest
 	public void TappingTheSecondButtonOfAQuestionAnswersTwoWithTheUserData()
 	{
 		FEQuestion question = null;
-		EngineHost.Build(() => { PopUpScenes(); question = Question(); });
+		EngineHost.Build(() => question = Question());
 		EngineHost.Step();
 		List<string> answers = new List<string>();
 		question.Ask("Quit the series?", "No", "Yes", (answer, data) => answers.Add(answer + " " + data), "series");
@@ -129,7 +70,7 @@ public class FrontEndServicesTests : GameTest
 	public void CoinsAreAwardedAndOnlyAnAffordableSpendIsTakenAndSaved()
 	{
 		FEQuestion question = null;
-		EngineHost.Build(() => { PopUpScenes(); question = Question(); });
+		EngineHost.Build(() => question = Question());
 		EngineHost.Step();
 		FEInfoBar.AwardCoins(100);
 		Assert.Equal("100", FEInfoBar.Instance.coinsText.Text);

@@ -95,7 +95,7 @@ public class GameplayJobsTests : GameTest
 		GameObject tree = null, rock = null;
 		TFGameMgr game = null;
 		EngineHost.Build(() => {
-			game = Make("Game", null, typeof(TFGameMgr)).GetComponent<TFGameMgr>();
+			game = Add<TFGameMgr>("Game");
 			tree = Make("Cliff Tree", null, typeof(BoxCollider), typeof(CliffTree));
 			Make("Leaf Particles", tree.transform, typeof(ParticleSystem));
 			rock = Make("Falling Rock", null, typeof(BoxCollider));
@@ -118,7 +118,7 @@ public class GameplayJobsTests : GameTest
 		GameObject coins = null;
 		TFGameMgr game = null;
 		EngineHost.Build(() => {
-			game = Make("Game", null, typeof(TFGameMgr)).GetComponent<TFGameMgr>();
+			game = Add<TFGameMgr>("Game");
 			coins = Make("Coins", null, typeof(EndlessCollectables));
 			for (int i = 0; i < 2; i++) Make("Coin" + i, coins.transform, typeof(ShrunkCollectable)).transform.localScale = Vector3.zero;
 		});

@@ -21,10 +21,6 @@ public class InputJobsTests : GameTest
 		Make(name + "Button", Make(name + "Content", root.transform).transform, typeof(BoxCollider), button);
 	}
 
-	static void Pointer(float x, float y, bool down) { EngineHost.SetPointer(new Vector2(x, y), down); EngineHost.Step(); }
-	static void Tap() { Pointer(480f, 320f, true); Pointer(480f, 320f, false); EngineHost.StepSeconds(1f); }
-	static string Current() { return UtilsHistory.Instance.CurrentHistory().name; }
-
 	void BuildMenuAndOptions()
 	{
 		EngineHost.Build(() => {
@@ -42,10 +38,10 @@ public class InputJobsTests : GameTest
 	public void TapOnGoToAndBackButtonsChangesTheScreen()
 	{
 		BuildMenuAndOptions();
-		Tap();
+		Tap(480f, 320f);
 		Assert.Equal("Options", Current());
 		Assert.False(GameObject.Find("MenuContent"));
-		Tap();
+		Tap(480f, 320f);
 		Assert.Equal("Menu", Current());
 		AssertNoExceptions();
 	}
@@ -58,14 +54,14 @@ public class InputJobsTests : GameTest
 		int defaultMask = user.LayerMask;
 		// As FEPopUp does while a pop-up is up: only the pop-up layers take input.
 		user.LayerMask = (1 << LayerMask.NameToLayer("maskPopUp")) | (1 << LayerMask.NameToLayer("unmaskedPopUp"));
-		Tap();
+		Tap(480f, 320f);
 		Assert.Equal("Menu", Current());
 		user.LayerMask = defaultMask;
 		UIUpdate.Instance.Disable();
-		Tap();
+		Tap(480f, 320f);
 		Assert.Equal("Menu", Current());
 		UIUpdate.Instance.Enable();
-		Tap();
+		Tap(480f, 320f);
 		Assert.Equal("Options", Current());
 	}
 
@@ -75,7 +71,7 @@ public class InputJobsTests : GameTest
 		TFThrottle throttle = null;
 		EngineHost.Build(() => {
 			Gui();
-			throttle = Make("Throttle", null, typeof(TFThrottle)).GetComponent<TFThrottle>();
+			throttle = Add<TFThrottle>("Throttle");
 			throttle.grip = Make("Grip", throttle.transform).transform;
 			GameObject start = Make("ThrottleStart", null, typeof(TFThrottleStart));
 			start.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);

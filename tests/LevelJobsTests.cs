@@ -15,16 +15,16 @@ public class LevelJobsTests : GameTest
 		Transform manager = Make("LevelManager", null, typeof(TFLevelManager)).transform;
 		for (int s = 1; s <= 2; s++)
 		{
-			TFLevelSeries series = Make("Series" + s, manager, typeof(TFLevelSeries)).GetComponent<TFLevelSeries>();
+			TFLevelSeries series = Add<TFLevelSeries>("Series" + s, manager);
 			series.seriesNum = s;
 			foreach (TFLevelManager.AreaType type in new[] { Freestyle, Endless })
 			{
-				TFLevelArea area = Make(type + "Area", series.transform, typeof(TFLevelArea)).GetComponent<TFLevelArea>();
+				TFLevelArea area = Add<TFLevelArea>(type + "Area", series.transform);
 				area.areaType = type;
 				area.seriesTargets = new[] { 1000, 2000, 3000 };
 				for (int i = 1; i <= (type == Freestyle ? 5 : 3); i++)
 				{
-					TFLevelDefinition level = Make(type + " " + i, area.transform, typeof(TFLevelDefinition)).GetComponent<TFLevelDefinition>();
+					TFLevelDefinition level = Add<TFLevelDefinition>(type + " " + i, area.transform);
 					level.targets = new[] { 100, 600, 1000 };
 					level.levelScene = type == Freestyle ? "Park" : "Endless";
 				}
@@ -36,7 +36,7 @@ public class LevelJobsTests : GameTest
 	/// <summary>The bike manager with bike 0 and its four parts of two levels, and the missions it tells.</summary>
 	static void Bike()
 	{
-		TFBikeDefinition bike = Make("Bike0", Make("Bikes", null, typeof(TFBikeManager), typeof(TFChallengeMgr)).transform, typeof(TFBikeDefinition)).GetComponent<TFBikeDefinition>();
+		TFBikeDefinition bike = Add<TFBikeDefinition>("Bike0", Make("Bikes", null, typeof(TFBikeManager), typeof(TFChallengeMgr)).transform);
 		bike.stats = new TFBikeDefinition.BikeStats();
 		bike.parts = new TFBikeDefinition.BikePart[4];
 		for (int i = 0; i < 4; i++)
@@ -45,26 +45,6 @@ public class LevelJobsTests : GameTest
 			bike.parts[i].id = (TFBikeDefinition.BikePart.Parts)(i + 1);
 			bike.parts[i].levels = new[] { new TFBikeDefinition.BikeStats(), new TFBikeDefinition.BikeStats() };
 		}
-	}
-
-	/// <summary>The question on its pop-up, with what the pop-up needs (GUI, sounds, info bar).</summary>
-	static FEQuestion Question()
-	{
-		Gui();
-		Make("Sound", null, typeof(TFSoundMgr));
-		FEInfoBar bar = Make("InfoBar", null, typeof(FEInfoBar)).GetComponent<FEInfoBar>();
-		bar.visibility = Make("Bar", bar.transform);
-		bar.coinsText = bar.coins2Text = bar.petrolText = Make("Coins", bar.visibility.transform, typeof(CCText)).GetComponent<CCText>();
-		FEPopUp popUp = Make("PopUp", null, typeof(FEPopUp), typeof(UtilsScene)).GetComponent<FEPopUp>();
-		popUp.topBoarder = popUp.bottomBoarder = popUp.topBoarder2 = popUp.bottomBoarder2 = popUp.topAlpha = popUp.bottomAlpha = Make("Quad", popUp.transform, typeof(TDQuad)).GetComponent<TDQuad>();
-		popUp.popUpBackgroundCamera = Make("Background", popUp.transform, typeof(Camera)).GetComponent<Camera>();
-		FEQuestion question = Make("Question", null, typeof(FEQuestion)).GetComponent<FEQuestion>();
-		question.visibility = Make("Contents", question.transform);
-		question.questionText = Make("Text", question.visibility.transform, typeof(CCText)).GetComponent<CCText>();
-		question.buttons = new[] { Make("Button", question.visibility.transform) };
-		question.buttonTexts = new[] { Make("Label", question.buttons[0].transform, typeof(CCText)).GetComponent<CCText>() };
-		question.characters = new GameObject[0];
-		return question;
 	}
 
 	[Fact]
@@ -228,7 +208,7 @@ public class LevelJobsTests : GameTest
 		Application.LoadLevelAdditive("Retry");
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(4, levels.GetLevel(1, Endless, 1).GetNumAttempts() + levels.GetLevel(1, Endless, 2).GetNumAttempts());
-		Assert.Equal("Loading", UtilsHistory.Instance.CurrentHistory().name);
+		Assert.Equal("Loading", Current());
 		AssertNoExceptions();
 	}
 }

@@ -19,7 +19,6 @@ public class MapJobsTests : GameTest
 	FEMapGroup seriesTile, groupTile;
 	FELevelGroup panel;
 
-	static T Add<T>(string name, Transform parent = null) where T : Component { return Make(name, parent, typeof(T)).GetComponent<T>(); }
 	static TFLevelManager Levels() { return TFLevelManager.Instance; }
 
 	/// <summary>Series 1 with three areas of three levels (scene "Park"), each 200 coins to buy.</summary>
@@ -43,32 +42,6 @@ public class MapJobsTests : GameTest
 		EngineHost.RegisterScene("Park", () => Make("Park", null, typeof(UtilsDestroyOnLevelChange)));
 	}
 
-	/// <summary>The GUI, input switch, sounds, info bar and the question on its pop-up: "Ok" is the button at the centre.</summary>
-	static FEQuestion Question()
-	{
-		Gui();
-		Make("UI", null, typeof(UIUpdate));
-		Make("Sound", null, typeof(TFSoundMgr));
-		FEInfoBar bar = Add<FEInfoBar>("InfoBar");
-		bar.visibility = Make("Bar", bar.transform);
-		bar.coinsText = Add<CCText>("Coins", bar.visibility.transform);
-		bar.coins2Text = bar.petrolText = Add<CCText>("Others", bar.visibility.transform);
-		FEPopUp popUp = Make("PopUp", null, typeof(FEPopUp), typeof(UtilsScene)).GetComponent<FEPopUp>();
-		popUp.topBoarder = popUp.bottomBoarder = popUp.topBoarder2 = popUp.bottomBoarder2 = popUp.topAlpha = popUp.bottomAlpha = Add<TDQuad>("Quad", popUp.transform);
-		popUp.popUpBackgroundCamera = Add<Camera>("Background", popUp.transform);
-		FEQuestion question = Add<FEQuestion>("Question");
-		question.visibility = Make("Contents", question.transform);
-		question.questionText = Add<CCText>("Text", question.visibility.transform);
-		question.buttons = new GameObject[2]; question.buttonTexts = new CCText[2]; question.characters = new GameObject[0];
-		for (int i = 0; i < 2; i++)
-		{
-			question.buttons[i] = Make("Button" + i, question.visibility.transform, typeof(BoxCollider), typeof(FEQuestion.Button));
-			question.buttons[i].transform.localPosition = new Vector3(3f * (i - 1), 0f, 0f);
-			question.buttonTexts[i] = Add<CCText>("Label", question.buttons[i].transform);
-		}
-		return question;
-	}
-
 	static GameObject Screen(string name, params System.Type[] types)
 	{
 		GameObject screen = Make(name, null, types);
@@ -84,12 +57,12 @@ public class MapJobsTests : GameTest
 		tile.GetComponent<BoxCollider>().size = new Vector3(200f, 200f, 1f);
 		tile.locked = Make("Lock", tile.transform, typeof(PlayMakerFSM));
 		tile.newEffect = Make("New", tile.transform);
-		tile.score = Add<CCText>("Score", tile.transform);
+		tile.score = Text("Score", tile.transform);
 		tile.star1 = Add<TDQuad>("Star1", tile.transform);
 		tile.star2 = Add<TDQuad>("Star2", tile.transform);
 		tile.star3 = Add<TDQuad>("Star3", tile.transform);
 		tile.badge = Add<FEBadge>("Badge", tile.transform);
-		tile.badge.numberText = Add<CCText>("Number", tile.badge.transform);
+		tile.badge.numberText = Text("Number", tile.badge.transform);
 		return tile;
 	}
 
@@ -98,6 +71,7 @@ public class MapJobsTests : GameTest
 	{
 		EngineHost.Build(() => {
 			LevelDefinitions();
+			Make("UI", null, typeof(UIUpdate));
 			question = Question();
 			Screen("Loading", typeof(FELoadingScreen));
 			FELevelSelectMapScreen screen = Screen("LevelSelectMap", typeof(FELevelSelectMapScreen)).GetComponent<FELevelSelectMapScreen>();
@@ -116,7 +90,7 @@ public class MapJobsTests : GameTest
 			panel.visibilityObject.SetActive(false);
 			panel.stadiumMode = Make("Stadium", panel.visibilityObject.transform);
 			panel.multipleLevels = Make("Levels", panel.visibilityObject.transform);
-			panel.groupName = Add<CCText>("GroupName", panel.visibilityObject.transform);
+			panel.groupName = Text("GroupName", panel.visibilityObject.transform);
 			panel.levelIcons = new FELevelIcon[3];
 			for (int i = 0; i < 3; i++)
 			{
@@ -125,20 +99,18 @@ public class MapJobsTests : GameTest
 				icon.transform.localPosition = new Vector3(120f * (i - 1), 0f, 0f);
 				icon.GetComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
 				icon.locked = Make("Lock", icon.transform, typeof(PlayMakerFSM));
-				icon.levelText = Add<CCText>("Number", icon.transform);
+				icon.levelText = Text("Number", icon.transform);
 				icon.star1 = icon.star2 = icon.star3 = Add<TDQuad>("Star", icon.transform);
 			}
 			FEMapShopButton shop = screen.shopButton = Add<FEMapShopButton>("ShopButton", screen.transform);
-			shop.shopTexts = new[] { Add<CCText>("Shop", shop.transform) };
+			shop.shopTexts = new[] { Text("Shop", shop.transform) };
 			shop.shopQuads = new TDQuad[0];
-			shop.playText = Add<CCText>("Play", shop.transform);
+			shop.playText = Text("Play", shop.transform);
 		});
 		Levels().GetLevel(1, Group2, 1).SetUnlocked(true);
 	}
 
 	static void Enter(string screen) { EngineHost.Step(); UtilsHistory.Instance.GoTo(screen); EngineHost.Step(); }
-	static void Finger(float x, float y, bool down) { EngineHost.SetPointer(new Vector2(x, y), down); EngineHost.Step(); }
-	static void Tap(float x, float y) { Finger(x, y, true); Finger(x, y, false); EngineHost.StepSeconds(1f); }
 	void Tap(Component onMap) { Vector3 p = mapCamera.WorldToScreenPoint(onMap.transform.position); Tap(p.x, p.y); }
 	static void Touches(float a, float b, TouchPhase phase, int frames)
 	{
@@ -154,14 +126,14 @@ public class MapJobsTests : GameTest
 		BuildMap();
 		Enter("LevelSelectMap");
 		// At size 960 a pixel is 3 map units: a finger 100 pixels right moves the view 300 left.
-		Finger(480f, 320f, true);
-		Finger(480f, 320f, true);
-		Finger(580f, 320f, true);
-		for (int i = 0; i < 5; i++) Finger(580f, 320f, true);
+		Pointer(480f, 320f, true);
+		Pointer(480f, 320f, true);
+		Pointer(580f, 320f, true);
+		for (int i = 0; i < 5; i++) Pointer(580f, 320f, true);
 		Assert.Equal(1700f, map.Position.x, 1);
 		// A flick and let go: the view flies on and comes to rest on the left bound.
-		foreach (float x in new[] { 600f, 620f, 640f }) Finger(x, 320f, true);
-		Finger(640f, 320f, false);
+		foreach (float x in new[] { 600f, 620f, 640f }) Pointer(x, 320f, true);
+		Pointer(640f, 320f, false);
 		EngineHost.StepSeconds(3f);
 		Assert.Equal(new Vector3(1500f, 0f, -10f), mapCamera.transform.position);
 		// Two fingers pinched to half their distance zoom out as far as a pinch may, then ease back to the bound.
@@ -186,9 +158,9 @@ public class MapJobsTests : GameTest
 		Assert.True(panel.visibilityObject.activeSelf && panel.groupName.Text == "Series 1 Group 2");
 		Assert.Equal(new[] { "1", "2", "3" }, System.Array.ConvertAll(panel.levelIcons, i => i.levelText.Text));
 		Assert.Equal(new[] { false, true, true }, System.Array.ConvertAll(panel.levelIcons, i => i.locked.activeSelf));
-		Finger(100f, 100f, true);
-		Finger(100f, 100f, true);
-		Finger(120f, 100f, false);
+		Pointer(100f, 100f, true);
+		Pointer(100f, 100f, true);
+		Pointer(120f, 100f, false);
 		EngineHost.StepSeconds(1f);
 		Assert.True(mapCamera.orthographicSize == 960f && !panel.visibilityObject.activeSelf);
 		AssertNoExceptions();
@@ -215,10 +187,10 @@ public class MapJobsTests : GameTest
 		Enter("LevelSelectMap");
 		FEInfoBar.AwardCoins(100);
 		Vector3 tile = mapCamera.WorldToScreenPoint(seriesTile.transform.position);
-		Finger(tile.x, tile.y, true);
+		Pointer(tile.x, tile.y, true);
 		Assert.Same(seriesTile.locked, iTween.Punches[0].target);
 		Assert.True(GameObject.Find("AudioObject ErrorLocked"));
-		Finger(tile.x, tile.y, false);
+		Pointer(tile.x, tile.y, false);
 		EngineHost.StepSeconds(1f);
 		Assert.True(question.questionText.Text.StartsWith(Language.Get("AreaLocked")) && question.questionText.Text.Contains(Yellow200));
 		Tap(480f, 320f);
@@ -250,7 +222,7 @@ public class MapJobsTests : GameTest
 		Assert.True(Logged("Metric BuyLevel Level=1062"));
 		Tap(icon);
 		EngineHost.StepSeconds(1f);
-		Assert.Equal("Loading", UtilsHistory.Instance.CurrentHistory().name);
+		Assert.Equal("Loading", Current());
 		Assert.True(Levels().CurrentLevel == Levels().GetLevel(1, Group2, 2) && Levels().CurrentLevel.GetNumAttempts() == 1);
 		Assert.Equal(icon.transform.localScale.x, icon.transform.localScale.y);
 		AssertNoExceptions();
@@ -260,11 +232,11 @@ public class MapJobsTests : GameTest
 	public void TheLevelSelectScreenComesBackOnTheLastAreaAtItsNextLevel()
 	{
 		System.Action build = () => EngineHost.Build(() => {
-			LevelDefinitions(); Question();
+			LevelDefinitions(); Make("UI", null, typeof(UIUpdate)); Question();
 			FELevelSelect select = Screen("LevelSelect", typeof(FELevelSelect)).GetComponent<FELevelSelect>();
 			FELevelSummary summary = select.levelSummary = Add<FELevelSummary>("Summary", select.transform);
-			summary.levelName = Add<CCText>("Name", summary.transform);
-			summary.score = Add<CCText>("Score", summary.transform);
+			summary.levelName = Text("Name", summary.transform);
+			summary.score = Text("Score", summary.transform);
 			summary.stars = new TDQuad[0];
 		});
 		build();
@@ -278,22 +250,14 @@ public class MapJobsTests : GameTest
 		AssertNoExceptions();
 	}
 
-	static FEAvatar Avatar(string name, Transform parent)
-	{
-		FEAvatar avatar = Add<FEAvatar>(name, parent);
-		avatar.nameText = Add<CCText>("Name", avatar.transform);
-		avatar.scoreText = Add<CCText>("Score", avatar.transform);
-		return avatar;
-	}
-
 	[Fact]
 	public void TheHudShowsTheOverallScoreUntilWeAreOnTheOverallLeaderboard()
 	{
 		FELevelSelectHUD2 hud = null;
 		EngineHost.Build(() => {
-			LevelDefinitions(); Question();
+			LevelDefinitions(); Make("UI", null, typeof(UIUpdate)); Question();
 			hud = Screen("LevelSelectHUD2", typeof(FELevelSelectHUD2)).GetComponent<FELevelSelectHUD2>();
-			hud.score = Add<CCText>("Score", hud.transform);
+			hud.score = Text("Score", hud.transform);
 			hud.us = Avatar("Us", hud.transform); hud.prev = Avatar("Prev", hud.transform); hud.next = Avatar("Next", hud.transform);
 		});
 		TDPlayerPrefs.SetInt(Levels().GetConsecutiveScoreTotalKey(1, Freestyle), 2500);
@@ -320,6 +284,7 @@ public class MapJobsTests : GameTest
 		FERewardHint hint = null;
 		TFLevelUnlockBase unlock = null;
 		EngineHost.Build(() => {
+			Make("UI", null, typeof(UIUpdate));
 			question = Question();
 			Make("Sponsor", null, typeof(SponsorVideos));
 			hint = Add<FERewardHint>("RewardHint");

@@ -22,8 +22,6 @@ public class PlayerJobsTests : GameTest
 		return ((Texture2D)b.Atlas.texture).GetPixel(50 * int.Parse(ij[0]) + 25, 50 * int.Parse(ij[1]) + 25);
 	}
 
-	static T Part<T>(string name, Transform parent) where T : Component { return Make(name, parent, typeof(T)).GetComponent<T>(); }
-
 	[Fact]
 	public void MainUserIsTheDummyUntilAFacebookUserExists()
 	{
@@ -72,14 +70,14 @@ public class PlayerJobsTests : GameTest
 			Make("Sounds", null, typeof(TFSoundMgr));
 			first = Make("FirstScene", null, typeof(FirstScene));
 			first.SetActive(false);
-			banner = Part<TFAchievementDisplay>("Banner", null);
+			banner = Add<TFAchievementDisplay>("Banner");
 			banner.gameObject.AddComponent<BoxCollider>();
-			banner.title = Part<CCText>("Title", banner.transform);
-			banner.description = Part<CCText>("Desc", banner.transform);
-			banner.userDesc = Part<CCText>("UserDesc", banner.transform);
-			banner.user1 = Part<TDQStretch>("User1", banner.transform);
-			banner.user2 = Part<TDQStretch>("User2", banner.transform);
-			banner.achievement1 = Part<TDQStretch>("Icon", banner.transform);
+			banner.title = Text("Title", banner.transform);
+			banner.description = Text("Desc", banner.transform);
+			banner.userDesc = Text("UserDesc", banner.transform);
+			banner.user1 = Add<TDQStretch>("User1", banner.transform);
+			banner.user2 = Add<TDQStretch>("User2", banner.transform);
+			banner.achievement1 = Add<TDQStretch>("Icon", banner.transform);
 			banner.achievementIcons = new[] { null, icon };
 		});
 		EngineHost.Step();
@@ -94,10 +92,7 @@ public class PlayerJobsTests : GameTest
 		EngineHost.StepSeconds(5.5f);
 		Assert.Equal("Beaten", banner.title.Text);
 		Assert.True(banner.user1.gameObject.activeSelf && !banner.achievement1.gameObject.activeSelf);
-		EngineHost.SetPointer(new Vector2(480f, 320f), true);
-		EngineHost.Step();
-		EngineHost.SetPointer(new Vector2(480f, 320f), false);
-		EngineHost.StepSeconds(1f);
+		Tap(480f, 320f);
 		Assert.False(banner.gameObject.activeSelf);
 		AssertNoExceptions();
 	}
@@ -109,28 +104,14 @@ public class PlayerJobsTests : GameTest
 		FEQuestion question = null;
 		TFLevelDefinition level = null;
 		EngineHost.Build(() => {
-			Gui();
-			Make("Sounds", null, typeof(TFSoundMgr));
-			FEInfoBar bar = Part<FEInfoBar>("InfoBar", null);
-			bar.visibility = Make("Bar", bar.transform);
-			bar.coinsText = bar.coins2Text = bar.petrolText = Part<CCText>("Coins", bar.visibility.transform);
-			FEPopUp popUp = Part<FEPopUp>("PopUp", null);
-			popUp.gameObject.AddComponent<UtilsScene>().startDisabled = true;
-			popUp.topBoarder = popUp.bottomBoarder = popUp.topBoarder2 = popUp.bottomBoarder2 = popUp.topAlpha = popUp.bottomAlpha = Part<TDQuad>("Border", popUp.transform);
-			popUp.popUpBackgroundCamera = Part<Camera>("Background", popUp.transform);
-			question = Part<FEQuestion>("Question", null);
-			question.visibility = Make("QuestionContents", question.transform);
-			question.questionText = Part<CCText>("QuestionText", question.visibility.transform);
-			question.buttons = new[] { Make("Ok", question.visibility.transform) };
-			question.buttonTexts = new[] { Part<CCText>("OkText", question.buttons[0].transform) };
-			question.characters = new GameObject[0];
-			dialog = Part<FERechallengeDialog>("Rechallenge", null);
-			dialog.message = Part<CCText>("Message", dialog.transform);
+			question = Question();
+			dialog = Add<FERechallengeDialog>("Rechallenge");
+			dialog.message = Text("Message", dialog.transform);
 			dialog.fbButtons = Make("FBButtons", dialog.transform);
 			dialog.gcButtons = Make("GCButtons", dialog.transform);
 			dialog.avatars = new TDQStretch[4];
-			for (int i = 0; i < 4; i++) dialog.avatars[i] = Part<TDQStretch>("Avatar" + i, dialog.transform);
-			level = Part<TFLevelDefinition>("Level", null);
+			for (int i = 0; i < 4; i++) dialog.avatars[i] = Add<TDQStretch>("Avatar" + i, dialog.transform);
+			level = Add<TFLevelDefinition>("Level");
 			level.SetPlace(5, TFLevelManager.AreaType.arena, 1);
 		});
 		EngineHost.Step();

@@ -20,9 +20,8 @@ public class AwardSlotFsm : MonoBehaviour
 
 public class ResultsJobsTests : GameTest
 {
-	static T Part<T>(string name, Transform parent = null) where T : Component { return Make(name, parent, typeof(T)).GetComponent<T>(); }
 	static void SetVar(PlayMakerFSM fsm, string name, bool value) { fsm.FsmVariables.GetFsmBool(name).Value = value; EngineHost.Step(); }
-	static void Tap(float x) { EngineHost.SetPointer(new Vector2(x, 320f), true); EngineHost.Step(); EngineHost.SetPointer(new Vector2(x, 320f), false); EngineHost.Step(); }
+	static void Tap(float x) { Pointer(x, 320f, true); Pointer(x, 320f, false); }
 
 	/// <summary>
 	/// The front end's services (GUI, sounds, info bar, pop-up, question), the power-ups, and the
@@ -30,29 +29,15 @@ public class ResultsJobsTests : GameTest
 	/// </summary>
 	static void FrontEnd()
 	{
-		Gui();
-		Make("Sound", null, typeof(TFSoundMgr));
-		FEInfoBar bar = Part<FEInfoBar>("InfoBar");
-		bar.visibility = Make("Bar", bar.transform);
-		bar.coinsText = bar.coins2Text = bar.petrolText = Part<CCText>("Coins", bar.visibility.transform);
-		FEPopUp popUp = Part<FEPopUp>("PopUp");
-		popUp.gameObject.AddComponent<UtilsScene>().startDisabled = true;
-		popUp.topBoarder = popUp.bottomBoarder = popUp.topBoarder2 = popUp.bottomBoarder2 = popUp.topAlpha = popUp.bottomAlpha = Part<TDQuad>("Border", popUp.transform);
-		popUp.popUpBackgroundCamera = Part<Camera>("Background", popUp.transform);
-		FEQuestion question = Part<FEQuestion>("Question");
-		question.visibility = Make("QuestionContents", question.transform);
-		question.questionText = Part<CCText>("QuestionText", question.visibility.transform);
-		question.buttons = new[] { Make("Ok", question.visibility.transform) };
-		question.buttonTexts = new[] { Part<CCText>("OkText", question.buttons[0].transform) };
-		question.characters = new GameObject[0];
-		TFPowerUpManager powerUps = Part<TFPowerUpManager>("PowerUps");
+		Question();
+		TFPowerUpManager powerUps = Add<TFPowerUpManager>("PowerUps");
 		for (int i = 0; i < 4; i++) powerUps.bitmaps[i] = ScriptableObject.CreateInstance<TDBitmap>();
 		TDPlayerPrefs.SetInt("LvlMan_CurArea", (int)TFLevelManager.AreaType.group1);
-		TFLevelSeries series = Part<TFLevelSeries>("Series1", Part<TFLevelManager>("Levels").transform);
+		TFLevelSeries series = Add<TFLevelSeries>("Series1", Add<TFLevelManager>("Levels").transform);
 		series.seriesNum = 1;
-		TFLevelArea group = Part<TFLevelArea>("Group1", series.transform);
+		TFLevelArea group = Add<TFLevelArea>("Group1", series.transform);
 		group.areaType = TFLevelManager.AreaType.group1;
-		for (int i = 1; i <= 5; i++) Part<TFLevelDefinition>("Group1 " + i, group.transform).targets = new[] { 100, 600, 1000 };
+		for (int i = 1; i <= 5; i++) Add<TFLevelDefinition>("Group1 " + i, group.transform).targets = new[] { 100, 600, 1000 };
 	}
 
 	/// <summary>
@@ -64,16 +49,16 @@ public class ResultsJobsTests : GameTest
 	{
 		FrontEnd();
 		GameObject bikes = Make("Bikes", null, typeof(TFBikeManager), typeof(TFChallengeMgr));
-		TFBikeDefinition bike = Part<TFBikeDefinition>("Bike0", bikes.transform);
+		TFBikeDefinition bike = Add<TFBikeDefinition>("Bike0", bikes.transform);
 		bike.stats = new TFBikeDefinition.BikeStats();
 		bike.parts = new TFBikeDefinition.BikePart[0];
 		TFChallengeBase[] missions = new TFChallengeBase[8];
-		for (int i = 0; i < 8; i++) missions[i] = Part<TestMission>(i.ToString(), bikes.transform);
+		for (int i = 0; i < 8; i++) missions[i] = Add<TestMission>(i.ToString(), bikes.transform);
 		bikes.GetComponent<TFChallengeMgr>().challenges = missions;
 		for (int i = 0; i < 3; i++) TDPlayerPrefs.SetInt("Challenge_B0C" + i, 1);
 
-		FEMissionAward award = Part<FEMissionAward>("Award");
-		award.message = Part<CCText>("Message", award.transform);
+		FEMissionAward award = Add<FEMissionAward>("Award");
+		award.message = Text("Message", award.transform);
 		award.coinBitmap = ScriptableObject.CreateInstance<TDBitmap>();
 		award.cashBitmap = ScriptableObject.CreateInstance<TDBitmap>();
 		award.buttons = new FEMissionAward.Button[3];
@@ -82,36 +67,36 @@ public class ResultsJobsTests : GameTest
 			GameObject slot = Make("Slot" + i, award.transform, typeof(BoxCollider), typeof(PulsingScale), typeof(AwardSlotFsm));
 			slot.transform.localPosition = new Vector3(3f * (i - 1), 0f, 0f);
 			award.buttons[i] = new FEMissionAward.Button { button = slot.GetComponent<BoxCollider>(), pulsingScale = slot.GetComponent<PulsingScale>(),
-				multiplierText = Part<CCText>("Amount", slot.transform), icon = Part<TDQStretch>("Icon", slot.transform) };
+				multiplierText = Text("Amount", slot.transform), icon = Add<TDQStretch>("Icon", slot.transform) };
 		}
 
-		FEResultsScreen results = Part<FEResultsScreen>("Results");
+		FEResultsScreen results = Add<FEResultsScreen>("Results");
 		results.awardPopUp = award;
 		results.buttons = Make("Buttons", results.transform);
-		TFResultsScreenChallenges c = results.challenges = Part<TFResultsScreenChallenges>("Missions", results.transform);
+		TFResultsScreenChallenges c = results.challenges = Add<TFResultsScreenChallenges>("Missions", results.transform);
 		c.awardPopUp = c.levelStarAwardPopUp = award;
-		c.resultsScreenFSM = c.ScoreHUDFsm = c.starsFsm = Part<PlayMakerFSM>("ScoreHUD", c.transform);
+		c.resultsScreenFSM = c.ScoreHUDFsm = c.starsFsm = Add<PlayMakerFSM>("ScoreHUD", c.transform);
 		c.missionsProgress = new FESliderBar[3];
 		PlayMakerFSM[] fsms = new PlayMakerFSM[3];
 		CCText[] texts = new CCText[3];
 		for (int i = 0; i < 3; i++)
 		{
-			texts[i] = Part<CCText>("Mission" + i, c.transform);
+			texts[i] = Text("Mission" + i, c.transform);
 			fsms[i] = texts[i].gameObject.AddComponent<PlayMakerFSM>();
 			c.missionsProgress[i] = texts[i].gameObject.AddComponent<FESliderBar>();
 		}
 		c.challenge1Text = texts[0]; c.challenge2Text = texts[1]; c.challenge3Text = texts[2];
 		c.challenge1Fsm = fsms[0]; c.challenge2Fsm = fsms[1]; c.challenge3Fsm = fsms[2];
 
-		FERechallengeDialog dialog = results.rechallengeDialog = Part<FERechallengeDialog>("Rechallenge");
-		dialog.message = Part<CCText>("Message", dialog.transform);
+		FERechallengeDialog dialog = results.rechallengeDialog = Add<FERechallengeDialog>("Rechallenge");
+		dialog.message = Text("Message", dialog.transform);
 		dialog.fbButtons = dialog.gcButtons = Make("Buttons", dialog.transform);
 		dialog.avatars = new TDQStretch[0];
 
-		FEXPBar xp = Part<FEXPBar>("XPBar");
-		xp.xpSlider = Part<FESliderBar>("Slider", xp.transform);
+		FEXPBar xp = Add<FEXPBar>("XPBar");
+		xp.xpSlider = Add<FESliderBar>("Slider", xp.transform);
 		xp.xpParticles = Make("Particles", xp.transform);
-		xp.xpText = xp.lvlText = Part<CCText>("Level", xp.transform);
+		xp.xpText = xp.lvlText = Text("Level", xp.transform);
 		return results;
 	}
 
@@ -169,14 +154,12 @@ public class ResultsJobsTests : GameTest
 		HashSet<string> seen = new HashSet<string>();
 		for (int i = 0; i < 30; i++) { EngineHost.Step(); seen.Add(award.buttons[0].multiplierText.Text + award.buttons[0].icon.Bitmap.GetInstanceID()); }
 		Assert.True(seen.Count > 1);
-		EngineHost.SetPointer(new Vector2(672f, 320f), true);
-		EngineHost.Step();
+		Pointer(672f, 320f, true);
 		string shown = award.buttons[2].multiplierText.Text;
 		TDBitmap icon = award.buttons[2].icon.Bitmap;
 		EngineHost.StepSeconds(1f);
 		Assert.True(shown == award.buttons[2].multiplierText.Text && icon == award.buttons[2].icon.Bitmap);
-		EngineHost.SetPointer(new Vector2(672f, 320f), false);
-		EngineHost.Step();
+		Pointer(672f, 320f, false);
 		int type = System.Array.IndexOf(TFPowerUpManager.Instance.bitmaps, icon);
 		if (icon == award.coinBitmap) Assert.Equal(int.Parse(shown), FEInfoBar.GetCoins());
 		else if (icon == award.cashBitmap) Assert.Equal(1, FEInfoBar.GetCoins2());
@@ -221,12 +204,12 @@ public class ResultsJobsTests : GameTest
 			list = Make("Scores", null, typeof(TFPages), typeof(FEScoresList), typeof(PlayMakerFSM)).GetComponent<FEScoresList>();
 			list.GetComponent<TFPages>().numPagesVisibleAtOnce = 3;
 			list.scoreChangeFSM = list.GetComponent<PlayMakerFSM>();
-			list.cameraMask = Part<UtilsCameraMask>("Mask");
+			list.cameraMask = Add<UtilsCameraMask>("Mask");
 			for (int i = 0; i < 4; i++)
 			{
-				FEScoreListEntry line = Part<FEScoreListEntry>("Line" + i, list.transform);
+				FEScoreListEntry line = Add<FEScoreListEntry>("Line" + i, list.transform);
 				line.transform.localPosition = new Vector3(0f, -i, 0f);
-				line.text = Part<CCText>("Text", line.transform); line.icon = Part<TDQStretch>("Icon", line.transform);
+				line.text = Text("Text", line.transform); line.icon = Add<TDQStretch>("Icon", line.transform);
 			}
 		});
 		EngineHost.Step();
@@ -251,14 +234,14 @@ public class ResultsJobsTests : GameTest
 	static TFGameHUD Run()
 	{
 		Make("Sound", null, typeof(TFSoundMgr));
-		TFGameMgr game = Part<TFGameMgr>("Game");
+		TFGameMgr game = Add<TFGameMgr>("Game");
 		game.steveCenter = Make("SteveCenter");
 		game.steveCenter.transform.position = new Vector3(5f, 0f, 0f);
 		Make("JumpStats", null, typeof(TFJumpStats));
 		Make("Results", null, typeof(FEResultsScreen));
-		TFGameHUD hud = Part<TFGameHUD>("HUD");
-		hud.coins = Part<CCText>("Coins", hud.transform);
-		hud.distance = Part<CCText>("Distance", hud.transform);
+		TFGameHUD hud = Add<TFGameHUD>("HUD");
+		hud.coins = Text("Coins", hud.transform);
+		hud.distance = Text("Distance", hud.transform);
 		GameObject coin = Make("Coin", Make("Collectables", null, typeof(EndlessCollectables)).transform, typeof(BoxCollider), typeof(EndlessCoins));
 		coin.GetComponent<EndlessCoins>().rotateMe = coin.transform;
 		Make("Bike", game.steveCenter.transform, typeof(BoxCollider)).layer = 30;
@@ -285,7 +268,7 @@ public class ResultsJobsTests : GameTest
 		EngineHost.Step();
 		GameObject coin = GameObject.Find("Coin");
 		Collider bike = GameObject.Find("Bike").GetComponent<Collider>();
-		coin.SendMessage("OnTriggerEnter", Part<BoxCollider>("Rock"));
+		coin.SendMessage("OnTriggerEnter", Add<BoxCollider>("Rock"));
 		coin.SendMessage("OnTriggerEnter", bike);
 		coin.SendMessage("OnTriggerEnter", bike);
 		EngineHost.StepSeconds(1f);
@@ -306,16 +289,16 @@ public class ResultsJobsTests : GameTest
 		TDBitmap icon = ScriptableObject.CreateInstance<TDBitmap>();
 		EngineHost.Build(() => {
 			Gui();
-			Part<TFGameMgr>("Game").gameCamera = Part<Camera>("GameCamera");
+			Add<TFGameMgr>("Game").gameCamera = Add<Camera>("GameCamera");
 			Make("Steve");
 			GameObject rock = Make("Rock", null, typeof(EndlessDangerChild));
 			rock.tag = "Danger";
 			rock.transform.position = new Vector3(47.5f, 0f, 0f);
 			rock.GetComponent<EndlessDangerChild>().dangerIcon = icon;
-			marker = Part<EndlessDanger>("DangerMarker");
-			marker.distanceText = Part<CCText>("Distance", marker.transform);
-			marker.exclamation = Part<CCText>("Exclamation", marker.transform);
-			marker.dangerIconObj = Part<TDQStretch>("Icon", marker.transform);
+			marker = Add<EndlessDanger>("DangerMarker");
+			marker.distanceText = Text("Distance", marker.transform);
+			marker.exclamation = Text("Exclamation", marker.transform);
+			marker.dangerIconObj = Add<TDQStretch>("Icon", marker.transform);
 		});
 		EngineHost.Step();
 		Assert.Equal(Vector3.one, marker.transform.localScale);
@@ -330,11 +313,11 @@ public class ResultsJobsTests : GameTest
 		GameObject head = null, weight = null;
 		Collider ground = null, zone = null;
 		EngineHost.Build(() => {
-			Transform rider = Part<TFRider>("Rider").transform;
+			Transform rider = Add<TFRider>("Rider").transform;
 			head = Make("Head", rider, typeof(BoxCollider), typeof(TFTrigger));
 			weight = Make("Weight", Make("Leg Lower L", rider).transform, typeof(BoxCollider), typeof(TFTrigger));
-			ground = Part<BoxCollider>("Ground");
-			zone = Part<BoxCollider>("Zone");
+			ground = Add<BoxCollider>("Ground");
+			zone = Add<BoxCollider>("Zone");
 			zone.isTrigger = true;
 		});
 		EngineHost.Step();
@@ -352,13 +335,13 @@ public class ResultsJobsTests : GameTest
 		FEPowerUpButton slow = null, boost = null;
 		System.Action build = () => EngineHost.Build(() => {
 			FrontEnd();
-			Transform screen = Part<FEPowerUpScreen>("PowerUpSelect").transform;
+			Transform screen = Add<FEPowerUpScreen>("PowerUpSelect").transform;
 			for (int i = 0; i < 2; i++)
 			{
 				FEPowerUpButton b = Make("PowerUp" + i, screen, typeof(BoxCollider), typeof(FEPowerUpButton)).GetComponent<FEPowerUpButton>();
 				b.powerUp = i == 0 ? TFPowerUpBase.powerUpType.slow : TFPowerUpBase.powerUpType.boost;
 				b.transform.localPosition = new Vector3(3f * i, 0f, 0f);
-				b.costText = Part<CCText>("Cost", b.transform); b.ownedText = Part<CCText>("Owned", b.transform); b.icon = Part<TDQStretch>("Icon", b.transform);
+				b.costText = Text("Cost", b.transform); b.ownedText = Text("Owned", b.transform); b.icon = Add<TDQStretch>("Icon", b.transform);
 				b.highlight = Make("Highlight", b.transform); b.allowed = Make("NotAllowed", b.transform); b.locked = Make("Locked", b.transform);
 				if (i == 0) slow = b; else boost = b;
 			}

@@ -5,19 +5,13 @@ public class SeriesJobsTests : GameTest
 {
 	const TFLevelManager.AreaType Freestyle = TFLevelManager.AreaType.freestyle;
 
-	static T Add<T>(string name, Transform parent) where T : Component { return Make(name, parent, typeof(T)).GetComponent<T>(); }
-	static CCText Text(string name, Transform parent) { return Add<CCText>(name, parent); }
-	static string Current() { return UtilsHistory.Instance.CurrentHistory().name; }
-
-	static void Pointer(float x, float y, bool down, float seconds) { EngineHost.SetPointer(new Vector2(x, y), down); EngineHost.StepSeconds(seconds); }
-	static void Tap(float x, float y) { Pointer(x, y, true, 0.03f); Pointer(x, y, false, 1f); }
 	static void ToSeries(float seconds) { UtilsHistory.Instance.GoTo("LevelSelectHUD3"); EngineHost.StepSeconds(seconds); }
 
 	/// <summary>A screen as the scene loader leaves it: hidden until entered.</summary>
 	static Transform Screen(string name)
 	{
 		UtilsLoadScene.AddLoadedScene(name);
-		UtilsScene scene = Add<UtilsScene>(name, null);
+		UtilsScene scene = Add<UtilsScene>(name);
 		scene.startDisabled = true;
 		return scene.transform;
 	}
@@ -37,26 +31,8 @@ public class SeriesJobsTests : GameTest
 	/// </summary>
 	static FESeriesScreen Scenes()
 	{
-		Gui();
 		Make("UI", null, typeof(UIUpdate));
-		Make("Sound", null, typeof(TFSoundMgr));
-		FEInfoBar bar = Add<FEInfoBar>("InfoBar", null);
-		bar.visibility = Make("Bar", bar.transform);
-		bar.coinsText = bar.coins2Text = bar.petrolText = Text("Coins", bar.visibility.transform);
-		FEPopUp popUp = Make("PopUp", null, typeof(FEPopUp), typeof(UtilsScene)).GetComponent<FEPopUp>();
-		popUp.topBoarder = popUp.bottomBoarder = popUp.topBoarder2 = popUp.bottomBoarder2 = popUp.topAlpha = popUp.bottomAlpha = Add<TDQuad>("Quad", popUp.transform);
-		popUp.popUpBackgroundCamera = Add<Camera>("Background", popUp.transform);
-		FEQuestion question = Add<FEQuestion>("Question", null);
-		question.visibility = Make("Contents", question.transform);
-		question.questionText = Text("QuestionText", question.visibility.transform);
-		question.buttons = new GameObject[2];
-		question.buttonTexts = new CCText[2];
-		question.characters = new GameObject[0];
-		for (int i = 0; i < 2; i++)
-		{
-			question.buttons[i] = Button<FEQuestion.Button>("Answer" + i, question.visibility.transform, 3f * i, 0f).gameObject;
-			question.buttonTexts[i] = Text("Label", question.buttons[i].transform);
-		}
+		Question(0f);
 		Transform manager = Make("LevelManager", null, typeof(TFLevelManager)).transform;
 		for (int s = 1; s <= 2; s++)
 		{
@@ -95,7 +71,7 @@ public class SeriesJobsTests : GameTest
 			icon.transform.localPosition = new Vector3(2f * i - 6f, 0f, 0f);
 			icon.scoreText = Text("Score", icon.transform);
 		}
-		screen.tourCompletePopUp = Add<FETourCompleted>("TourCompleted", null);
+		screen.tourCompletePopUp = Add<FETourCompleted>("TourCompleted");
 		screen.tourCompletePopUp.scoreText = Text("Text", screen.tourCompletePopUp.transform);
 		FESeriesLeaderboard leaderboard = screen.leaderboard = Add<FESeriesLeaderboard>("Leaderboard", root);
 		leaderboard.transform.localPosition = new Vector3(0f, 3f, 0f);
@@ -103,18 +79,10 @@ public class SeriesJobsTests : GameTest
 		leaderboard.ourAvatar = Avatar("Us", leaderboard.track);
 		leaderboard.avatars = new[] { Avatar("Rival", leaderboard.track) };
 		Button<FESeriesLeaderboardTrackButton>("TrackButton", leaderboard.transform, 0f, 0f).GetComponent<BoxCollider>().size = new Vector3(10f, 1f, 1f);
-		FESendChallengeScreen challenges = Add<FESendChallengeScreen>("Challenges", null);
+		FESendChallengeScreen challenges = Add<FESendChallengeScreen>("Challenges");
 		challenges.titleText = Text("Title", challenges.transform);
 		challenges.lines = new[] { Text("Line", challenges.transform) };
 		return screen;
-	}
-
-	static FEAvatar Avatar(string name, Transform track)
-	{
-		FEAvatar avatar = Add<FEAvatar>(name, track);
-		avatar.nameText = Text("Name", avatar.transform);
-		avatar.scoreText = Text("Score", avatar.transform);
-		return avatar;
 	}
 
 	/// <summary>Runs of the series' levels as the game plays them: on at the next level, then scored.</summary>
@@ -226,11 +194,12 @@ public class SeriesJobsTests : GameTest
 		ToSeries(4f);
 		Transform track = screen.leaderboard.track;
 		Assert.True(GameObject.Find("Rival").transform.localPosition.x > GameObject.Find("Us").transform.localPosition.x);
-		Pointer(608f, 512f, true, 0.03f);
+		Pointer(608f, 512f, true);
 		Assert.Equal(new Vector3(2f, 2f, 2f), track.localScale);
 		Assert.Equal(-2f, track.localPosition.x, 3);
 		Assert.Equal(1f, screen.leaderboard.avatars[0].NameAlpha);
-		Pointer(608f, 512f, false, 1f);
+		Pointer(608f, 512f, false);
+		EngineHost.StepSeconds(1f);
 		Assert.Equal(Vector3.one, track.localScale);
 		FESendChallengeScreen challenges = FESendChallengeScreen.Instance;
 		Assert.Equal(LayerMask.NameToLayer("maskPopUp"), challenges.gameObject.layer);

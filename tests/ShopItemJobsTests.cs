@@ -21,7 +21,7 @@ public class ShopItemJobsTests : GameTest
 			GameObject bikes = Make("Bikes", null, typeof(TFBikeManager));
 			for (int id = 0; id < 2; id++)
 			{
-				TFBikeDefinition bike = Make("Bike" + id, bikes.transform, typeof(TFBikeDefinition)).GetComponent<TFBikeDefinition>();
+				TFBikeDefinition bike = Add<TFBikeDefinition>("Bike" + id, bikes.transform);
 				bike.id = id;
 				bike.stats = new TFBikeDefinition.BikeStats { power = 10, cost = 1000 };
 				TFBikeDefinition.BikePart engine = new TFBikeDefinition.BikePart { id = TFBikeDefinition.BikePart.Parts.Engine };
@@ -37,7 +37,7 @@ public class ShopItemJobsTests : GameTest
 	{
 		BuildBikes();
 		Assert.True(TFBikeManager.Instance.GetBikeByID(0).IsOwned);
-		ShopMessages shop = Make("Shop", null, typeof(ShopMessages)).GetComponent<ShopMessages>();
+		ShopMessages shop = Add<ShopMessages>("Shop");
 		ShopItemBike.CreateBikeItems(shop.transform);
 		ShopItemBike bike1 = shop.GetComponentsInChildren<ShopItemBike>()[1];
 		Assert.Equal(1000, bike1.CurrentCost);

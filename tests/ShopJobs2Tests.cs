@@ -3,7 +3,6 @@ using Xunit;
 
 public class ShopJobs2Tests : GameTest
 {
-	static string Current() { return UtilsHistory.Instance.CurrentHistory().name; }
 	static CCText Text(string name) { return GameObject.Find(name).GetComponent<CCText>(); }
 
 	/// <summary>A stunt for sale in the shop's stunts area, its stunt school at series 1's freestyle level 1.</summary>
@@ -37,21 +36,21 @@ public class ShopJobs2Tests : GameTest
 			FEShop shop = root.GetComponent<FEShop>();
 			shop.IAP = true;
 			shop.items = new System.Collections.Generic.List<ShopItem>();
-			shop.introText = ShopJobsTests.Text("Intro", root.transform);
-			shop.buyText = ShopJobsTests.Text("IAPBuyText", root.transform);
+			shop.introText = Text("Intro", root.transform);
+			shop.buyText = Text("IAPBuyText", root.transform);
 			shop.hideIfDisplayingStatus = Make("List", root.transform);
-			shop.statusMessage = ShopJobsTests.Text("Status", root.transform);
+			shop.statusMessage = Text("Status", root.transform);
 			shop.okButton = ShopJobsTests.Button("Ok", root.transform, 0f, -192f, 64f);
 			shop.okButton.AddComponent<FEShopOkButton>().shop = shop;
-			shop.pages = Make("Pages", shop.hideIfDisplayingStatus.transform, typeof(TFPages)).GetComponent<TFPages>();
+			shop.pages = Add<TFPages>("Pages", shop.hideIfDisplayingStatus.transform);
 			shop.pages.userData = root;
 			for (int i = 0; i < 3; i++)
 			{
 				FEShopItemButton card = ShopJobsTests.Button("IAPCard" + i, shop.pages.transform, 300f * i, 0f, 200f).AddComponent<FEShopItemButton>();
-				card.title = ShopJobsTests.Text("CardTitle", card.transform);
-				card.cost = ShopJobsTests.Text("CardCost", card.transform);
-				card.cost2 = ShopJobsTests.Text("CardCost2", card.transform);
-				card.quad = Make("CardPicture", card.transform, typeof(TDQStretch)).GetComponent<TDQStretch>();
+				card.title = Text("CardTitle", card.transform);
+				card.cost = Text("CardCost", card.transform);
+				card.cost2 = Text("CardCost2", card.transform);
+				card.quad = Add<TDQStretch>("CardPicture", card.transform);
 			}
 			root.transform.localScale = Vector3.one / 64f;
 		});
@@ -67,9 +66,9 @@ public class ShopJobs2Tests : GameTest
 		TDPlayerPrefs.SetInt("Stunt_PlayerLevel", 2);
 		FEInfoBar.AwardCoins(300);
 		ShopJobsTests.EnterShop();
-		ShopJobsTests.Tap(480f, 320f);
+		Tap(480f, 320f);
 		Assert.Equal("[No Hander]", ShopJobsTests.Cards());
-		ShopJobsTests.Tap(480f, 320f);
+		Tap(480f, 320f);
 		Assert.Equal("100", FEInfoBar.Instance.coinsText.Text);
 		Assert.True(TFStunts.IsStuntUnlocked(TFStunts.Stunts.NoHander, 1));
 		Assert.Equal("Loading", Current());
@@ -87,11 +86,11 @@ public class ShopJobs2Tests : GameTest
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(Language.Get("IAPRequiresInternet"), Text("QuestionText").Text);
 		EngineHost.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		ShopJobsTests.Tap(480f, 320f);
+		Tap(480f, 320f);
 		Assert.Equal("ShopIAP", Current());
 		Assert.Equal("Get more coins", Text("Intro").Text);
 		Assert.Equal("Pile of coins [Bag of coins] Sack of coins", ShopJobsTests.Cards());
-		ShopJobsTests.Tap(480f, 320f);
+		Tap(480f, 320f);
 		Assert.Equal("Purchase cancelled", Text("Status").Text);
 		Assert.Equal("0", FEInfoBar.Instance.coinsText.Text);
 		AssertNoExceptions();
@@ -101,7 +100,7 @@ public class ShopJobs2Tests : GameTest
 	public void FuelButtonOpensTheInAppShopOnFuel()
 	{
 		Scenes();
-		ShopJobsTests.Tap(288f, 512f);
+		Tap(288f, 512f);
 		Assert.Equal("ShopIAP", Current());
 		Assert.Equal("Fill up your fuel", Text("Intro").Text);
 		Assert.Equal("[Full tank] Free fuel", ShopJobsTests.Cards());
@@ -114,12 +113,12 @@ public class ShopJobs2Tests : GameTest
 		Scenes();
 		FEOutOfFuel outOfFuel = null;
 		EngineHost.Build(() => {
-			outOfFuel = Make("OutOfFuel", null, typeof(FEOutOfFuel)).GetComponent<FEOutOfFuel>();
+			outOfFuel = Add<FEOutOfFuel>("OutOfFuel");
 			outOfFuel.popupHeight = 500f;
 			outOfFuel.visibility = Make("OutOfFuelContents", outOfFuel.transform);
-			outOfFuel.advert = Make("Advert", outOfFuel.visibility.transform, typeof(FEIAPAdvert)).GetComponent<FEIAPAdvert>();
-			outOfFuel.advert.title = ShopJobsTests.Text("AdvertTitle", outOfFuel.advert.transform);
-			outOfFuel.advert.description = ShopJobsTests.Text("AdvertText", outOfFuel.advert.transform);
+			outOfFuel.advert = Add<FEIAPAdvert>("Advert", outOfFuel.visibility.transform);
+			outOfFuel.advert.title = Text("AdvertTitle", outOfFuel.advert.transform);
+			outOfFuel.advert.description = Text("AdvertText", outOfFuel.advert.transform);
 			outOfFuel.advert.buyButton = ShopJobsTests.Button("Buy", outOfFuel.advert.transform, 0f, -2f, 1f, outOfFuel.gameObject, "OnButton");
 		});
 		FEInfoBar.Instance.EmptyTanks();
@@ -130,7 +129,7 @@ public class ShopJobs2Tests : GameTest
 		Assert.Equal("Full tank", Text("AdvertTitle").Text);
 		Assert.Equal("Fill up for 2 cash", Text("AdvertText").Text);
 		Assert.True(FEInfoBar.Instance.Visible);
-		ShopJobsTests.Tap(480f, 192f);
+		Tap(480f, 192f);
 		Assert.Equal(5, TDPlayerPrefs.GetInt("Petrol", 0));
 		Assert.Equal(0, FEInfoBar.GetCoins2());
 		Assert.False(outOfFuel.visibility.activeSelf || FEInfoBar.Instance.Visible);
@@ -155,7 +154,7 @@ public class ShopJobs2Tests : GameTest
 		Assert.True(FEShop.ConsiderPurchasePrompt());
 		EngineHost.StepSeconds(1f);
 		Assert.Equal("You can afford No Footer now! Take a look?", Text("QuestionText").Text);
-		ShopJobsTests.Tap(480f, 320f);
+		Tap(480f, 320f);
 		Assert.Equal("Shop", Current());
 		Assert.Equal("No Hander [No Footer]", ShopJobsTests.Cards());
 		Assert.Equal("Stunts", Text("Title").Text);

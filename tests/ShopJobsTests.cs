@@ -12,8 +12,6 @@ public class MessageButton : MonoBehaviour
 
 public class ShopJobsTests : GameTest
 {
-	internal static CCText Text(string name, Transform parent) { return Make(name, parent, typeof(CCText)).GetComponent<CCText>(); }
-
 	/// <summary>A button with a square collider of the given size at (x, y) in its parent.</summary>
 	internal static GameObject Button(string name, Transform parent, float x, float y, float size, GameObject target = null, string message = null)
 	{
@@ -44,47 +42,27 @@ public class ShopJobsTests : GameTest
 	internal static void ShopScenes(System.Action<FEShop> addToShop = null)
 	{
 		EngineHost.Build(() => {
-			Gui();
 			Make("UI", null, typeof(UIUpdate));
-			Make("Sound", null, typeof(TFSoundMgr));
-			FEInfoBar bar = Make("InfoBar", null, typeof(FEInfoBar)).GetComponent<FEInfoBar>();
-			bar.visibility = Make("Bar", bar.transform);
-			bar.coinsText = Text("Coins", bar.visibility.transform);
-			bar.coins2Text = bar.petrolText = Text("Other", bar.visibility.transform);
-			FEPopUp popUp = Make("PopUp", null, typeof(FEPopUp), typeof(UtilsScene)).GetComponent<FEPopUp>();
-			popUp.topBoarder = popUp.bottomBoarder = popUp.topBoarder2 = popUp.bottomBoarder2 = popUp.topAlpha = popUp.bottomAlpha = Make("Quad", popUp.transform, typeof(TDQuad)).GetComponent<TDQuad>();
-			popUp.popUpBackgroundCamera = Make("Background", popUp.transform, typeof(Camera)).GetComponent<Camera>();
-			FEQuestion question = Make("Question", null, typeof(FEQuestion)).GetComponent<FEQuestion>();
-			question.visibility = Make("QuestionContents", question.transform);
-			question.questionText = Text("QuestionText", question.visibility.transform);
-			question.buttons = new GameObject[3];
-			question.buttonTexts = new CCText[3];
-			question.characters = new GameObject[0];
-			for (int i = 0; i < 3; ++i)
-			{
-				question.buttons[i] = Button("Answer" + i, question.visibility.transform, 3f * (i - 1), 0f, 1f);
-				question.buttons[i].AddComponent<FEQuestion.Button>();
-				question.buttonTexts[i] = Text("Label", question.buttons[i].transform);
-			}
+			Question();
 			FEShopAreYouSure sure = Make("AreYouSure", null, typeof(UtilsShowHide), typeof(FEShopAreYouSure)).GetComponent<FEShopAreYouSure>();
 			sure.GetComponent<UtilsShowHide>().startHidden = true;
 			sure.popUpHeight = 400;
 			sure.confirmText = Text("ConfirmText", sure.transform);
-			sure.confirmIcon = Make("Icon", sure.transform, typeof(TDQStretch)).GetComponent<TDQStretch>();
+			sure.confirmIcon = Add<TDQStretch>("Icon", sure.transform);
 			sure.oneCurrencyButton = Button("Confirm", sure.transform, 0f, 0f, 1f, sure.gameObject, "ConfirmPurchase");
 			sure.twoCurrencyButton1 = sure.twoCurrencyButton2 = Make("TwoCurrencies", sure.transform);
 			sure.twoCurrencyText1 = sure.twoCurrencyText2 = Text("Prices", sure.twoCurrencyButton1.transform);
 			sure.cancelButton = Button("Cancel", sure.transform, -3f, 0f, 1f, sure.gameObject, "CancelPurchase").AddComponent<UtilsMultiTransform>();
 
-			TFLevelArea area = Make("Area", Make("Series", Make("Levels", null, typeof(TFLevelManager)).transform, typeof(TFLevelSeries)).transform, typeof(TFLevelArea)).GetComponent<TFLevelArea>();
+			TFLevelArea area = Add<TFLevelArea>("Area", Make("Series", Make("Levels", null, typeof(TFLevelManager)).transform, typeof(TFLevelSeries)).transform);
 			area.GetComponentInParent<TFLevelSeries>().seriesNum = 1;
 			area.areaType = TFLevelManager.AreaType.freestyle;
 			area.seriesTargets = new[] { 1000, 2000, 3000 };
-			Make("Level", area.transform, typeof(TFLevelDefinition)).GetComponent<TFLevelDefinition>().targets = new[] { 100, 600, 1000 };
+			Add<TFLevelDefinition>("Level", area.transform).targets = new[] { 100, 600, 1000 };
 			GameObject bikes = Make("Bikes", null, typeof(TFBikeManager), typeof(TFChallengeMgr));
 			for (int id = 0; id < 3; id++)
 			{
-				TFBikeDefinition bike = Make("Bike" + id, bikes.transform, typeof(TFBikeDefinition)).GetComponent<TFBikeDefinition>();
+				TFBikeDefinition bike = Add<TFBikeDefinition>("Bike" + id, bikes.transform);
 				bike.id = id;
 				bike.tier = id == 0 ? 1 : 2;
 				bike.sortValue = new[] { 1, 3, 2 }[id];
@@ -121,34 +99,34 @@ public class ShopJobsTests : GameTest
 		shop.moreGamesButton.text = Text("MoreGamesText", shop.moreGamesButton.contents.transform);
 		shop.moreGamesButton.text.Text = "More games";
 
-		shop.pages = Make("Pages", root.transform, typeof(TFPages)).GetComponent<TFPages>();
+		shop.pages = Add<TFPages>("Pages", root.transform);
 		shop.pages.userData = root;
 		for (int i = 0; i < 3; i++)
 		{
 			FEShopItemButton card = Button("Card" + i, shop.pages.transform, 300f * i, 0f, 200f).AddComponent<FEShopItemButton>();
 			card.title = Text("CardTitle", card.transform);
 			card.cost = Text("CardCost", card.transform);
-			card.quad = Make("CardPicture", card.transform, typeof(TDQStretch)).GetComponent<TDQStretch>();
+			card.quad = Add<TDQStretch>("CardPicture", card.transform);
 		}
 
-		FEShopBikeDescription bikeDescription = Make("BikeDescription", root.transform, typeof(FEShopBikeDescription)).GetComponent<FEShopBikeDescription>();
+		FEShopBikeDescription bikeDescription = Add<FEShopBikeDescription>("BikeDescription", root.transform);
 		bikeDescription.shop = shop;
 		bikeDescription.pages = shop.pages;
 		bikeDescription.levelContainer = Make("LevelContainer", bikeDescription.transform);
 		bikeDescription.levelText = Text("LevelText", bikeDescription.levelContainer.transform);
 		bikeDescription.showAsFitted = Make("Fitted", bikeDescription.levelContainer.transform);
-		bikeDescription.leftArrow = Make("Arrow", Button("LevelDown", bikeDescription.levelContainer.transform, -150f, -200f, 60f, bikeDescription.gameObject, "OnLevelDown").transform, typeof(TDQStretch)).GetComponent<TDQStretch>();
-		bikeDescription.rightArrow = Make("Arrow", Button("LevelUp", bikeDescription.levelContainer.transform, 150f, -200f, 60f, bikeDescription.gameObject, "OnLevelUp").transform, typeof(TDQStretch)).GetComponent<TDQStretch>();
+		bikeDescription.leftArrow = Add<TDQStretch>("Arrow", Button("LevelDown", bikeDescription.levelContainer.transform, -150f, -200f, 60f, bikeDescription.gameObject, "OnLevelDown").transform);
+		bikeDescription.rightArrow = Add<TDQStretch>("Arrow", Button("LevelUp", bikeDescription.levelContainer.transform, 150f, -200f, 60f, bikeDescription.gameObject, "OnLevelUp").transform);
 		foreach (TFBikeDefinition.BikeStats.Stats stat in new[] { TFBikeDefinition.BikeStats.Stats.Power, TFBikeDefinition.BikeStats.Stats.Suspension, TFBikeDefinition.BikeStats.Stats.Grip, TFBikeDefinition.BikeStats.Stats.Weight })
 		{
 			FEShopBikeSlider slider = Make(stat.ToString(), bikeDescription.transform, typeof(TDQStretch), typeof(FEShopBikeSlider)).GetComponent<FEShopBikeSlider>();
-			slider.innerBar = Make("Bar", slider.transform, typeof(TDQStretch)).GetComponent<TDQStretch>();
+			slider.innerBar = Add<TDQStretch>("Bar", slider.transform);
 			slider.deltaText = Text("Delta", slider.transform);
 			EngineHost.SetField(slider, "textBox", Text("Value", slider.transform));
 			bikeDescription.sliders[(int)stat] = slider;
 		}
 
-		shop.shopRoot = Make("Home", root.transform, typeof(ShopItem)).GetComponent<ShopItem>();
+		shop.shopRoot = Add<ShopItem>("Home", root.transform);
 		shop.shopRoot.Title = "Shop";
 		shop.bikesArea = Make("BikesArea", shop.shopRoot.transform, typeof(ShopItemBikesArea), typeof(FEShopArea)).GetComponent<ShopItemBikesArea>();
 		shop.bikesArea.uniqueID = shop.bikesArea.Title = "Bikes";
@@ -160,14 +138,6 @@ public class ShopJobsTests : GameTest
 		if (addToShop != null) addToShop(shop);
 		// Laid out in pixels: the scene's root scales them to world units.
 		root.transform.localScale = Vector3.one / 64f;
-	}
-
-	internal static void Tap(float x, float y)
-	{
-		EngineHost.SetPointer(new Vector2(x, y), true);
-		EngineHost.Step();
-		EngineHost.SetPointer(new Vector2(x, y), false);
-		EngineHost.StepSeconds(1f);
 	}
 
 	/// <summary>The titles on the cards shown, left to right, the one at the centre in brackets.</summary>

@@ -124,7 +124,7 @@ public class StartAndNavigationTests : GameTest
 		Assert.Empty(Log());
 		EngineHost.Step(2);
 		Assert.Equal(new[] { "Menu.OnLoseFocus", "Menu.OnBeginLeave", "Menu.OnLeave", "Menu.OnLeaveCompleted", "Shop.OnEnter", "Shop.OnGainFocus" }, Log());
-		Assert.Equal("Shop", UtilsHistory.Instance.CurrentHistory().name);
+		Assert.Equal("Shop", Current());
 	}
 
 	[Fact]
@@ -139,11 +139,11 @@ public class StartAndNavigationTests : GameTest
 		EngineHost.StepSeconds(0.5f);
 		Assert.Equal(new[] { "Shop.OnLeave", "Shop.OnLeaveCompleted" }, Log());
 		UtilsHistory.Instance.GoBack();
-		Assert.Equal("Menu", UtilsHistory.Instance.CurrentHistory().name);
+		Assert.Equal("Menu", Current());
 		UtilsHistory.Instance.ResetAndGoTo("Shop/Options");
 		EngineHost.Step();
 		UtilsHistory.Instance.GoBack();
-		Assert.Equal("Shop", UtilsHistory.Instance.CurrentHistory().name);
+		Assert.Equal("Shop", Current());
 	}
 
 	[Fact]

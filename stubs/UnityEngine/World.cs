@@ -375,7 +375,6 @@ namespace UnityEngine
 				foreach (Component c in go.components)
 				{
 					if (c.destroyed || !type.IsInstanceOfType(c)) continue;
-					if (!includeInactive && c is Behaviour && !((Behaviour)c).enabled && false) continue;
 					list.Add(c);
 				}
 			}
