@@ -10,7 +10,6 @@ public class TFSoundMgr : UtilsMonoSceneSingleton<TFSoundMgr>
 {
 	public int maxVolume = 10;
 
-	private Camera listenerCamera;
 	private AudioObject music;
 	private string musicID;
 	private bool stopped = false;
@@ -28,9 +27,11 @@ public class TFSoundMgr : UtilsMonoSceneSingleton<TFSoundMgr>
 		AudioController.SetCategoryVolume(volumeID, volume / (float)maxVolume);
 	}
 
+	/// <summary>
+	/// The listener's camera; not kept, as no sound here is placed by it.
+	/// </summary>
 	public void SetCamera(Camera camera)
 	{
-		listenerCamera = camera;
 	}
 
 	/// <summary>

@@ -29,10 +29,4 @@ public static class EtceteraAndroidManager
 	{
 		if (alertButtonClickedEvent != null) alertButtonClickedEvent(buttonLabel);
 	}
-
-	/// <summary>The player dismissed the alert.</summary>
-	public static void CancelAlert()
-	{
-		if (alertCancelledEvent != null) alertCancelledEvent();
-	}
 }

@@ -9,7 +9,6 @@ public static class GooglePlayGames
 
 	static GooglePlayGames() { EngineHost.OnReset += () => sent.Clear(); }
 
-	public static bool IsSignedIn() { return false; }
 	public static void ReportProgress(string achievementId, float progress) { sent.Add("achievement " + achievementId + " " + progress); }
 	public static void ReportScore(string leaderboardId, long score) { sent.Add("score " + leaderboardId + " " + score); }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine (headless): textures (pixels in memory, PNG encode and decode),
-// materials, shaders, meshes and WWW (answered by EngineHost.WebResponder; no network).
+// materials, shaders and WWW (answered by EngineHost.WebResponder; no network).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,9 +11,6 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-		public int anisoLevel = 1;
 	}
 
 	public class Texture2D : Texture
@@ -44,13 +41,6 @@ namespace UnityEngine
 		}
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] block = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++) block[j * blockWidth + i] = GetPixel(x + i, y + j);
-			return block;
-		}
 		public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
 		{
@@ -58,11 +48,7 @@ namespace UnityEngine
 				for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
 		}
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors, int miplevel) { SetPixels(x, y, blockWidth, blockHeight, colors); }
-		public Color32[] GetPixels32() { return Array.ConvertAll(pixels, c => (Color32)c); }
-		public void SetPixels32(Color32[] colors) { SetPixels(Array.ConvertAll(colors, c => (Color)c)); }
 		public void Apply() { appliedCount++; }
-		public void Apply(bool updateMipmaps) { Apply(); }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { Apply(); }
 
 		/// Reads from the active render texture; with nothing rendered, the screen is black.
 		public void ReadPixels(Rect source, int destX, int destY)
@@ -72,7 +58,6 @@ namespace UnityEngine
 				for (int i = 0; i < (int)source.width; i++)
 					SetPixel(destX + i, destY + j, rt != null ? rt.color : Color.black);
 		}
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
 
 		public byte[] EncodeToPNG()
 		{
@@ -183,17 +168,11 @@ namespace UnityEngine
 		public Color color = Color.black;
 		public int depth;
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public bool Create() { return true; }
-		public void Release() { }
-		public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	public class Shader : Object
 	{
 		public Shader(string name) { this.name = name; }
-		public static Shader Find(string name) { return Resources.Load(name, typeof(Shader)) as Shader; }
 	}
 
 	public class Material : Object
@@ -201,37 +180,7 @@ namespace UnityEngine
 		public Shader shader;
 		public Texture mainTexture;
 		public Color color = Color.white;
-		public Vector2 mainTextureOffset;
-		public Vector2 mainTextureScale = Vector2.one;
-		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : "Material"; }
-		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; }
-		public void SetColor(string propertyName, Color c) { if (propertyName == "_Color") color = c; properties[propertyName] = c; }
-		public Color GetColor(string propertyName) { object v; return propertyName == "_Color" ? color : properties.TryGetValue(propertyName, out v) ? (Color)v : Color.clear; }
-		public void SetFloat(string propertyName, float v) { properties[propertyName] = v; }
-		public float GetFloat(string propertyName) { object v; return properties.TryGetValue(propertyName, out v) ? (float)v : 0f; }
-		public void SetTexture(string propertyName, Texture t) { if (propertyName == "_MainTex") mainTexture = t; properties[propertyName] = t; }
-		public Texture GetTexture(string propertyName) { object v; return propertyName == "_MainTex" ? mainTexture : properties.TryGetValue(propertyName, out v) ? (Texture)v : null; }
-		public bool HasProperty(string propertyName) { return propertyName == "_Color" || propertyName == "_MainTex" || properties.ContainsKey(propertyName); }
-	}
-
-	public class Mesh : Object
-	{
-		public Vector3[] vertices = new Vector3[0];
-		public Vector3[] normals = new Vector3[0];
-		public Vector2[] uv = new Vector2[0];
-		public Color[] colors = new Color[0];
-		public int[] triangles = new int[0];
-		public Bounds bounds;
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
-			Bounds b = new Bounds(vertices[0], Vector3.zero);
-			foreach (Vector3 v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-		public void RecalculateNormals() { normals = new Vector3[vertices.Length]; for (int i = 0; i < normals.Length; i++) normals[i] = Vector3.back; }
 	}
 
 	/// A download: answered on the next frame by EngineHost.WebResponder; with none, or a null
@@ -259,21 +208,7 @@ namespace UnityEngine
 			data = EngineHost.WebResponder != null ? EngineHost.WebResponder(address) : null;
 			if (data == null) failure = "Could not resolve host: " + new Uri(address, UriKind.RelativeOrAbsolute);
 		}
-		public string url { get { return address; } }
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public string error { get { return failure; } }
-		public byte[] bytes { get { return data ?? new byte[0]; } }
-		public string text { get { return data == null ? string.Empty : System.Text.Encoding.UTF8.GetString(data); } }
-		public Texture2D texture
-		{
-			get
-			{
-				Texture2D tex = new Texture2D(2, 2);
-				LoadImageIntoTexture(tex);
-				return tex;
-			}
-		}
 		/// As in Unity, data that is not an image gives an 8x8 texture (Unity's question mark).
 		public void LoadImageIntoTexture(Texture2D tex)
 		{

@@ -6,37 +6,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	public class Camera : Behaviour
 	{
-		static readonly List<Camera> all = new List<Camera>();
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
-		public float depth;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
-		public Color backgroundColor = Color.black;
-		public RenderTexture targetTexture;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public int renderCount;
 
-		public Camera() { all.Add(this); }
-		internal static void ResetCameras() { all.Clear(); }
-
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in allCameras) if (c.CompareTag("MainCamera")) return c;
-				return null;
-			}
-		}
-		public static Camera[] allCameras { get { return all.FindAll(c => c && c.isActiveAndEnabled).ToArray(); } }
-		public static Camera current { get { return null; } }
 
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 		public int pixelWidth { get { return (int)pixelRect.width; } }
@@ -80,7 +58,6 @@ namespace UnityEngine
 			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f));
 			return new Ray(transform.position, far - transform.position);
 		}
-		public Ray ViewportPointToRay(Vector3 p) { return ScreenPointToRay(ViewportToScreenPoint(p)); }
 	}
 
 	public struct Ray
@@ -99,15 +76,12 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		internal virtual bool Intersect(Ray ray, out float distance, out Vector3 normal) { distance = 0f; normal = Vector3.zero; return false; }
 	}
 
@@ -150,17 +124,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
-	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f; public float height = 2f; }
-	public class MeshCollider : Collider { }
-	public class Collider2D : Behaviour { public bool isTrigger; }
-	public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
+	public class Collider2D : Behaviour { }
 
 	public class Collision
 	{
 		public Rigidbody rigidbody;
 		public Collider collider;
-		public Vector3 relativeVelocity;
 		public Transform transform { get { return collider != null ? collider.transform : rigidbody != null ? rigidbody.transform : null; } }
 		public GameObject gameObject { get { Transform t = transform; return t != null ? t.gameObject : null; } }
 	}
@@ -168,17 +137,10 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public float mass = 1f;
-		public float drag;
-		public float angularDrag = 0.05f;
-		public bool useGravity = true;
 		public bool isKinematic;
-		public Vector3 centerOfMass;
 		public Vector3 inertiaTensor = Vector3.one;
 		public Quaternion inertiaTensorRotation = Quaternion.identity;
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
@@ -193,30 +155,18 @@ namespace UnityEngine
 				default: velocity += force; break;
 			}
 		}
-		public void AddTorque(Vector3 torque) { if (!isKinematic) angularVelocity += torque * Time.fixedDeltaTime / mass; }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
-		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 	}
 
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-		public const int DefaultRaycastLayers = ~(1 << 2);
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			RaycastHit[] hits = RaycastAll(ray, distance, layerMask);
 			hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
@@ -235,33 +185,21 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public Material material;
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return material == null ? new Material[0] : new Material[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
-	public class MeshRenderer : Renderer { }
-	public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
 
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
-		public bool playOnAwake = true;
-		public bool loop = true;
-		public float emissionRate = 10f;
 		public int particleCount;
 		bool playing;
 		public bool isPlaying { get { return playing; } }
-		public bool isStopped { get { return !playing; } }
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { playing = true; if (withChildren) ForChildren(p => p.Play(false)); }
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { playing = false; if (withChildren) ForChildren(p => p.Stop(false)); }
-		public void Pause() { playing = false; }
 		public void Clear() { Clear(true); }
 		public void Clear(bool withChildren) { particleCount = 0; if (withChildren) ForChildren(p => p.Clear(false)); }
-		public void Emit(int count) { particleCount += count; }
 		void ForChildren(Action<ParticleSystem> action)
 		{
 			foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) action(p);
@@ -286,11 +224,9 @@ namespace UnityEngine
 	}
 
 	/// Plays named clips over time; a clip that does not loop stops after its length.
-	public class Animation : Behaviour, System.Collections.IEnumerable
+	public class Animation : Behaviour
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode = WrapMode.Default;
 		AnimationState current;
 
@@ -299,13 +235,9 @@ namespace UnityEngine
 			states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode };
 		}
 		public AnimationState this[string name] { get { AnimationState s; return states.TryGetValue(name, out s) ? s : null; } }
-		public int GetClipCount() { return states.Count; }
-		public System.Collections.IEnumerator GetEnumerator() { return states.Values.GetEnumerator(); }
 
 		public bool isPlaying { get { return current != null && current.enabled; } }
 		public bool IsPlaying(string name) { return current != null && current.enabled && current.name == name; }
-		public string playingName { get { return isPlaying ? current.name : null; } }
-		public bool Play() { return clip != null && Play(clip.name); }
 		public bool Play(string animation)
 		{
 			AnimationState s = this[animation];
@@ -320,10 +252,6 @@ namespace UnityEngine
 			s.enabled = true;
 			return true;
 		}
-		public void CrossFade(string animation) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void Stop() { if (current != null) current.enabled = false; current = null; }
-		public void Stop(string name) { if (current != null && current.name == name) Stop(); }
 
 		internal void Tick()
 		{

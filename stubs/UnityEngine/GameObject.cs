@@ -13,7 +13,6 @@ namespace UnityEngine
 		string tagName = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Type[0]) { }
 		public GameObject(string name, params Type[] components)
 		{
@@ -37,7 +36,6 @@ namespace UnityEngine
 				tagName = value;
 			}
 		}
-		public bool CompareTag(string tag) { return tagName == tag; }
 
 		public bool activeSelf { get { return activeSelfState; } }
 		public bool activeInHierarchy
@@ -74,7 +72,6 @@ namespace UnityEngine
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
-				if (req.m_Type1 != null && GetComponent(req.m_Type1) == null) AddComponent(req.m_Type1);
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.AttachTo(this);
@@ -93,17 +90,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in components) if (!c.destroyed && c is T) return c as T;
 			return null;
-		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> list = new List<Component>();
-			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) list.Add(c);
-			return list.ToArray();
 		}
 		public T[] GetComponents<T>() where T : class
 		{
@@ -155,8 +141,6 @@ namespace UnityEngine
 			if (!World.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
@@ -170,14 +154,6 @@ namespace UnityEngine
 			foreach (Transform child in transform.ChildrenSnapshot())
 				received |= child.gameObject.Broadcast(methodName, parameter);
 			return received;
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = transform; t != null; t = t.parent) received |= World.Send(t.gameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name)
@@ -195,7 +171,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);

@@ -101,11 +101,6 @@ namespace UnityEngine
 
 		public Vector3 normalized { get { return Normalize(this); } }
 
-		public void Normalize()
-		{
-			this = Normalize(this);
-		}
-
 		public static Vector3 Normalize(Vector3 value)
 		{
 			float mag = Magnitude(value);
@@ -139,14 +134,6 @@ namespace UnityEngine
 			return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z;
 		}
 
-		public static Vector3 Cross(Vector3 lhs, Vector3 rhs)
-		{
-			return new Vector3(
-				lhs.y * rhs.z - lhs.z * rhs.y,
-				lhs.z * rhs.x - lhs.x * rhs.z,
-				lhs.x * rhs.y - lhs.y * rhs.x);
-		}
-
 		public static Vector3 Lerp(Vector3 from, Vector3 to, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -154,24 +141,6 @@ namespace UnityEngine
 				from.x + (to.x - from.x) * t,
 				from.y + (to.y - from.y) * t,
 				from.z + (to.z - from.z) * t);
-		}
-
-		internal static Vector3 OrthogonalTo(Vector3 v)
-		{
-			Vector3 axis = Cross(right, v);
-			if (axis.sqrMagnitude < 1e-6f)
-				axis = Cross(up, v);
-			return axis.normalized;
-		}
-
-		public static Vector3 Min(Vector3 lhs, Vector3 rhs)
-		{
-			return new Vector3(Math.Min(lhs.x, rhs.x), Math.Min(lhs.y, rhs.y), Math.Min(lhs.z, rhs.z));
-		}
-
-		public static Vector3 Max(Vector3 lhs, Vector3 rhs)
-		{
-			return new Vector3(Math.Max(lhs.x, rhs.x), Math.Max(lhs.y, rhs.y), Math.Max(lhs.z, rhs.z));
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -352,92 +321,6 @@ namespace UnityEngine
 			return f;
 		}
 
-		public static Quaternion AngleAxis(float angle, Vector3 axis)
-		{
-			Vector3 n = axis.normalized;
-			if (n.sqrMagnitude < 1e-12f)
-				return identity;
-			double half = angle * Math.PI / 360.0;
-			float s = (float)Math.Sin(half);
-			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-		}
-
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			Vector3 a = fromDirection.normalized;
-			Vector3 b = toDirection.normalized;
-			if (a.sqrMagnitude < 1e-12f || b.sqrMagnitude < 1e-12f)
-				return identity;
-			float d = Vector3.Dot(a, b);
-			if (d >= 1f - 1e-6f)
-				return identity;
-			if (d <= -1f + 1e-6f)
-				return AngleAxis(180f, Vector3.OrthogonalTo(a));
-			Vector3 c = Vector3.Cross(a, b);
-			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
-		}
-
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			return LookRotation(forward, Vector3.up);
-		}
-
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-		{
-			if (forward.sqrMagnitude < 1e-12f)
-				return identity;
-			Vector3 f = forward.normalized;
-			Vector3 r = Vector3.Cross(upwards, f);
-			if (r.sqrMagnitude < 1e-12f)
-				return FromToRotation(Vector3.forward, f);
-			r.Normalize();
-			Vector3 u = Vector3.Cross(f, r);
-			return FromBasis(r, u, f);
-		}
-
-		// Columns of the rotation matrix are right (X), up (Y), forward (Z).
-		static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
-		{
-			double m00 = r.x, m10 = r.y, m20 = r.z;
-			double m01 = u.x, m11 = u.y, m21 = u.z;
-			double m02 = f.x, m12 = f.y, m22 = f.z;
-			double trace = m00 + m11 + m22;
-			double qx, qy, qz, qw;
-			if (trace > 0.0)
-			{
-				double s = Math.Sqrt(trace + 1.0) * 2.0;
-				qw = 0.25 * s;
-				qx = (m21 - m12) / s;
-				qy = (m02 - m20) / s;
-				qz = (m10 - m01) / s;
-			}
-			else if (m00 > m11 && m00 > m22)
-			{
-				double s = Math.Sqrt(1.0 + m00 - m11 - m22) * 2.0;
-				qw = (m21 - m12) / s;
-				qx = 0.25 * s;
-				qy = (m01 + m10) / s;
-				qz = (m02 + m20) / s;
-			}
-			else if (m11 > m22)
-			{
-				double s = Math.Sqrt(1.0 + m11 - m00 - m22) * 2.0;
-				qw = (m02 - m20) / s;
-				qx = (m01 + m10) / s;
-				qy = 0.25 * s;
-				qz = (m12 + m21) / s;
-			}
-			else
-			{
-				double s = Math.Sqrt(1.0 + m22 - m00 - m11) * 2.0;
-				qw = (m10 - m01) / s;
-				qx = (m02 + m20) / s;
-				qy = (m12 + m21) / s;
-				qz = 0.25 * s;
-			}
-			return Normalize(new Quaternion((float)qx, (float)qy, (float)qz, (float)qw));
-		}
-
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float n = Dot(rotation, rotation);
@@ -457,14 +340,6 @@ namespace UnityEngine
 			if (dot > 1f - kEpsilon)
 				return 0f;
 			return (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-		}
-
-		static Quaternion Normalize(Quaternion q)
-		{
-			float mag = (float)Math.Sqrt(Dot(q, q));
-			if (mag < Mathf.Epsilon)
-				return identity;
-			return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
 		}
 
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
@@ -664,53 +539,12 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Bounds
-	{
-		Vector3 m_Center;
-		Vector3 m_Extents;
-
-		public Bounds(Vector3 center, Vector3 size)
-		{
-			m_Center = center;
-			m_Extents = size * 0.5f;
-		}
-
-		public Vector3 min
-		{
-			get { return m_Center - m_Extents; }
-			set { SetMinMax(value, max); }
-		}
-
-		public Vector3 max
-		{
-			get { return m_Center + m_Extents; }
-			set { SetMinMax(min, value); }
-		}
-
-		public void SetMinMax(Vector3 min, Vector3 max)
-		{
-			m_Extents = (max - min) * 0.5f;
-			m_Center = min + m_Extents;
-		}
-
-		public void Encapsulate(Vector3 point)
-		{
-			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-		}
-
-		public override string ToString()
-		{
-			return "Center: " + m_Center.ToString() + ", Extents: " + m_Extents.ToString();
-		}
-	}
-
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
 		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = (float)(Math.PI / 180.0);
 		public const float Rad2Deg = (float)(180.0 / Math.PI);
-		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Cos(float f) { return (float)Math.Cos(f); }

@@ -25,14 +25,10 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public class AsyncOperation : YieldInstruction
 	{
 		bool done;
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 		internal void Complete() { done = true; }
 	}
 
@@ -44,11 +40,8 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - timeSinceLevelLoadStart; } }
-		internal static float timeSinceLevelLoadStart;
 
 		internal static void Advance(float dt)
 		{
@@ -61,7 +54,7 @@ namespace UnityEngine
 		}
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledDeltaTime = unscaledTime = realtimeSinceStartup = timeSinceLevelLoadStart = 0f;
+			time = deltaTime = unscaledDeltaTime = unscaledTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;
@@ -70,47 +63,28 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		static void Write(string line)
 		{
 			EngineHost.Logs.Add(line);
 			Console.WriteLine(line);
 		}
 		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Write("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception exception)
 		{
 			EngineHost.Exceptions.Add(exception);
 			Write("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + (exception.StackTrace ?? "").Replace(Environment.NewLine, " |"));
 		}
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void Break() { }
 	}
 
 	public static class Application
 	{
 		public static RuntimePlatform platform { get { return EngineHost.Platform; } }
 		public static NetworkReachability internetReachability { get { return EngineHost.Reachability; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isLoadingLevel { get { return World.pendingLoads.Count > 0; } }
 		public static int loadedLevel { get; internal set; } = -1;
 		public static string loadedLevelName { get; internal set; } = string.Empty;
-		public static int levelCount { get { return World.scenes.Count; } }
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string unityVersion { get { return "4.6.0"; } }
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string temporaryCachePath { get { return Path.GetTempPath(); } }
 
 		/// A setting (environment variable GAME_PERSISTENT_DATA_PATH) points it at a folder.
 		public static string persistentDataPath
@@ -130,26 +104,18 @@ namespace UnityEngine
 			EngineHost.QuitRequested = true;
 			Debug.Log("Application.Quit");
 		}
-		public static void OpenURL(string url) { EngineHost.OpenedURLs.Add(url); }
 
 		public static bool CanStreamedLevelBeLoaded(string levelName) { return World.SceneIndex(levelName) >= 0; }
-		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return levelIndex >= 0 && levelIndex < World.scenes.Count; }
 		public static void LoadLevel(string name) { World.QueueLoad(name, World.SceneIndex(name), false, false); }
 		public static void LoadLevel(int index) { World.QueueLoad(index.ToString(), index, false, false); }
 		public static void LoadLevelAdditive(string name) { World.QueueLoad(name, World.SceneIndex(name), true, false); }
-		public static void LoadLevelAdditive(int index) { World.QueueLoad(index.ToString(), index, true, false); }
-		public static AsyncOperation LoadLevelAsync(string name) { return World.QueueLoad(name, World.SceneIndex(name), false, true); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return World.QueueLoad(name, World.SceneIndex(name), true, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return World.QueueLoad(index.ToString(), index, true, true); }
 	}
 
 	public struct Touch
 	{
 		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -158,41 +124,30 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> heldLastFrame = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-		static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
 		internal static readonly List<KeyCode> taps = new List<KeyCode>();
 		internal static Touch[] touchList = new Touch[0];
 		internal static Vector3 mouse;
 
-		public static bool multiTouchEnabled { get; set; } = true;
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static int touchCount { get { return touchList.Length; } }
-		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
 		public static Touch GetTouch(int index) { return touchList[index]; }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static bool anyKey { get { return held.Count > 0; } }
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKey(KeyCode key) { return held.Contains(key) || down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static float GetAxis(string axisName) { return 0f; }
 
 		internal static void BeginFrame()
 		{
 			down.Clear();
-			up.Clear();
 			foreach (KeyCode k in held) if (!heldLastFrame.Contains(k)) down.Add(k);
-			foreach (KeyCode k in heldLastFrame) if (!held.Contains(k)) up.Add(k);
-			foreach (KeyCode k in taps) { down.Add(k); if (!held.Contains(k)) up.Add(k); }
+			foreach (KeyCode k in taps) down.Add(k);
 			taps.Clear();
 			heldLastFrame.Clear();
 			heldLastFrame.UnionWith(held);
 		}
 		internal static void Reset()
 		{
-			held.Clear(); heldLastFrame.Clear(); down.Clear(); up.Clear(); taps.Clear();
+			held.Clear(); heldLastFrame.Clear(); down.Clear(); taps.Clear();
 			touchList = new Touch[0];
 			mouse = Vector3.zero;
 		}
@@ -202,33 +157,20 @@ namespace UnityEngine
 	{
 		public static int width { get; internal set; } = 960;
 		public static int height { get; internal set; } = 640;
-		public static float dpi { get { return 160f; } }
-		public static bool sleepTimeout { get; set; }
 	}
 
 	public static class SystemInfo
 	{
 		public static string operatingSystem { get { return EngineHost.OperatingSystem; } }
 		public static int processorCount { get { return EngineHost.ProcessorCount; } }
-		public static string deviceModel { get { return "Headless"; } }
-		public static string deviceUniqueIdentifier { get { return "headless-device"; } }
-		public static int systemMemorySize { get { return 1024; } }
 	}
 
 	public struct LayerMask
 	{
 		int mask;
-		public int value { get { return mask; } set { mask = value; } }
 		public static implicit operator int(LayerMask m) { return m.mask; }
 		public static implicit operator LayerMask(int i) { LayerMask m; m.mask = i; return m; }
 		public static int NameToLayer(string layerName) { return ProjectSettings.NameToLayer(layerName); }
-		public static string LayerToName(int layer) { return ProjectSettings.LayerToName(layer); }
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-			return m;
-		}
 	}
 
 	/// Tags and layers: Unity's built-in ones plus the project's, read from ProjectSettings/TagManager.txt
@@ -258,12 +200,6 @@ namespace UnityEngine
 			}
 		}
 		internal static int NameToLayer(string name) { Load(); int l; return layers.TryGetValue(name, out l) ? l : -1; }
-		internal static string LayerToName(int layer)
-		{
-			Load();
-			foreach (KeyValuePair<string, int> p in layers) if (p.Value == layer) return p.Key;
-			return string.Empty;
-		}
 		internal static bool IsTag(string tag) { Load(); return tags.Contains(tag); }
 	}
 
@@ -315,16 +251,11 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is T ? (T)v : defaultValue;
 		}
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static int GetInt(string key) { return Get(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static float GetFloat(string key) { return Get(key, 0f); }
 		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static string GetString(string key) { return Get(key, string.Empty); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 		internal static void Unload() { values = null; }
 	}
@@ -335,7 +266,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object found;
@@ -357,7 +287,6 @@ namespace UnityEngine
 			return asset;
 		}
 		public static Object[] FindObjectsOfTypeAll(Type type) { return World.FindObjects(type, true); }
-		public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
 		internal static void Reset() { loaded.Clear(); }
 	}
 
@@ -368,7 +297,6 @@ namespace UnityEngine
 		public static float FrameTime = 1f / 30f;
 		public static readonly List<string> Logs = new List<string>();
 		public static readonly List<Exception> Exceptions = new List<Exception>();
-		public static readonly List<string> OpenedURLs = new List<string>();
 		public static RuntimePlatform Platform = RuntimePlatform.Android;
 		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string OperatingSystem = "Android OS 4.4.2 / API-19";
@@ -391,11 +319,9 @@ namespace UnityEngine
 			Screen.width = 960; Screen.height = 640;
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = string.Empty;
-			Camera.ResetCameras();
 			RenderTexture.active = null;
 			Logs.Clear();
 			Exceptions.Clear();
-			OpenedURLs.Clear();
 			Platform = RuntimePlatform.Android;
 			Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			OperatingSystem = "Android OS 4.4.2 / API-19";
@@ -435,7 +361,6 @@ namespace UnityEngine
 			return condition();
 		}
 
-		public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 		/// The mouse (or one finger) at a screen position, held down or not.
 		public static void SetPointer(Vector2 position, bool down)
 		{
@@ -445,6 +370,5 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] touches) { Input.touchList = touches; }
 		/// A key pressed and released within the next frame.
 		public static void PressKey(KeyCode key) { Input.taps.Add(key); }
-		public static void HoldKey(KeyCode key, bool held) { if (held) Input.held.Add(key); else Input.held.Remove(key); }
 	}
 }

@@ -13,13 +13,11 @@ namespace UnityEngine
 		internal static readonly List<Object> assets = new List<Object>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		internal static readonly List<PendingLoad> pendingLoads = new List<PendingLoad>();
 		internal static readonly List<KeyValuePair<string, Action>> scenes = new List<KeyValuePair<string, Action>>();
 		internal static int loadingDepth;
 		internal static bool inFrame;
 
-		class InvokeEntry { public MonoBehaviour owner; public string method; public float time; public float repeat; }
 		internal class PendingLoad { public int index; public bool additive; public AsyncOperation op; public int frame; }
 
 		internal static void Clear()
@@ -36,7 +34,6 @@ namespace UnityEngine
 			assets.Clear();
 			coroutines.Clear();
 			pendingDestroys.Clear();
-			invokes.Clear();
 			pendingLoads.Clear();
 			scenes.Clear();
 			loadingDepth = 0;
@@ -272,29 +269,6 @@ namespace UnityEngine
 
 		// ---------- Invoke ----------
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Exists(e => e.owner == (object)owner && e.method == method);
-		}
-		static void InvokePass()
-		{
-			foreach (InvokeEntry e in invokes.ToArray())
-			{
-				if (e.owner.destroyed) { invokes.Remove(e); continue; }
-				if (Time.time < e.time || !invokes.Contains(e)) continue;
-				if (e.repeat > 0f) e.time += e.repeat; else invokes.Remove(e);
-				Invoke(e.owner, e.method, null);
-			}
-		}
-
 		// ---------- destruction ----------
 
 		internal static void ScheduleDestroy(Object obj, float t)
@@ -350,11 +324,7 @@ namespace UnityEngine
 		static void Forget(Component c)
 		{
 			c.destroyed = true;
-			if (c is MonoBehaviour)
-			{
-				StopCoroutines((MonoBehaviour)c, x => true);
-				CancelInvoke((MonoBehaviour)c, null);
-			}
+			if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c, x => true);
 		}
 
 		static void Collect(GameObject go, List<GameObject> list)
@@ -523,7 +493,6 @@ namespace UnityEngine
 					if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
 				Application.loadedLevel = index;
 				Application.loadedLevelName = scenes[index].Key;
-				Time.timeSinceLevelLoadStart = Time.time;
 			}
 			Build(scenes[index].Value);
 			if (!additive)
@@ -580,7 +549,6 @@ namespace UnityEngine
 				StartPass();
 				PhasePass("FixedUpdate", true);
 				PhasePass("Update", true);
-				InvokePass();
 				CoroutinePass(false);
 				foreach (Animation a in FindObjects(typeof(Animation), false)) a.Tick();
 				foreach (WWW w in WWW.pending.ToArray()) w.Tick();
