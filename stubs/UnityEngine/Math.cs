@@ -177,53 +177,6 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Vector4
-	{
-		public float x;
-		public float y;
-		public float z;
-		public float w;
-
-		public Vector4(float x, float y, float z, float w)
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-			this.w = w;
-		}
-
-		public float sqrMagnitude { get { return x * x + y * y + z * z + w * w; } }
-
-		public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
-
-		public static bool operator ==(Vector4 lhs, Vector4 rhs)
-		{
-			return (lhs - rhs).sqrMagnitude < 1e-10f;
-		}
-
-		public static bool operator !=(Vector4 lhs, Vector4 rhs)
-		{
-			return !(lhs == rhs);
-		}
-
-		public override bool Equals(object other)
-		{
-			if (!(other is Vector4)) return false;
-			Vector4 v = (Vector4)other;
-			return x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w);
-		}
-
-		public override int GetHashCode()
-		{
-			return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-		}
-
-		public override string ToString()
-		{
-			return MathFormat.F("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-		}
-	}
-
 	public struct Quaternion
 	{
 		public const float kEpsilon = 1e-6f;
@@ -420,15 +373,14 @@ namespace UnityEngine
 
 		public static bool operator ==(Color lhs, Color rhs)
 		{
-			return (Vector4)lhs == (Vector4)rhs;
+			float dr = lhs.r - rhs.r, dg = lhs.g - rhs.g, db = lhs.b - rhs.b, da = lhs.a - rhs.a;
+			return dr * dr + dg * dg + db * db + da * da < 1e-10f;
 		}
 
 		public static bool operator !=(Color lhs, Color rhs)
 		{
 			return !(lhs == rhs);
 		}
-
-		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
 
 		public override bool Equals(object other)
 		{
@@ -439,7 +391,7 @@ namespace UnityEngine
 
 		public override int GetHashCode()
 		{
-			return ((Vector4)this).GetHashCode();
+			return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
 		}
 
 		public override string ToString()
