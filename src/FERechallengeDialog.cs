@@ -156,7 +156,7 @@ public class FERechallengeDialog : MonoBehaviour
          FEPopUp.Instance.Show(popUpHeight, gameObject, null, null);
          shown = true;
       }
-      // Campaign series 5 uses "leaderboard0", and endless levels use a per-level ID. Other levels
+      // Arena series 5 uses "leaderboard0", and endless levels use a per-level ID. Other levels
       // submit no score.
       if (level.LevelArea == TFLevelManager.AreaType.arena && level.LevelSeries == 5)
       {
