@@ -31,7 +31,6 @@ public static class AdColony
 	{
 		if (!zones.Contains(zoneId)) return;
 		GameObject go = new GameObject("AdColonyVideo");
-		go.hideFlags = HideFlags.HideAndDontSave;
 		UnityEngine.Object.DontDestroyOnLoad(go);
 		AdColonyVideo video = go.AddComponent<AdColonyVideo>();
 		video.zoneId = zoneId;

@@ -1,18 +1,16 @@
 // Stand-in for the audio toolkit's AudioController and AudioObject: no sound, just the volumes and
 // each sound's play state kept.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class AudioController
 {
 	static float globalVolume = 1f;
-	static readonly Dictionary<string, float> categoryVolumes = new Dictionary<string, float>();
 
-	static AudioController() { EngineHost.OnReset += () => { globalVolume = 1f; categoryVolumes.Clear(); }; }
+	static AudioController() { EngineHost.OnReset += () => globalVolume = 1f; }
 
 	public static void SetGlobalVolume(float volume) { globalVolume = volume; }
 	public static float GetGlobalVolume() { return globalVolume; }
-	public static void SetCategoryVolume(string category, float volume) { categoryVolumes[category] = volume; }
+	public static void SetCategoryVolume(string category, float volume) { }
 
 	/// <summary>Plays a sound by its id, under parent if given; it plays until stopped.</summary>
 	public static AudioObject Play(string audioID, float volume, Transform parent)

@@ -18,7 +18,6 @@ public class Everyplay : MonoBehaviour
 			if (!shared)
 			{
 				GameObject go = new GameObject("Everyplay");
-				go.hideFlags = HideFlags.HideAndDontSave;
 				DontDestroyOnLoad(go);
 				shared = go.AddComponent<Everyplay>();
 			}

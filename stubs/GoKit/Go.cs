@@ -24,7 +24,6 @@ public class Go : MonoBehaviour
 		if (!driver)
 		{
 			GameObject go = new GameObject("GoKit");
-			go.hideFlags = HideFlags.HideAndDontSave;
 			DontDestroyOnLoad(go);
 			driver = go.AddComponent<Go>();
 		}

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine (headless): textures (pixels in memory, PNG encode and decode),
 // materials, shaders and WWW (answered by EngineHost.WebResponder; no network).
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -16,13 +17,10 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		public TextureFormat format;
-		public int appliedCount;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
-			this.format = format;
 			Allocate(width, height);
 		}
 		void Allocate(int w, int h)
@@ -48,7 +46,7 @@ namespace UnityEngine
 				for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
 		}
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors, int miplevel) { SetPixels(x, y, blockWidth, blockHeight, colors); }
-		public void Apply() { appliedCount++; }
+		public void Apply() { }
 
 		/// Reads from the active render texture; with nothing rendered, the screen is black.
 		public void ReadPixels(Rect source, int destX, int destY)
@@ -75,7 +73,7 @@ namespace UnityEngine
 			MemoryStream png = new MemoryStream();
 			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
 			byte[] header = new byte[13];
-			WriteInt(header, 0, width); WriteInt(header, 4, height);
+			BinaryPrimitives.WriteInt32BigEndian(header, width); BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
 			header[8] = 8; header[9] = 6;
 			WriteChunk(png, "IHDR", header);
 			MemoryStream z = new MemoryStream();
@@ -93,9 +91,9 @@ namespace UnityEngine
 			MemoryStream idat = new MemoryStream();
 			while (pos + 8 <= data.Length)
 			{
-				int len = ReadInt(data, pos);
+				int len = BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(pos));
 				string type = System.Text.Encoding.ASCII.GetString(data, pos + 4, 4);
-				if (type == "IHDR") { w = ReadInt(data, pos + 8); h = ReadInt(data, pos + 12); colorType = data[pos + 17]; if (data[pos + 16] != 8 || data[pos + 20] != 0) return false; }
+				if (type == "IHDR") { w = BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(pos + 8)); h = BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(pos + 12)); colorType = data[pos + 17]; if (data[pos + 16] != 8 || data[pos + 20] != 0) return false; }
 				else if (type == "IDAT") idat.Write(data, pos + 8, len);
 				else if (type == "IEND") break;
 				pos += 12 + len;
@@ -136,17 +134,15 @@ namespace UnityEngine
 			int p = a + b - c, pa = Math.Abs(p - a), pb = Math.Abs(p - b), pc = Math.Abs(p - c);
 			return pa <= pb && pa <= pc ? a : pb <= pc ? b : c;
 		}
-		static void WriteInt(byte[] b, int o, int v) { b[o] = (byte)(v >> 24); b[o + 1] = (byte)(v >> 16); b[o + 2] = (byte)(v >> 8); b[o + 3] = (byte)v; }
-		static int ReadInt(byte[] b, int o) { return (b[o] << 24) | (b[o + 1] << 16) | (b[o + 2] << 8) | b[o + 3]; }
 		static void WriteChunk(Stream s, string type, byte[] data)
 		{
-			byte[] len = new byte[4]; WriteInt(len, 0, data.Length);
+			byte[] len = new byte[4]; BinaryPrimitives.WriteInt32BigEndian(len, data.Length);
 			s.Write(len, 0, 4);
 			byte[] td = new byte[4 + data.Length];
 			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, td, 0);
 			Array.Copy(data, 0, td, 4, data.Length);
 			s.Write(td, 0, td.Length);
-			byte[] crc = new byte[4]; WriteInt(crc, 0, (int)Crc(td));
+			byte[] crc = new byte[4]; BinaryPrimitives.WriteUInt32BigEndian(crc, Crc(td));
 			s.Write(crc, 0, 4);
 		}
 		static uint Crc(byte[] data)
@@ -166,8 +162,7 @@ namespace UnityEngine
 	{
 		public static RenderTexture active;
 		public Color color = Color.black;
-		public int depth;
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 	}
 
 	public class Shader : Object
@@ -192,7 +187,6 @@ namespace UnityEngine
 		int readyFrame;
 		bool done;
 		byte[] data;
-		string failure;
 
 		public WWW(string url)
 		{
@@ -206,7 +200,6 @@ namespace UnityEngine
 			done = true;
 			pending.Remove(this);
 			data = EngineHost.WebResponder != null ? EngineHost.WebResponder(address) : null;
-			if (data == null) failure = "Could not resolve host: " + new Uri(address, UriKind.RelativeOrAbsolute);
 		}
 		public bool isDone { get { return done; } }
 		/// As in Unity, data that is not an image gives an 8x8 texture (Unity's question mark).

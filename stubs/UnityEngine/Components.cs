@@ -13,15 +13,13 @@ namespace UnityEngine
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public int renderCount;
-
 
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
 		public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
 
-		public void Render() { renderCount++; }
+		public void Render() { }
 
 		public Vector3 ScreenToViewportPoint(Vector3 p)
 		{
@@ -35,7 +33,7 @@ namespace UnityEngine
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 p)
 		{
-			float halfH = orthographic ? orthographicSize : p.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float halfH = HalfHeight(p.z);
 			float halfW = halfH * aspect;
 			Vector3 local = new Vector3((p.x * 2f - 1f) * halfW, (p.y * 2f - 1f) * halfH, p.z);
 			return transform.position + transform.rotation * local;
@@ -43,11 +41,13 @@ namespace UnityEngine
 		public Vector3 WorldToViewportPoint(Vector3 world)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (world - transform.position);
-			float halfH = orthographic ? orthographicSize : local.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float halfH = HalfHeight(local.z);
 			float halfW = halfH * aspect;
 			if (halfH == 0f) return new Vector3(0.5f, 0.5f, local.z);
 			return new Vector3(local.x / halfW * 0.5f + 0.5f, local.y / halfH * 0.5f + 0.5f, local.z);
 		}
+		/// Half the height of the view at a distance in front of the camera, in world units.
+		float HalfHeight(float depth) { return orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 		public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
 		public Vector3 WorldToScreenPoint(Vector3 p) { return ViewportToScreenPoint(WorldToViewportPoint(p)); }
 		public Ray ScreenPointToRay(Vector3 p)
@@ -237,7 +237,7 @@ namespace UnityEngine
 		public AnimationState this[string name] { get { AnimationState s; return states.TryGetValue(name, out s) ? s : null; } }
 
 		public bool isPlaying { get { return current != null && current.enabled; } }
-		public bool IsPlaying(string name) { return current != null && current.enabled && current.name == name; }
+		public bool IsPlaying(string name) { return isPlaying && current.name == name; }
 		public bool Play(string animation)
 		{
 			AnimationState s = this[animation];
@@ -255,7 +255,7 @@ namespace UnityEngine
 
 		internal void Tick()
 		{
-			if (current == null || !current.enabled || !enabled) return;
+			if (!isPlaying || !enabled) return;
 			current.time += Time.deltaTime * current.speed;
 			WrapMode mode = current.wrapMode == WrapMode.Default ? wrapMode : current.wrapMode;
 			if (current.time >= current.length && mode != WrapMode.Loop && mode != WrapMode.PingPong && mode != WrapMode.ClampForever)

@@ -57,8 +57,7 @@ namespace UnityEngine
 		}
 		public void SetActiveRecursively(bool state)
 		{
-			activeSelfState = state;
-			foreach (Transform child in transform.ChildrenSnapshot()) child.gameObject.SetActiveRecursivelyQuiet(state);
+			SetActiveRecursivelyQuiet(state);
 			World.Refresh(this);
 		}
 		void SetActiveRecursivelyQuiet(bool state)
@@ -86,11 +85,7 @@ namespace UnityEngine
 			foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public T GetComponent<T>() where T : class
-		{
-			foreach (Component c in components) if (!c.destroyed && c is T) return c as T;
-			return null;
-		}
+		public T GetComponent<T>() where T : class { return GetComponent(typeof(T)) as T; }
 		public T[] GetComponents<T>() where T : class
 		{
 			List<T> list = new List<T>();
@@ -158,7 +153,7 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
-			foreach (GameObject go in World.gameObjects.ToArray())
+			foreach (GameObject go in World.gameObjects)
 			{
 				if (go.destroyed || !go.activeInHierarchy) continue;
 				if (name.Contains("/"))

@@ -96,8 +96,8 @@ namespace UnityEngine
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
-		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+		public float sqrMagnitude { get { return SqrMagnitude(this); } }
+		public float magnitude { get { return Magnitude(this); } }
 
 		public Vector3 normalized { get { return Normalize(this); } }
 
@@ -236,15 +236,9 @@ namespace UnityEngine
 				double m22 = 1.0 - s * (qx * qx + qy * qy);
 				double sinX = -m12;
 				double ex, ey, ez;
-				if (sinX >= 0.999999)
+				if (Math.Abs(sinX) >= 0.999999)
 				{
-					ex = Math.PI / 2.0;
-					ey = Math.Atan2(-m20, m00);
-					ez = 0.0;
-				}
-				else if (sinX <= -0.999999)
-				{
-					ex = -Math.PI / 2.0;
+					ex = Math.Sign(sinX) * Math.PI / 2.0;
 					ey = Math.Atan2(-m20, m00);
 					ez = 0.0;
 				}

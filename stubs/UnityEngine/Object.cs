@@ -10,7 +10,6 @@ namespace UnityEngine
 		internal int instanceID = nextInstanceID++;
 		internal bool destroyed;
 		string objectName = string.Empty;
-		public HideFlags hideFlags;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 
@@ -95,7 +94,6 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
 	}
 
-	[Flags] public enum HideFlags { HideAndDontSave = 13 }
 	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 	public enum Space { World = 0, Self = 1 }
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }

@@ -216,9 +216,10 @@ namespace UnityEngine
 			{
 				if (values != null) return values;
 				values = new Dictionary<string, object>();
-				if (File.Exists(FilePath))
+				string file = FilePath;
+				if (File.Exists(file))
 				{
-					foreach (string line in File.ReadAllLines(FilePath))
+					foreach (string line in File.ReadAllLines(file))
 					{
 						string[] parts = line.Split('\t');
 						if (parts.Length != 3) continue;

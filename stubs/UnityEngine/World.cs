@@ -83,19 +83,11 @@ namespace UnityEngine
 						c.enabledCalled = true;
 						Invoke(c, "OnEnable", null);
 					}
-					else if (!live && c.enabledCalled)
-					{
-						c.enabledCalled = false;
-						Invoke(c, "OnDisable", null);
-					}
+					else if (!live) Disable(c);
 				}
 				else
 				{
-					if (c.enabledCalled)
-					{
-						c.enabledCalled = false;
-						Invoke(c, "OnDisable", null);
-					}
+					Disable(c);
 					if (c is MonoBehaviour) StopCoroutines((MonoBehaviour)c, x => true);
 				}
 			}
@@ -103,27 +95,33 @@ namespace UnityEngine
 			foreach (Transform child in go.transform.ChildrenSnapshot()) Refresh(child.gameObject, null);
 		}
 
+		static void Disable(Component c)
+		{
+			if (!c.enabledCalled) return;
+			c.enabledCalled = false;
+			Invoke(c, "OnDisable", null);
+		}
+
 		// ---------- messages ----------
 
-		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo[]> methodCache = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
+		static readonly Dictionary<(Type, string), MethodInfo[]> methodCache = new Dictionary<(Type, string), MethodInfo[]>();
 
 		internal static MethodInfo[] FindMethods(Type type, string name)
 		{
-			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
 			MethodInfo[] found;
-			if (methodCache.TryGetValue(key, out found)) return found;
+			if (methodCache.TryGetValue((type, name), out found)) return found;
 			List<MethodInfo> list = new List<MethodInfo>();
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
 			{
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (m.Name != name || m.GetParameters().Length > 1 || m.IsGenericMethodDefinition) continue;
-					if (list.Exists(x => x.GetBaseDefinition() == m.GetBaseDefinition() || SameSignature(x, m))) continue;
+					if (list.Exists(x => SameSignature(x, m))) continue;
 					list.Add(m);
 				}
 			}
 			found = list.ToArray();
-			methodCache[key] = found;
+			methodCache[(type, name)] = found;
 			return found;
 		}
 
@@ -135,7 +133,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		static MethodInfo Pick(MethodInfo[] methods, object value, bool hasValue)
+		static MethodInfo Pick(MethodInfo[] methods, object value)
 		{
 			MethodInfo zero = null, one = null;
 			foreach (MethodInfo m in methods)
@@ -144,7 +142,7 @@ namespace UnityEngine
 				if (ps.Length == 0) { if (zero == null) zero = m; }
 				else if (one == null && (value == null ? !ps[0].ParameterType.IsValueType || Nullable.GetUnderlyingType(ps[0].ParameterType) != null : ps[0].ParameterType.IsInstanceOfType(value))) one = m;
 			}
-			if (hasValue && value != null) return one ?? zero;
+			if (value != null) return one ?? zero;
 			return zero ?? one;
 		}
 
@@ -162,20 +160,22 @@ namespace UnityEngine
 			}
 		}
 
-		/// Calls a life-cycle message (no argument); a coroutine-returning message starts a coroutine.
-		internal static void Invoke(Object target, string name, object value)
+		/// Calls a message on a script; a coroutine-returning message starts a coroutine.
+		/// False if the target has no method of that name.
+		internal static bool Invoke(Object target, string name, object value)
 		{
-			if (!(target is MonoBehaviour) && !(target is ScriptableObject)) return;
-			MethodInfo m = Pick(FindMethods(target.GetType(), name), value, value != null);
-			if (m == null) return;
+			if (!(target is MonoBehaviour) && !(target is ScriptableObject)) return false;
+			MethodInfo m = Pick(FindMethods(target.GetType(), name), value);
+			if (m == null) return false;
 			object r = Call(target, m, value);
 			IEnumerator routine = r as IEnumerator;
 			if (routine != null && target is MonoBehaviour) StartCoroutine((MonoBehaviour)target, routine, name);
+			return true;
 		}
 
 		internal static object InvokeReturning(MonoBehaviour target, string name, object value)
 		{
-			MethodInfo m = Pick(FindMethods(target.GetType(), name), value, value != null);
+			MethodInfo m = Pick(FindMethods(target.GetType(), name), value);
 			return m == null ? null : Call(target, m, value);
 		}
 
@@ -183,15 +183,7 @@ namespace UnityEngine
 		{
 			bool received = false;
 			foreach (Component c in go.components.ToArray())
-			{
-				if (c.destroyed || !(c is MonoBehaviour)) continue;
-				MethodInfo m = Pick(FindMethods(c.GetType(), name), value, true);
-				if (m == null) continue;
-				received = true;
-				object r = Call(c, m, value);
-				IEnumerator routine = r as IEnumerator;
-				if (routine != null) StartCoroutine((MonoBehaviour)c, routine, name);
-			}
+				if (!c.destroyed && Invoke(c, name, value)) received = true;
 			return received;
 		}
 
@@ -267,8 +259,6 @@ namespace UnityEngine
 				if (Ready(c, endOfFrame)) Advance(c);
 		}
 
-		// ---------- Invoke ----------
-
 		// ---------- destruction ----------
 
 		internal static void ScheduleDestroy(Object obj, float t)
@@ -296,8 +286,7 @@ namespace UnityEngine
 				List<GameObject> tree = new List<GameObject>();
 				Collect(go, tree);
 				foreach (GameObject g in tree)
-					foreach (Component c in g.components.ToArray())
-						if (c.enabledCalled) { c.enabledCalled = false; Invoke(c, "OnDisable", null); }
+					foreach (Component c in g.components.ToArray()) Disable(c);
 				foreach (GameObject g in tree)
 					foreach (Component c in g.components.ToArray())
 						if (!c.destroyed) { if (c.awoken) Invoke(c, "OnDestroy", null); Forget(c); }
@@ -309,7 +298,7 @@ namespace UnityEngine
 			Component comp = obj as Component;
 			if (comp != null)
 			{
-				if (comp.enabledCalled) { comp.enabledCalled = false; Invoke(comp, "OnDisable", null); }
+				Disable(comp);
 				if (comp.awoken) Invoke(comp, "OnDestroy", null);
 				Forget(comp);
 				comp.gameObject.components.Remove(comp);
