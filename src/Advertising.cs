@@ -48,22 +48,15 @@ public class Advertising : UtilsMonoSingleton<Advertising>
 
 	public bool IsAvailiable(AdvertTypes type, string location)
 	{
-		foreach (AdvertProvider provider in Providers()) {
-			if (provider.IsAvailiable(type, location)) {
-				return true;
-			}
-		}
-		return false;
+		return Providers().Find(p => p.IsAvailiable(type, location)) != null;
 	}
 
 	public void Show(AdvertTypes type, string location)
 	{
-		foreach (AdvertProvider provider in Providers()) {
-			if (provider.IsAvailiable(type, location)) {
-				provider.SetLastUsed();
-				provider.Show(type, location);
-				return;
-			}
+		AdvertProvider provider = Providers().Find(p => p.IsAvailiable(type, location));
+		if (provider != null) {
+			provider.SetLastUsed();
+			provider.Show(type, location);
 		}
 	}
 
@@ -86,14 +79,12 @@ public class Advertising : UtilsMonoSingleton<Advertising>
 	/// </summary>
 	public void ShowV4VC(string location, bool alsoTryNonV4VC, V4VCCallBack callback, object userData)
 	{
-		foreach (AdvertProvider provider in Providers()) {
-			if (provider.IsV4VCAvailiable(location, alsoTryNonV4VC) > 0) {
-				provider.SetLastUsed();
-				provider.ShowV4VC(location, alsoTryNonV4VC, callback, userData);
-				return;
-			}
+		AdvertProvider provider = Providers().Find(p => p.IsV4VCAvailiable(location, alsoTryNonV4VC) > 0);
+		if (provider != null) {
+			provider.SetLastUsed();
+			provider.ShowV4VC(location, alsoTryNonV4VC, callback, userData);
 		}
-		if (callback != null) {
+		else if (callback != null) {
 			callback(userData, false);
 		}
 	}
@@ -125,11 +116,12 @@ public class Advertising : UtilsMonoSingleton<Advertising>
 	}
 
 	/// <summary>
-	/// Asks the providers for a full-screen advert at the location ahead of showing it.
+	/// Nothing is fetched ahead here: a provider has the advert or not. With show, the full-screen
+	/// advert at the location is shown if one is available.
 	/// </summary>
 	public void CacheFullScreen(string location, bool show)
 	{
-		if (IsAvailiable(AdvertTypes.FullScreen, location) && show) {
+		if (show) {
 			Show(AdvertTypes.FullScreen, location);
 		}
 	}

@@ -104,21 +104,21 @@ public class FEInfoBar : UtilsMonoSceneSingleton<FEInfoBar>
 
 	public bool SpendCoins(int coins)
 	{
-		if (coins > GetCoins())
-		{
-			return false;
-		}
-		AwardCoins(-coins);
-		return true;
+		return Spend("Coins", GetCoins(), coins);
 	}
 
 	public bool SpendCoins2(int coins2)
 	{
-		if (coins2 > GetCoins2())
+		return Spend("Coins2", GetCoins2(), coins2);
+	}
+
+	static bool Spend(string key, int have, int cost)
+	{
+		if (cost > have)
 		{
 			return false;
 		}
-		AwardCoins2(-coins2);
+		SetCoins(key, have - cost);
 		return true;
 	}
 

@@ -54,12 +54,11 @@ public class FESeriesLeaderboard : MonoBehaviour
 				avatars[i].User = shown[i].user;
 				avatars[i].Score = shown[i].Score;
 				avatars[i].ScoreVisible = true;
-				avatars[i].NameAlpha = 0.0f;
 			}
 		}
 		ourAvatar.User = User.MainUser;
 		ourAvatar.ScoreVisible = true;
-		ourAvatar.NameAlpha = 0.0f;
+		SetNameAlpha(0.0f);
 		Place();
 	}
 

@@ -11,13 +11,8 @@ public class FEShopTryButton : MonoBehaviour
 	/// </summary>
 	public bool IsTrialAvaiable()
 	{
-		TFLevelManager levels = TFLevelManager.Instance;
-		for (int i = 1; i <= levels.GetNumLevels(1, TFLevelManager.AreaType.endless); ++i)
-		{
-			if (levels.GetLevel(1, TFLevelManager.AreaType.endless, i).IsUnlocked())
-				return true;
-		}
-		return false;
+		TFLevelArea endless = TFLevelManager.Instance.GetArea(1, TFLevelManager.AreaType.endless);
+		return endless != null && endless.GetLastUnlockedLevel() != null;
 	}
 
 	public void TryBike(UIUser user)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// One page of the shop. An item with ShopItem children is an area: the shop lists its children
@@ -141,6 +142,21 @@ public class ShopItem : MonoBehaviour, IComparable<ShopItem>
 	}
 
 	/// <summary>
+	/// The children that are shop items and should be visible.
+	/// </summary>
+	IEnumerable<ShopItem> VisibleChildren()
+	{
+		foreach (Transform c in transform)
+		{
+			ShopItem child = c.GetComponent<ShopItem>();
+			if (child != null && child.ShouldBeVisible())
+			{
+				yield return child;
+			}
+		}
+	}
+
+	/// <summary>
 	/// The number of things under this item (and, with countThis, the item itself) that the coins
 	/// the player holds can buy now.
 	/// </summary>
@@ -148,13 +164,9 @@ public class ShopItem : MonoBehaviour, IComparable<ShopItem>
 	{
 		int cost = NextCost();
 		int num = (countThis && cost > 0 && cost <= FEInfoBar.GetCoins()) ? 1 : 0;
-		foreach (Transform c in transform)
+		foreach (ShopItem child in VisibleChildren())
 		{
-			ShopItem child = c.GetComponent<ShopItem>();
-			if (child != null && child.ShouldBeVisible())
-			{
-				num += child.GetNumForBadge(true);
-			}
+			num += child.GetNumForBadge(true);
 		}
 		return num;
 	}
@@ -170,13 +182,9 @@ public class ShopItem : MonoBehaviour, IComparable<ShopItem>
 		{
 			best = this;
 		}
-		foreach (Transform c in transform)
+		foreach (ShopItem child in VisibleChildren())
 		{
-			ShopItem child = c.GetComponent<ShopItem>();
-			if (child != null && child.ShouldBeVisible())
-			{
-				best = child.FindMostExpensiveItemWeCanBuy(best);
-			}
+			best = child.FindMostExpensiveItemWeCanBuy(best);
 		}
 		return best;
 	}
@@ -187,10 +195,9 @@ public class ShopItem : MonoBehaviour, IComparable<ShopItem>
 	public int GetNumItemsNotOwned(bool onlyAvailable)
 	{
 		int num = 0;
-		foreach (Transform c in transform)
+		foreach (ShopItem child in VisibleChildren())
 		{
-			ShopItem child = c.GetComponent<ShopItem>();
-			if (child != null && child.ShouldBeVisible() && !child.IsUnlocked() && (!onlyAvailable || child.IsAvailableToPurchase()))
+			if (!child.IsUnlocked() && (!onlyAvailable || child.IsAvailableToPurchase()))
 			{
 				num++;
 			}

@@ -15,8 +15,7 @@ public class ShopItemStunt : ShopItem
 	{
 		if (stunt == TFStunts.Stunts.max)
 		{
-			// Flips are kept as TFStunts.UnlockRotation saves them.
-			return TDPlayerPrefs.GetInt("Stunt_" + rotation, 0) != 0;
+			return TFStunts.IsRotationUnlocked(rotation);
 		}
 		return TFStunts.IsStuntUnlocked(stunt, stuntStage);
 	}

@@ -140,7 +140,7 @@ public class TFLevelDefinition : MonoBehaviour
 
 	public void ResetScore()
 	{
-		SetScore(-1, -1f, -1f, -1, new int[] { -1, -1, -1, -1 });
+		SetScore(-1, -1f, -1f, -1, TFLevelManager.Instance.GetResetBikeParts());
 	}
 
 	/// <summary>

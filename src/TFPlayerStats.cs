@@ -27,7 +27,7 @@ public class TFPlayerStats
 		case StatType.Coins2:
 			return FEInfoBar.GetCoins2().ToString();
 		default:
-			return Mathf.FloorToInt(TDPlayerPrefs.GetFloat("PlayerXP", 0.0f)).ToString();
+			return Mathf.FloorToInt(FEXPBar.GetXP()).ToString();
 		}
 	}
 }

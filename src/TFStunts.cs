@@ -85,6 +85,11 @@ public class TFStunts
 		return false;
 	}
 
+	public static bool IsRotationUnlocked(TFBikeRotation.RotationType rotation)
+	{
+		return TDPlayerPrefs.GetInt("Stunt_" + rotation, 0) != 0;
+	}
+
 	public static void UnlockRotation(TFBikeRotation.RotationType rotation)
 	{
 		TDPlayerPrefs.SetInt("Stunt_" + rotation, 1);
