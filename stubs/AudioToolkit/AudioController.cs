@@ -1,5 +1,5 @@
-// Stand-in for the audio toolkit's AudioController and AudioObject: no sound, just the volumes and
-// each sound's play state kept.
+// Stand-in for the audio toolkit's AudioController and AudioObject: no sound, just the global volume
+// and each sound's play state kept (a category's volume has nothing to act on).
 using UnityEngine;
 
 public static class AudioController
