@@ -46,15 +46,24 @@ public class Advertising : UtilsMonoSingleton<Advertising>
 		return providers;
 	}
 
+	/// <summary>
+	/// No full-screen advert once the no-adverts item is owned; rewarded videos the player asks for
+	/// stay.
+	/// </summary>
+	private static bool Allowed(AdvertTypes type)
+	{
+		return type != AdvertTypes.FullScreen || !IAPItem.Catalogue().Exists(i => i.Item == IAPItem.Items.NoAdverts && i.Owned);
+	}
+
 	public bool IsAvailiable(AdvertTypes type, string location)
 	{
-		return Providers().Find(p => p.IsAvailiable(type, location)) != null;
+		return Allowed(type) && Providers().Find(p => p.IsAvailiable(type, location)) != null;
 	}
 
 	public void Show(AdvertTypes type, string location)
 	{
 		AdvertProvider provider = Providers().Find(p => p.IsAvailiable(type, location));
-		if (provider != null) {
+		if (provider != null && Allowed(type)) {
 			provider.SetLastUsed();
 			provider.Show(type, location);
 		}

@@ -166,7 +166,7 @@ public class FEInfoBar : UtilsMonoSceneSingleton<FEInfoBar>
 	/// </summary>
 	public int NumCoinSponsorships()
 	{
-		return Advertising.Instance.IsV4VCAvailiable("SponsorCoins", false) > 0 ? 1 : 0;
+		return Advertising.Instance.IsV4VCAvailiable(IAPItem.AdvertLocation(IAPItem.Items.SponsorCoins), false) > 0 ? 1 : 0;
 	}
 
 	/// <summary>

@@ -113,7 +113,7 @@ public class IAPItem
 			case Items.WatchVideo:
 			case Items.PetrolAdvert:
 			case Items.SponsorCoins:
-				return Advertising.Instance.IsV4VCAvailiable(Item.ToString(), false) > 0;
+				return Advertising.Instance.IsV4VCAvailiable(AdvertLocation(Item), false) > 0;
 			case Items.OfferWall:
 				return Advertising.Instance.IsAvailiable(Advertising.AdvertTypes.OfferWall, Item.ToString());
 		}
@@ -130,7 +130,21 @@ public class IAPItem
 
 	public static void PreCacheSponsorAdd()
 	{
-		Advertising.Instance.CacheFullScreen(Items.SponsorCoins.ToString(), false);
+		Advertising.Instance.CacheFullScreen(AdvertLocation(Items.SponsorCoins), false);
+	}
+
+	/// <summary>
+	/// The advert location the provider configures for an advert item: the shop's video at
+	/// EarnCoinsInShop, the sponsor's coins at Show_VideoAndEarnCoins; others by the item's name.
+	/// </summary>
+	public static string AdvertLocation(Items item)
+	{
+		switch (item)
+		{
+			case Items.WatchVideo: return "EarnCoinsInShop";
+			case Items.SponsorCoins: return "SBC07A160007F7F6400000014";
+		}
+		return item.ToString();
 	}
 
 	/// <summary>
@@ -144,7 +158,7 @@ public class IAPItem
 			case Items.WatchVideo:
 			case Items.PetrolAdvert:
 			case Items.SponsorCoins:
-				Advertising.Instance.ShowV4VC(Item.ToString(), false, (userData, ok) => Finish(ok, string.Empty, done), null);
+				Advertising.Instance.ShowV4VC(AdvertLocation(Item), false, (userData, ok) => Finish(ok, string.Empty, done), null);
 				return;
 			case Items.OfferWall:
 				Advertising.Instance.Show(Advertising.AdvertTypes.OfferWall, Item.ToString());

@@ -1,14 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>An advert service with a sponsored coin video to offer.</summary>
-public class SponsorVideos : AdvertProvider
-{
-	public override int idBit() { return 8; }
-	public override string Name() { return "Sponsor"; }
-	public override int IsV4VCAvailiable(string location, bool alsoTryNonV4VC, int expectedReward) { return location == "SponsorCoins" ? 10 : 0; }
-}
-
 public class MapJobsTests : GameTest
 {
 	const TFLevelManager.AreaType Freestyle = TFLevelManager.AreaType.freestyle, Group1 = TFLevelManager.AreaType.group1, Group2 = TFLevelManager.AreaType.group2;
@@ -286,12 +278,12 @@ public class MapJobsTests : GameTest
 		EngineHost.Build(() => {
 			Make("UI", null, typeof(UIUpdate));
 			question = Question();
-			Make("Sponsor", null, typeof(SponsorVideos));
 			hint = Add<FERewardHint>("RewardHint");
 			hint.quad = Add<TDQStretch>("Quad", hint.transform);
 			unlock = Make("Level", null, typeof(TFLevelDefinition), typeof(TFLevelUnlockBase)).GetComponent<TFLevelUnlockBase>();
 			unlock.unlockText = "LevelUnlocked";
 		});
+		PhiGame.Init();
 		question.Ask("Buy it?", "Ok", null, null);
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(Vector3.one, hint.transform.localScale);

@@ -27,6 +27,7 @@ public class ServiceJobsTests : GameTest
 		EngineHost.SetPointer(new Vector2(480f - 51.2f, 320f), false);
 		EngineHost.Step(2);
 		Assert.Equal(3, TFSoundMgr.Instance.GetVolume("Music"));
+		Assert.Equal(0.3f, AudioController.GetCategoryVolume("Music"));
 		EngineHost.Reset();
 		Assert.Equal(3, TDPlayerPrefs.GetInt("Volume_Music", 10));
 	}
@@ -49,16 +50,25 @@ public class ServiceJobsTests : GameTest
 	}
 
 	[Fact]
-	public void FullScreenAdvertShowsWhenOneIsAvailable()
+	public void FullScreenAdvertShowsWhenOneIsAvailableUntilNoAdvertsIsBought()
 	{
 		Sounds();
 		PhiGame.Init();
+		IAPItem noAdverts = IAPItem.Catalogue().Find(i => i.Item == IAPItem.Items.NoAdverts);
+		noAdverts.Purchase((ok, message, item) => { });
 		Assert.False(Advertising.Instance.IsAvailiable(Advertising.AdvertTypes.FullScreen, "Nowhere"));
 		Advertising.Instance.Show(Advertising.AdvertTypes.FullScreen, "EarnCoinsInShop");
 		Assert.Equal(Advertising.States.Showing, Advertising.Instance.IsShowing());
 		EngineHost.Step(30);
 		Assert.Contains("AdColony VideoFinished", EngineHost.Logs);
 		Assert.Equal(Advertising.States.None, Advertising.Instance.IsShowing());
+
+		// Bought from a paying store: no full-screen advert, while rewarded videos stay.
+		Billing.SetPays(true);
+		noAdverts.Purchase((ok, message, item) => { });
+		Advertising.Instance.Show(Advertising.AdvertTypes.FullScreen, "EarnCoinsInShop");
+		Assert.Equal(Advertising.States.None, Advertising.Instance.IsShowing());
+		Assert.Equal(1, Advertising.Instance.IsV4VCAvailiable("EarnCoinsInShop", false));
 	}
 
 	[Fact]

@@ -27,6 +27,8 @@ public class ShopJobs2Tests : GameTest
 		ShopJobsTests.ShopScenes(addToShop);
 		// Loaded by the start's scene loader, not opened alone as in the editor.
 		UtilsLoadScene.AddLoadedScene("ShopIAP");
+		UtilsLoadScene.AddLoadedScene("Shop");
+		Application.LoadLevelAdditive("Shop");
 		EngineHost.Build(() => {
 			Make("Loading", null, typeof(FELoadingScreen), typeof(UtilsScene)).GetComponent<UtilsScene>().startDisabled = true;
 			Make("Game", null, typeof(TFGameMgr));
@@ -78,9 +80,10 @@ public class ShopJobs2Tests : GameTest
 	}
 
 	[Fact]
-	public void InAppShopNeedsTheInternetListsItsItemsAndTheUnpaidStoreCancels()
+	public void InAppShopNeedsTheInternetListsItsItemsTheUnpaidStoreCancelsAndAVideoPays()
 	{
 		Scenes();
+		PhiGame.Init();
 		EngineHost.Reachability = NetworkReachability.NotReachable;
 		FEShop.OpenIAPShop(IAPItem.Areas.Coins);
 		EngineHost.StepSeconds(1f);
@@ -93,6 +96,14 @@ public class ShopJobs2Tests : GameTest
 		Tap(480f, 320f);
 		Assert.Equal("Purchase cancelled", Text("Status").Text);
 		Assert.Equal("0", FEInfoBar.Instance.coinsText.Text);
+		// Back at the list, two cards left is the shop's video: watching it pays the catalogue's 100 coins.
+		Tap(480f, 128f);
+		Tap(180f, 320f);
+		Tap(180f, 320f);
+		Assert.Equal("No adverts [Free coins] Pile of coins", ShopJobsTests.Cards());
+		Tap(480f, 320f);
+		Assert.Equal("Purchase complete", Text("Status").Text);
+		Assert.Equal("100", FEInfoBar.Instance.coinsText.Text);
 		AssertNoExceptions();
 	}
 
@@ -143,9 +154,6 @@ public class ShopJobs2Tests : GameTest
 			Stunt(shop, "No Hander", TFStunts.Stunts.NoHander, 200, 0);
 			Stunt(shop, "No Footer", TFStunts.Stunts.NoFooter, 250, 1);
 		});
-		UtilsLoadScene.AddLoadedScene("Shop");
-		Application.LoadLevelAdditive("Shop");
-		EngineHost.Step();
 		TDPlayerPrefs.SetInt("Stunt_PlayerLevel", 3);
 		FEInfoBar.AwardCoins(210);
 		// Called after each jump: quiet while no dearer item comes within reach, then it nags.

@@ -1,16 +1,20 @@
 // Stand-in for the audio toolkit's AudioController and AudioObject: no sound, just the global volume
-// and each sound's play state kept (a category's volume has nothing to act on).
+// and each category's volume and each sound's play state kept.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class AudioController
 {
 	static float globalVolume = 1f;
+	static readonly Dictionary<string, float> categoryVolumes = new Dictionary<string, float>();
 
-	static AudioController() { EngineHost.OnReset += () => globalVolume = 1f; }
+	static AudioController() { EngineHost.OnReset += () => { globalVolume = 1f; categoryVolumes.Clear(); }; }
 
 	public static void SetGlobalVolume(float volume) { globalVolume = volume; }
 	public static float GetGlobalVolume() { return globalVolume; }
-	public static void SetCategoryVolume(string category, float volume) { }
+	public static void SetCategoryVolume(string category, float volume) { categoryVolumes[category] = volume; }
+	/// <summary>A category not set plays at full volume.</summary>
+	public static float GetCategoryVolume(string category) { float v; return categoryVolumes.TryGetValue(category, out v) ? v : 1f; }
 
 	/// <summary>Plays a sound by its id, under parent if given; it plays until stopped.</summary>
 	public static AudioObject Play(string audioID, float volume, Transform parent)
