@@ -25,7 +25,8 @@ public class FEPowerUpButton : MonoBehaviour
 			if(value != selected)
 			{
 				selected = value;
-				highlight.SetActiveRecursively(selected);
+				if(highlight)
+					highlight.SetActiveRecursively(selected);
 			}
 		}
 	}
@@ -69,7 +70,8 @@ public class FEPowerUpButton : MonoBehaviour
 			locked.SetActiveRecursively(isLocked);
 		}
 		
-		// Locked power-ups skip the level check.
+		// Locked power-ups skip the level check and are not allowed.
+		allow = false;
 		if(!isLocked)
 		{
 			allow = UtilsMonoSceneSingleton< TFLevelManager >.Instance.CurrentLevel.DoesLevelAllowPowerup(powerUp);

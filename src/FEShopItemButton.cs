@@ -228,7 +228,7 @@ public class FEShopItemButton : MonoBehaviour
 			if (cost2 != null) {
 				cost2.gameObject.SetActive(item.CurrentCost2 > 0);
 			}
-			if (item.CurrentCost2 > 0) {
+			if (cost2 != null && item.CurrentCost2 > 0) {
 				cost2.Text = item.CurrentCost2.ToString();
 				numCosts++;
 			}

@@ -209,6 +209,29 @@ public class FETutorialEndless : UtilsMonoSceneSingleton<FETutorialEndless> {
 			if(stuntFsm)
 			stuntFsm.gameObject.SetActive(false);
 			break;
+			
+			// The crowd page keeps the stunt animation and adds the falling particles.
+			case Screens.Stunt:
+			case Screens.Crowd:
+			slamFsm.gameObject.SetActive(false);
+			
+			if(rotateFsm)
+			rotateFsm.gameObject.SetActive(false);
+			
+			rotateBtnsFsm.gameObject.SetActive(false);
+			
+			if(stuntFsm)
+			{
+				stuntFsm.gameObject.SetActive(true);
+				stuntFsm.SendEvent ("GameMgrshowTutorial");
+			}
+			
+			if(screenOrder[pageNum] == Screens.Crowd && fallingParticles)
+			{
+				fallingParticles.gameObject.SetActive(true);
+				fallingParticles.Play();
+			}
+			break;
 		}
 	}
 }

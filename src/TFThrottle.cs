@@ -41,10 +41,8 @@ public class TFThrottle : MonoBehaviour
 				if (newRot > totalRotation) {
 					newRot = totalRotation;
 				}
-				Vector3 currentRotationEuler = grip.localRotation.eulerAngles;
-				currentRotationEuler.x -= newRot;
 				totalRotation -= newRot;
-				grip.localRotation = Quaternion.Euler(currentRotationEuler);
+				grip.localRotation = grip.localRotation * Quaternion.Euler(-newRot, 0.0f, 0.0f);
 			}
 		}
 		
@@ -85,8 +83,6 @@ public class TFThrottle : MonoBehaviour
 		}
 		
 		if (grip != null && !bWaitingForRelease) {
-			Vector3 currentRotationEuler = grip.localRotation.eulerAngles;
-			
 			float dragChange = startDragPoint - user.HoverDetails.hit.point.y;
 			throttle = dragChange * dragScale;
 			
@@ -95,16 +91,17 @@ public class TFThrottle : MonoBehaviour
 				throttle = 0.0f;
 			}
 			
-			// The grip turns 30 degrees per world unit of drag.
-			dragChange = dragChange * 30.0f;
+			// The grip turns 30 degrees per world unit pulled down and, like the throttle, stays at
+			// rest when pushed up.
+			dragChange = Mathf.Max(0.0f, dragChange) * 30.0f;
 			
-			float changeInRotation = dragChange - currentRotationEuler.x;
+			// Taken from the turn applied so far, as the grip's euler angles read back wrapped.
+			float changeInRotation = dragChange - totalRotation;
 			
-			currentRotationEuler.x = dragChange;
 			// Accumulated so that Update can unwind exactly the rotation the drag applied.
 			totalRotation += changeInRotation;
 			
-			grip.localRotation = Quaternion.Euler(currentRotationEuler);
+			grip.localRotation = grip.localRotation * Quaternion.Euler(changeInRotation, 0.0f, 0.0f);
 		}
 	}
 	
@@ -131,6 +128,10 @@ public class TFThrottle : MonoBehaviour
 		bDragging = false;
 		bWaitingForRelease = false;
 		throttle = 0.0f;
+		// The grip goes straight back to rest.
+		if (totalRotation > 0.0f) {
+			grip.localRotation = grip.localRotation * Quaternion.Euler(-totalRotation, 0.0f, 0.0f);
+		}
 		totalRotation = 0.0f;
 		allowDrag = false;
 	}

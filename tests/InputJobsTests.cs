@@ -78,19 +78,24 @@ public class InputJobsTests : GameTest
 			start.GetComponent<TFThrottleStart>().throttle = throttle;
 		});
 		EngineHost.Step();
-		// One finger on the grip at world y 0.5, pulled down 2.5 units, off the bottom of its collider.
-		EngineHost.SetTouches(new Touch { position = new Vector2(480f, 352f), phase = TouchPhase.Began });
-		EngineHost.Step();
-		EngineHost.SetTouches(new Touch { position = new Vector2(480f, 192f), phase = TouchPhase.Moved });
-		EngineHost.Step(2);
-		Assert.Equal(75f, throttle.grip.localEulerAngles.x, 1);
-		Assert.Equal(2.5f / 4.4f, throttle.GetThrottle(), 3);
-		EngineHost.SetTouches(new Touch { position = new Vector2(480f, 192f), phase = TouchPhase.Ended });
-		EngineHost.Step();
-		EngineHost.SetTouches();
-		EngineHost.Step(30);
-		Assert.False(throttle.IsDragging());
-		Assert.True(Quaternion.Angle(throttle.grip.localRotation, Quaternion.identity) < 0.1f);
+		// One finger on the grip at world y 0.5, pulled down 2.5 units, off the bottom of its collider;
+		// then down 3.5 units, past 90 degrees; then pushed up 1.5 units, where the grip stays at rest.
+		foreach (float y in new[] { 192f, 128f, 448f })
+		{
+			float units = Mathf.Max(0f, (352f - y) / 64f);
+			EngineHost.SetTouches(new Touch { position = new Vector2(480f, 352f), phase = TouchPhase.Began });
+			EngineHost.Step();
+			EngineHost.SetTouches(new Touch { position = new Vector2(480f, y), phase = TouchPhase.Moved });
+			EngineHost.Step(2);
+			Assert.True(Quaternion.Angle(throttle.grip.localRotation, Quaternion.Euler(30f * units, 0f, 0f)) < 0.1f);
+			Assert.Equal(units / 4.4f, throttle.GetThrottle(), 3);
+			EngineHost.SetTouches(new Touch { position = new Vector2(480f, y), phase = TouchPhase.Ended });
+			EngineHost.Step();
+			EngineHost.SetTouches();
+			EngineHost.Step(30);
+			Assert.False(throttle.IsDragging());
+			Assert.True(Quaternion.Angle(throttle.grip.localRotation, Quaternion.identity) < 0.1f);
+		}
 		AssertNoExceptions();
 	}
 

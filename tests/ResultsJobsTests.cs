@@ -364,6 +364,8 @@ public class ResultsJobsTests : GameTest
 		build();
 		EngineHost.Step();
 		Assert.False(FEQuestion.Instance.IsOpen());
+		boost.highlight = null;
+		boost.Selected = true;
 		AssertNoExceptions();
 	}
 }

@@ -236,6 +236,8 @@ public class SeriesJobsTests : GameTest
 		tutorial.riderObject = Make("Rider", root, typeof(PlayMakerFSM));
 		tutorial.slamFsm = Add<PlayMakerFSM>("Slam", root);
 		tutorial.rotateBtnsFsm = Add<PlayMakerFSM>("RotateButtons", root);
+		tutorial.stuntFsm = Add<PlayMakerFSM>("Stunt", root);
+		tutorial.fallingParticles = Add<ParticleSystem>("Falling", root);
 		return tutorial;
 	}
 
@@ -280,8 +282,10 @@ public class SeriesJobsTests : GameTest
 		Assert.True(!tutorial.backBtn.activeSelf && tutorial.nextBtn.activeSelf && !tutorial.okayBtn.activeSelf);
 		tutorial.SendMessage("OnNext");
 		Assert.True(tutorial.slamFsm.FsmVariables.GetFsmBool("showBoostTutorial").Value && tutorial.backBtn.activeSelf);
-		for (int i = 0; i < 5; i++) tutorial.SendMessage("OnNext");
-		Assert.True(tutorial.okayBtn.activeSelf && !tutorial.nextBtn.activeSelf);
+		for (int i = 0; i < 3; i++) tutorial.SendMessage("OnNext");
+		Assert.True(tutorial.stuntFsm.gameObject.activeSelf && !tutorial.rotateBtnsFsm.gameObject.activeSelf && tutorial.stuntFsm.SentEvents.Contains("GameMgrshowTutorial"));
+		for (int i = 0; i < 2; i++) tutorial.SendMessage("OnNext");
+		Assert.True(tutorial.okayBtn.activeSelf && !tutorial.nextBtn.activeSelf && tutorial.fallingParticles.isPlaying && tutorial.fallingParticles.gameObject.activeSelf);
 		tutorial.SendMessage("OnBack");
 		Assert.True(!tutorial.okayBtn.activeSelf && tutorial.nextBtn.activeSelf);
 		tutorial.SendMessage("OnFinished");

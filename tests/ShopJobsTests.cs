@@ -174,6 +174,7 @@ public class ShopJobsTests : GameTest
 	public void EnteringTheShopListsTheVisibleItemsSortedOnTheLandingPage()
 	{
 		ShopScenes(shop => Make("Closed", shop.shopRoot.transform, typeof(ShopItem)).SetActive(false));
+		TFBikeManager.Instance.allBikes[1].stats.cost2 = 5;
 		EnterShop();
 		Assert.Equal("[Stunts] Bikes", Cards());
 		Assert.Equal("Shop", Shown("Title"));
