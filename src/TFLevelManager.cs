@@ -40,13 +40,15 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
         "Rise to the challenge from your friends and mystery performers",
         "Use a loan bike and try your best at three special jumps. Come back every day for bigger rewards",
         "Your local stunt park, set the difficulty for higher rewards.",
+        "Compete against increasingly difficult targets to progress through the ladder",
         "G1", "G2","G3", "G4","G5", 
-        "Compete against increasingly difficult targets to progress through the ladder"
+        "G6", "G7",
+        "Ride as far as you can"
     };
 
     private string[] areaTypeStrings = new string[]
     {
-        "Arena", "Challenges", "Daily", "Freestyle", "Ladder", "Group1", "Group2", "Group3", "Group4", "Group5", "Group6", "Group7", "Locked"
+        "Arena", "Challenges", "Daily", "Freestyle", "Ladder", "Group1", "Group2", "Group3", "Group4", "Group5", "Group6", "Group7", "Endless", "Locked"
     };
 
     #endregion
@@ -1160,7 +1162,9 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
         {
             score = GetScore(series, area, 1);
         }
-        int[] targets = GetMedalScores(leaderboard);
+        // An area without a leaderboard of its own gets the fallback id, which leads to no area, so
+        // its own targets are used.
+        int[] targets = GetAreaFromLeaderboardID(leaderboard.ID) != null ? GetMedalScores(leaderboard) : GetArea(series, area).seriesTargets;
         for (int i = 2; i >= 0; i--)
         {
             // Walk down the leaderboard while a bot reaches the target or the score reaches it

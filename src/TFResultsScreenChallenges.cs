@@ -273,7 +273,7 @@ public class TFResultsScreenChallenges : UnityEngine.MonoBehaviour
 				challenges = level.challenges;
 			}
 
-			board = DLeaderboard.GetLeaderboard("leaderboard1"); /* make sure we are using the proper challenges */
+			board = challenges == null ? DLeaderboard.GetLeaderboard("leaderboard1") : null; /* the fixed board only when neither the area board nor the level gave challenges */
 			if(board != null)
 			{
 				challenges = board.challenges;
@@ -282,7 +282,7 @@ public class TFResultsScreenChallenges : UnityEngine.MonoBehaviour
 
 
 			UnityEngine.Debug.Log("Checking challenges " + (challenges == null ? 0 : challenges.Count));
-			DChallengeBase[] challengeArray = challenges.ToArray();
+			DChallengeBase[] challengeArray = challenges == null ? new DChallengeBase[0] : challenges.ToArray();
 			
 			bool shown = UtilsMonoSceneSingleton<FEResultsScreen>.Instance.rechallengeDialog.Show(  ShowChallengesAwardComplete,
 			                                                                                      challengeArray,

@@ -143,8 +143,15 @@ public class LevelJobsTests : GameTest
 	[Fact]
 	public void LeaderboardIdsLeadToTheirAreaAndItsMedalTargets()
 	{
-		EngineHost.Build(() => Levels());
+		// Series 1 also has an arena of one level, which has no leaderboard of its own.
+		EngineHost.Build(() => { TFLevelArea arena = Add<TFLevelArea>("Arena", Levels().GetChild(0)); arena.seriesTargets = new[] { 1000, 2000, 3000 }; Add<TFLevelDefinition>("Arena 1", arena.transform).targets = new[] { 1 }; });
 		TFLevelManager levels = TFLevelManager.Instance;
+		levels.GetLevel(1, TFLevelManager.AreaType.arena, 1).SetScore(2500, 0f, 0f, 0, new int[0]);
+		Assert.Equal(2, levels.GetMedal(1, TFLevelManager.AreaType.arena));
+		Assert.Equal(new[] { "Endless", "Locked" }, new[] { levels.GetUserReadableAreaName(Endless), levels.GetUserReadableAreaName(TFLevelManager.AreaType.max) });
+		Assert.Equal(new[] { "G1", "G7" }, new[] { levels.GetUserReadableAreaDescription(1, TFLevelManager.AreaType.group1), levels.GetUserReadableAreaDescription(1, TFLevelManager.AreaType.group7) });
+		Assert.NotEmpty(levels.GetUserReadableAreaDescription(1, Endless));
+		Assert.Contains("ladder", levels.GetUserReadableAreaDescription(1, TFLevelManager.AreaType.ladder));
 		Assert.Equal(new[] { "leaderboard2", "leaderboard2", "NoLeaderboard" }, new[] { levels.GetLeaderboardID(2, Freestyle, -1), levels.GetLeaderboardID(2, Endless, 3), levels.GetLeaderboardID(2, Freestyle, 1) });
 		Assert.Same(levels.GetArea(2, Freestyle), levels.GetAreaFromLeaderboardID("leaderboard2"));
 		Assert.Equal(new[] { 1000, 2000, 3000 }, levels.GetMedalScores(DLeaderboard.GetLeaderboard("leaderboard2")));

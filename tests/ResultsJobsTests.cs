@@ -107,7 +107,8 @@ public class ResultsJobsTests : GameTest
 		EngineHost.Build(() => results = Results());
 		EngineHost.Step();
 		foreach (TFLevelDefinition level in TFLevelManager.Instance.GetArea(1, TFLevelManager.AreaType.group1).Levels) level.SetScore(200, 0f, 0f, 0, new int[0]);
-		new DChallengeBase(DLeaderboard.GetLeaderboard("leaderboard1").challenges, new User { name = "Ann" }, 100, 40);
+		// Ann challenged the current level (group 1's first); the dialog checks that level's challenges.
+		new DChallengeBase(TFLevelManager.Instance.CurrentLevel.challenges, new User { name = "Ann" }, 100, 40);
 		GameObject.Find("3").GetComponent<TestMission>().Complete();
 		GameObject.Find("4").GetComponent<TestMission>().Complete();
 		GameObject.Find("5").GetComponent<TestMission>().amount = 2f;
