@@ -31,6 +31,7 @@ public class FEOutOfFuel : UtilsMonoSceneSingleton<FEOutOfFuel>
 			FEPopUp.Instance.Show( popupHeight, visibility );
 			return true;
 		}
+		CloseFinished(null);
 		return false;
 	}
 	

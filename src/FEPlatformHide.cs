@@ -11,6 +11,6 @@ public class FEPlatformHide : MonoBehaviour {
 	/// </summary>
 	void Awake()
 	{
-		gameObject.SetActive(showOnAndroid);
+		gameObject.SetActive(Application.platform == RuntimePlatform.IPhonePlayer ? showOniOS : Application.platform == RuntimePlatform.Android ? showOnAndroid : showOnOther);
 	}
 }

@@ -261,7 +261,7 @@ public class FEPopUp : UtilsMonoSceneSingleton<FEPopUp>
         popUpStack[popUpStack.Count - 2].showHide.transform.MoveToLayer( LayerMask.NameToLayer( "hidden" ) );
         
         if ( popUpStack[ popUpStack.Count - 2 ].callJustBeforeShow != null ) {
-            popUpStack[popUpStack.Count - 2].callJustBeforeShow( popUpStack[ popUpStack.Count - 1 ].showUserData, false );
+            popUpStack[popUpStack.Count - 2].callJustBeforeShow( popUpStack[ popUpStack.Count - 2 ].showUserData, false );
         }
     }
     

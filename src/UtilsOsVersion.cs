@@ -22,7 +22,7 @@ public class UtilsOsVersion {
                 verString += "."+verSplit[1];
             }
             float gv;
-            if (float.TryParse( verString, out gv )) {
+            if (float.TryParse( verString, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out gv )) {
                 if (gv > 0) {
                     Debug.Log("Os Version = "+gv);
                     version = gv;

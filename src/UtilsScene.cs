@@ -124,9 +124,10 @@ public class UtilsScene : MonoBehaviour {
     //===========
     
     void OnDestroy() {
-        // This removes the entry under the same upper-cased key that Awake used.
+        // This removes the entry under the same upper-cased key that Awake used, only if it is this
+        // scene's own.
         string s = name.ToUpper();
-        if (loadedScenes.ContainsKey(s)) {
+        if (loadedScenes.ContainsKey(s) && loadedScenes[s] == this) {
             loadedScenes.Remove(s);
         }
         UtilsLoadScene.Remove(s);

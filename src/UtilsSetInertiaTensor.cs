@@ -7,9 +7,11 @@ public class UtilsSetInertiaTensor : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
-        // This is reapplied every frame, overriding the tensor the Rigidbody computes itself. A
-        // Rigidbody must be attached.
-        rigidbody.inertiaTensor = inertiaTensor;
-        rigidbody.inertiaTensorRotation = inertiaTensorRotation;
+        // While set, this is reapplied every frame, overriding the tensor the Rigidbody computes
+        // itself. A Rigidbody must be attached.
+        if (set) {
+            rigidbody.inertiaTensor = inertiaTensor;
+            rigidbody.inertiaTensorRotation = inertiaTensorRotation;
+        }
     }
 }

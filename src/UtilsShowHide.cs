@@ -22,15 +22,12 @@ public class UtilsShowHide : MonoBehaviour {
     }
 
     /// <summary>
-    /// Every Hide starts a fresh list, so hiding twice without Show forgets what the first call
+    /// Hiding again before Show adds to the list, so Show still reactivates what the first call
     /// deactivated.
     /// </summary>
     private void InitList() {
         if (reenableList == null) {
             reenableList = new List<GameObject>();
-        }
-        else {
-            reenableList.Clear();
         }
     }
 

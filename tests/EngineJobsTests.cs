@@ -71,7 +71,11 @@ public class EngineJobsTests : GameTest
 	public void OsVersionIsParsedFromTheSystemString()
 	{
 		EngineHost.OperatingSystem = "iPhone OS 7.1.2";
-		Assert.Equal(7.1f, UtilsOsVersion.GetVersion(), 3);
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		// A device whose locale writes decimals with a comma.
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try { Assert.Equal(7.1f, UtilsOsVersion.GetVersion(), 3); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]
@@ -148,12 +152,14 @@ public class EngineJobsTests : GameTest
 	public void BikeIsPushedUpOnlyBelowTheWater()
 	{
 		GameObject sunk = Make("Sunk", null, typeof(Rigidbody), typeof(BuoyancyForBike));
-		GameObject dry = Make("Dry", null, typeof(Rigidbody), typeof(BuoyancyForBike));
+		GameObject dry = Make("Dry", null, typeof(Rigidbody), typeof(BuoyancyForBike), typeof(UtilsSetInertiaTensor));
 		sunk.transform.position = new Vector3(0f, -2f, 0f);
 		dry.transform.position = new Vector3(0f, 2f, 0f);
 		EngineHost.Step(3);
 		Assert.True(sunk.GetComponent<Rigidbody>().velocity.y > 0f);
 		Assert.Equal(0f, dry.GetComponent<Rigidbody>().velocity.y);
+		// The inertia setter with its flag off leaves the computed tensor alone.
+		Assert.Equal(Vector3.one, dry.GetComponent<Rigidbody>().inertiaTensor);
 	}
 
 	[Fact]
@@ -187,5 +193,8 @@ public class EngineJobsTests : GameTest
 		Assert.False(santaOnly.activeSelf);
 		Assert.True(other.activeSelf);
 		Assert.False(notAndroid.activeSelf);
+		EngineHost.Platform = RuntimePlatform.IPhonePlayer;
+		EngineHost.Build(() => (notAndroid = Make("OnIPhone")).AddComponent<FEPlatformHide>().showOnAndroid = false);
+		Assert.True(notAndroid.activeSelf);
 	}
 }

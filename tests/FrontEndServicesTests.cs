@@ -28,14 +28,14 @@ public class FrontEndServicesTests : GameTest
 			second = Make("Second");
 		});
 		int screenMask = User().LayerMask;
-		List<object> hidden = new List<object>();
-		popUp.Show(300f, first);
+		List<object> hidden = new List<object>(), seen = new List<object>();
+		popUp.Show(300f, first, (data, shown) => seen.Add(data + " " + shown), "first");
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(Layer("maskPopUp"), button.layer);
 		Assert.Equal((1 << Layer("maskPopUp")) | (1 << Layer("unmaskedPopUp")), (int)User().LayerMask);
 		Assert.Equal(Layer("unmaskedPopUp"), FEInfoBar.Instance.coinsText.gameObject.layer);
 		Assert.Equal(300f, popUp.Height);
-		popUp.Show(200f, second);
+		popUp.Show(200f, second, null, "second");
 		EngineHost.StepSeconds(1f);
 		Assert.True(second.layer == Layer("maskPopUp") && button.layer == Layer("hidden") && popUp.Height == 200f);
 		popUp.Hide(data => hidden.Add(data), "second");
@@ -44,6 +44,7 @@ public class FrontEndServicesTests : GameTest
 		popUp.Hide(data => hidden.Add(data), "first");
 		EngineHost.StepSeconds(1f);
 		Assert.Equal(new object[] { "second", "first" }, hidden);
+		Assert.Equal(new object[] { "first True", "first False", "first True", "first False" }, seen);
 		Assert.True(button.layer == Layer("hidden") && User().LayerMask == screenMask);
 		Assert.Equal(0, FEInfoBar.Instance.coinsText.gameObject.layer);
 		AssertNoExceptions();

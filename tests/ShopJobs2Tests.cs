@@ -144,6 +144,11 @@ public class ShopJobs2Tests : GameTest
 		Assert.Equal(5, TDPlayerPrefs.GetInt("Petrol", 0));
 		Assert.Equal(0, FEInfoBar.GetCoins2());
 		Assert.False(outOfFuel.visibility.activeSelf || FEInfoBar.Instance.Visible);
+		EngineHost.Reachability = NetworkReachability.NotReachable;
+		IAPItems.Instance.RetryFetch();
+		outOfFuel.advert.area = IAPItem.Areas.Coins2;
+		Assert.False(outOfFuel.Show());
+		Assert.False(outOfFuel.visibility.activeSelf || FEInfoBar.Instance.Visible);
 		AssertNoExceptions();
 	}
 

@@ -45,6 +45,10 @@ public class StartAndNavigationTests : GameTest
 		Assert.True(showHide.IsHidden && !shown.activeSelf && ownShowHide.activeSelf && showHide.gameObject.activeSelf);
 		showHide.Show();
 		Assert.True(!showHide.IsHidden && shown.activeSelf && !hidden.activeSelf);
+		showHide.Hide(false);
+		showHide.Hide(false);
+		showHide.Show();
+		Assert.True(shown.activeSelf);
 	}
 
 	[Fact]
