@@ -66,6 +66,10 @@ public class FELevelGroup : UtilsMonoSceneSingleton<FELevelGroup>
                         this.currentGroup.area, 
                         2);
                 }
+                else
+                {
+                    this.arrowActive = false;
+                }
             }
             // When hidden, the arrow and icon data are left as they were.
             if (!active)

@@ -93,7 +93,7 @@ public class FEMapGroup : MonoBehaviour
 		if (areaName && cameraTransform)
 		{
 			// Watch for when we change zoom mode
-			Vector3 pos = cameraTransform.position - center.position;
+			Vector3 pos = cameraTransform.position - (center ? center.position : transform.position);
 			pos.z = 0;
 			float sqrDist = Vector3.SqrMagnitude(pos);
 			bool isVisible = sqrDist < visDistSqr;

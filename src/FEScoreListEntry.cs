@@ -29,14 +29,14 @@ public class FEScoreListEntry : MonoBehaviour
 
       if (scoresRoot.AnimateOnItem(page.page))
       {
-         Vector3 startPos = this.startPos;
-         startPos.x -= 20;
-         text.transform.localPosition = startPos;
          // The previous slide is completed first, so two tweens never drive the position at once.
          if (tween != null)
          {
             tween.complete();
          }
+         Vector3 startPos = this.startPos;
+         startPos.x -= 20;
+         text.transform.localPosition = startPos;
          tween = Go.to(text.transform, scoresRoot.showScoreDuration, new GoTweenConfig().localPosition(this.startPos).setEaseType(scoresRoot.easeType));
       }
       else 

@@ -184,7 +184,7 @@ public class FESeriesScreen : MonoBehaviour
 		// Retry only appears past level 1, and only at the furthest level reached.
 		if ( progress > 1 && TFLevelManager.GetConsecutiveModeProgressMax() == progress ) 
 		{
-			retryButton.SetActive( true );
+			retryButton.SetActiveRecursively( true );
 			// Read again here because DoRetry slides the button away from this spot.
 			retryStartPos = retryButton.transform.localPosition;
 			
@@ -475,6 +475,7 @@ public class FESeriesScreen : MonoBehaviour
 	void	RetryRewindAnimDone( AbstractGoTween tween )
 	{
 		user.layerMask 		= (UnityEngine.LayerMask)restoreUserMask;
+		this.tween			= null;
 		
 		UtilsMonoSingleton<UtilsHistory>.Instance.GoTo( "PowerUpSelect", 0.0f, 0.5f );
 	}

@@ -155,6 +155,12 @@ public class MapJobsTests : GameTest
 		Pointer(120f, 100f, false);
 		EngineHost.StepSeconds(1f);
 		Assert.True(mapCamera.orthographicSize == 960f && !panel.visibilityObject.activeSelf);
+		// Group1's arrow, shown while its level 2 is locked, is gone once another group shows.
+		GameObject arrow = panel.bouncingArrowLevel1 = Make("Arrow", panel.transform);
+		groupTile.area = Group1; panel.Visibility = 1f;
+		Assert.True(arrow.activeSelf);
+		panel.Visibility = 0f; groupTile.area = Group2; panel.Visibility = 1f;
+		Assert.False(arrow.activeSelf);
 		AssertNoExceptions();
 	}
 

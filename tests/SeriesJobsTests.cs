@@ -57,6 +57,7 @@ public class SeriesJobsTests : GameTest
 		screen.TitleText = Text("Title", root);
 		screen.retryButton = Make("Retry", root);
 		screen.retryCostText = Text("RetryCost", screen.retryButton.transform);
+		Make("RetryIcon", screen.retryButton.transform);
 		screen.challengesBadge = Add<FEBadge>("Badge", root);
 		screen.seriesButtons = new FESeriesScreenButtons[4];
 		for (int i = 0; i < 4; i++)
@@ -120,6 +121,7 @@ public class SeriesJobsTests : GameTest
 		// Level 4's score is held back, then counted in while the pointer waits on level 4.
 		Assert.Equal("6000", screen.totalScoreText.Text);
 		Assert.Equal(GameObject.Find("Level4").transform.localPosition, screen.currentLevelPointer.transform.localPosition);
+		Assert.True(GameObject.Find("RetryIcon"));
 		EngineHost.StepSeconds(3.1f);
 		Assert.Equal("10000", screen.totalScoreText.Text);
 		Assert.Equal(10000, DLeaderboard.GetLeaderboard("leaderboard2").GetOurScore());
