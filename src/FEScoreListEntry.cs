@@ -8,7 +8,7 @@ public class FEScoreListEntry : MonoBehaviour
    private Vector3 startPos;
    private GoTween tween;
 
-   void Start()
+   void Awake()
    {
       // Rest position, captured once. Animated entries slide in from 20 units left of it.
       startPos = text.transform.localPosition;

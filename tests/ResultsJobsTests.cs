@@ -225,12 +225,14 @@ public class ResultsJobsTests : GameTest
 		}
 		Assert.Equal(new[] { "0:", "1000:Backflip 500x2,", "1300:Backflip 500x2,Wheelie 300,", "1400:Backflip 500x2,Wheelie 300,Landing 100," }, seen);
 		Assert.True(list.scoreChangeFSM.FsmVariables.GetFsmBool("scoreFinishedAddingElements").Value);
-		// Shown again while the first line still slides in: it slides in again.
+		// Shown again while the first line still slides in: it slides in again, to where it was laid out.
 		Transform first = list.transform.GetChild(0).GetComponent<FEScoreListEntry>().text.transform;
 		for (int i = 0; i < 2; i++) { list.BeginShowingScores(list.scoreElements); EngineHost.Step(4); }
 		float x = first.localPosition.x;
 		EngineHost.Step();
 		Assert.True(first.localPosition.x > x + 1f);
+		EngineHost.Step(10);
+		Assert.Equal(0f, first.localPosition.x);
 		AssertNoExceptions();
 	}
 
