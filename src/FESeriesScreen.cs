@@ -491,13 +491,9 @@ public class FESeriesScreen : MonoBehaviour
 		
 		if (tween != null)
 		{
+			// At the last level, completing the score tween submits the score in
+			// LevelScoreTweenComplete.
 			tween.complete();
-			
-
-			// Leaving submits the score only if a tween was still running at the last level.
-			if (TFLevelManager.GetConsecutiveModeProgress() == TFLevelManager.CONSECUTIVE_MODE_NUM) {
-				SubmitScore();
-			}
 		}
 	}
 	

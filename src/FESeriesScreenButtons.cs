@@ -69,8 +69,6 @@ public class FESeriesScreenButtons : MonoBehaviour
 
 	void	OnRelease( UIUser user )
 	{
-		UtilsMonoSceneSingleton<TFSoundMgr>.Instance.ChangeScreen();
-
 		TFLevelManager levelManager = UtilsMonoSceneSingleton<TFLevelManager>.Instance;
 
 		switch( action )
