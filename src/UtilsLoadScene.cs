@@ -287,6 +287,7 @@ public class UtilsLoadScene : MonoBehaviour {
 	
 	void OnDestroy() 
 	{
+		loadingList.Remove(this);
 	}
 	
 	// removes a scene just by name
@@ -324,13 +325,13 @@ public class UtilsLoadScene : MonoBehaviour {
 				GameObject gO = o as GameObject;
 				
 				// Root objects missing from the alreadyLoaded snapshot count as coming from this
-				// load. They are parented here and recorded for UnloadLevel.
+				// load. They are parented to this object's parent and recorded for UnloadLevel.
 				if( gO.transform.parent == null && !alreadyLoaded.Contains( gO.transform ) )
 				{
 					loaded.Add ( gO );
 					try 
 					{
-						gO.transform.parent = transform;
+						gO.transform.parent = transform.parent;
 					}
 					catch(System.Exception e)
 					{
@@ -427,6 +428,7 @@ public class UtilsLoadScene : MonoBehaviour {
 		
 		string path = GetSceneToLoad();
 		CyneRen.PassCheckpoint("Load_" + path);
+		MakeListOfExistingGameObjects();
 		AsyncOperation async = Application.LoadLevelAdditiveAsync( path );
 		yield return async;
 		CyneRen.PassCheckpoint("Loaded_" + path);

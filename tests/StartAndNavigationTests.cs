@@ -77,6 +77,7 @@ public class StartAndNavigationTests : GameTest
 		Assert.Empty(Resources.FindObjectsOfTypeAll(typeof(UtilsLoadScene)));
 		Assert.Equal(new[] { "Menu.OnEnter", "Menu.OnGainFocus" }, Log());
 		Assert.True(GameObject.Find("MenuContent"));
+		Assert.Equal("FirstScene", UtilsScene.GetLoadedScene("MENU").transform.parent.name);
 		AssertNoExceptions();
 	}
 
@@ -164,6 +165,21 @@ public class StartAndNavigationTests : GameTest
 		EngineHost.Step(3);
 		Assert.True(loader == null);
 		Assert.False(UtilsScene.IsSceneLoaded("Shop"));
+	}
+
+	[Fact]
+	public void LoaderDestroyedWhileLoadingLetsTheNextLoad()
+	{
+		GameObject first = null;
+		EngineHost.RegisterScene("A", () => Make("A", null, typeof(UtilsScene)));
+		EngineHost.RegisterScene("B", () => Make("B", null, typeof(UtilsScene)));
+		EngineHost.Build(() => {
+			first = Make("Load A");
+			first.AddComponent<UtilsLoadScene>().ScenePath = "A";
+			Make("Load B").AddComponent<UtilsLoadScene>().ScenePath = "B";
+		});
+		Object.Destroy(first);
+		Assert.True(EngineHost.StepUntil(() => UtilsScene.IsSceneLoaded("B"), 30));
 	}
 
 	[Fact]
