@@ -158,7 +158,7 @@ public class FBUserBasic : User
             allFBUsers = new Dictionary<string, FBUserBasic>();
             facebookGeneric = Resources.Load("facebookgeneric") as Texture2D;
             facebookMale = Resources.Load("facebookmale") as Texture2D;
-            facebookFemale = Resources.Load("facebookgeneric") as Texture2D;
+            facebookFemale = Resources.Load("facebookfemale") as Texture2D;
             initialized = true;
         }
     }
@@ -258,6 +258,8 @@ public class FBUserBasic : User
             
             CopyPicture(tex);
         }
+        // The cell holds its own copy, so the downloaded texture is freed.
+        UnityEngine.Object.Destroy(tex);
     }
     
     private void CopyPicture(Texture2D texture) 

@@ -13,12 +13,17 @@ public class TFAchievement : MonoBehaviour
 	public void Awake()
 	{
 		// A clash is only logged, then Add throws, so the second achievement is not registered.
-		// The dictionary is static and outlives the scene.
+		// The dictionary is static and outlives the scene; OnDestroy takes each achievement out.
 		if (allAchievements.ContainsKey(id))
 		{
 			Debug.Log("Mission "+name+" has id ("+id+") that clashes with"+allAchievements[id].name);
 		}
 		allAchievements.Add(id, this);
+	}
+
+	void OnDestroy()
+	{
+		if (allAchievements.ContainsKey(id) && allAchievements[id] == this) allAchievements.Remove(id);
 	}
 
 

@@ -107,8 +107,9 @@ public class User {
             this.UpdateID(value);
             
             // section is NECESSARY BUG FIX.
-            if (id != null && id.Length > 0) {
-                // The old key is dropped first so that a renamed user leaves no stale entry.
+            if (id != null && id.Length > 0 && allUsers.ContainsKey(id) && allUsers[id] == this) {
+                // The old key is dropped first, if this user holds it, so that a renamed user
+                // leaves no stale entry.
                 allUsers.Remove(id);
             }
             
@@ -165,7 +166,7 @@ public class User {
     public virtual void Remove() {
         // Marks the instance invalid even when it was never registered.
         valid = false;
-        if (allUsers.ContainsKey(id))
+        if (allUsers.ContainsKey(id) && allUsers[id] == this)
         {
             allUsers.Remove(id);
         }

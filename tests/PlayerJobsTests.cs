@@ -27,6 +27,10 @@ public class PlayerJobsTests : GameTest
 	{
 		Assert.Same(User.dummyUser, User.MainUser);
 		Assert.True(User.MainUser.IsMainUser());
+		// A user whose ID duplicates the dummy's is never registered: removing or renaming it keeps the dummy's entry.
+		new User { ID = "Dummy" }.Remove();
+		new User { ID = "Dummy" }.ID = "Twin";
+		Assert.Same(User.dummyUser, User.allUsers["Dummy"]);
 		DFaceBook.mainUser = new FBUser(Friend("7", "http://pics/7"), "fb");
 		Assert.Same(DFaceBook.mainUser, User.MainUser);
 	}

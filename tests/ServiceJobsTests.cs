@@ -88,6 +88,11 @@ public class ServiceJobsTests : GameTest
 		Assert.Equal(new[] { "achievement gp7 0.5", "achievement gp7 1" }, GooglePlayGames.sent);
 		Assert.Equal(new[] { "achievement hz7" }, HeyZap.sent);
 		Assert.Equal(2, Facebook.instance.Posted.Count);
+		// The scene loaded again: its new achievement takes the id.
+		Object.DestroyImmediate(achievement.gameObject);
+		EngineHost.Build(() => { achievement = Make("Loop").AddComponent<TFAchievement>(); achievement.id = 7; achievement.googlePlayID = "gp7b"; });
+		TFAchievementManager.Unlock(7);
+		Assert.Equal("achievement gp7b 1", GooglePlayGames.sent[2]);
 	}
 
 	[Fact]
