@@ -124,13 +124,13 @@ public class UtilsScene : MonoBehaviour {
     //===========
     
     void OnDestroy() {
-        // This removes the entry under the same upper-cased key that Awake used, only if it is this
-        // scene's own.
+        // This removes the entry under the same upper-cased key that Awake used, and the loader's
+        // record of the name, only if the entry is this scene's own.
         string s = name.ToUpper();
         if (loadedScenes.ContainsKey(s) && loadedScenes[s] == this) {
             loadedScenes.Remove(s);
+            UtilsLoadScene.Remove(s);
         }
-        UtilsLoadScene.Remove(s);
     }
     
     void Awake() {
