@@ -125,7 +125,8 @@ public class FEShopBikeDescription : UtilsMonoSceneSingleton<FEShopBikeDescripti
 				currentPart = partCurrentItem.definition;
 			}
 			currentPart2 = currentPart;
-			partCurrentItem2 = currentItem2 as ShopItemBikePart;
+			// A neighbour that is not a part falls back to the current part and its level.
+			partCurrentItem2 = currentItem2 as ShopItemBikePart ?? partCurrentItem;
 			if (partCurrentItem2 != null)
 			{
 				currentPart2 = partCurrentItem2.definition;
