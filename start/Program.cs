@@ -14,8 +14,7 @@ public static class Program
 		EngineHost.Reset();
 		EngineHost.RegisterScene("FirstScene", BuildFirstScene);
 		foreach (string scene in loadedScenes) {
-			string name = scene;
-			EngineHost.RegisterScene(name, () => new GameObject(name).AddComponent<UtilsScene>().startDisabled = true);
+			EngineHost.RegisterScene(scene, () => new GameObject(scene).AddComponent<UtilsScene>().startDisabled = true);
 		}
 		Application.LoadLevel(0);
 		bool entered = EngineHost.StepUntil(() => FirstScene.IsSplashClosed() && !UtilsHistory.HistoryHasQueuedOperations(), 600);

@@ -22,6 +22,6 @@ public static class GameServer
 	public static void SendSettings(Dictionary<string, string> values)
 	{
 		foreach (KeyValuePair<string, string> p in values) settings[p.Key] = p.Value;
-		foreach (Action<Dictionary<string, string>> l in listeners.ToArray()) l(new Dictionary<string, string>(settings));
+		foreach (Action<Dictionary<string, string>> listener in listeners.ToArray()) listener(new Dictionary<string, string>(settings));
 	}
 }

@@ -76,9 +76,9 @@ namespace UnityEngine
 			BinaryPrimitives.WriteInt32BigEndian(header, width); BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
 			header[8] = 8; header[9] = 6;
 			WriteChunk(png, "IHDR", header);
-			MemoryStream z = new MemoryStream();
-			using (ZLibStream zs = new ZLibStream(z, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
-			WriteChunk(png, "IDAT", z.ToArray());
+			MemoryStream compressed = new MemoryStream();
+			using (ZLibStream zs = new ZLibStream(compressed, CompressionLevel.Optimal, true)) zs.Write(raw, 0, raw.Length);
+			WriteChunk(png, "IDAT", compressed.ToArray());
 			WriteChunk(png, "IEND", new byte[0]);
 			return png.ToArray();
 		}
@@ -138,11 +138,11 @@ namespace UnityEngine
 		{
 			byte[] len = new byte[4]; BinaryPrimitives.WriteInt32BigEndian(len, data.Length);
 			s.Write(len, 0, 4);
-			byte[] td = new byte[4 + data.Length];
-			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, td, 0);
-			Array.Copy(data, 0, td, 4, data.Length);
-			s.Write(td, 0, td.Length);
-			byte[] crc = new byte[4]; BinaryPrimitives.WriteUInt32BigEndian(crc, Crc(td));
+			byte[] typeAndData = new byte[4 + data.Length];
+			System.Text.Encoding.ASCII.GetBytes(type, 0, 4, typeAndData, 0);
+			Array.Copy(data, 0, typeAndData, 4, data.Length);
+			s.Write(typeAndData, 0, typeAndData.Length);
+			byte[] crc = new byte[4]; BinaryPrimitives.WriteUInt32BigEndian(crc, Crc(typeAndData));
 			s.Write(crc, 0, 4);
 		}
 		static uint Crc(byte[] data)

@@ -60,8 +60,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			object r = World.InvokeReturning(this, methodName, value);
-			IEnumerator routine = r as IEnumerator;
+			IEnumerator routine = World.InvokeReturning(this, methodName, value) as IEnumerator;
 			if (routine == null)
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");

@@ -170,9 +170,8 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
-			foreach (Object o in World.FindObjects(typeof(Collider), false))
+			foreach (Collider c in World.FindObjects(typeof(Collider), false))
 			{
-				Collider c = (Collider)o;
 				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
 				float d; Vector3 n;
 				if (!c.Intersect(ray, out d, out n) || d > distance) continue;

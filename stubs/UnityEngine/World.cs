@@ -167,8 +167,7 @@ namespace UnityEngine
 			if (!(target is MonoBehaviour) && !(target is ScriptableObject)) return false;
 			MethodInfo m = Pick(FindMethods(target.GetType(), name), value);
 			if (m == null) return false;
-			object r = Call(target, m, value);
-			IEnumerator routine = r as IEnumerator;
+			IEnumerator routine = Call(target, m, value) as IEnumerator;
 			if (routine != null && target is MonoBehaviour) StartCoroutine((MonoBehaviour)target, routine, name);
 			return true;
 		}
@@ -213,16 +212,16 @@ namespace UnityEngine
 			try { more = c.routine.MoveNext(); }
 			catch (Exception e) { Debug.LogException(e); more = false; }
 			if (!more || c.finished) { Finish(c); return; }
-			object y = c.routine.Current;
+			object yielded = c.routine.Current;
 			c.waitFrame = Time.frameCount + 1;
 			c.waitTime = -1f;
 			c.waitFor = null;
 			c.endOfFrame = false;
-			if (y is WaitForSeconds) c.waitTime = Time.time + ((WaitForSeconds)y).seconds;
-			else if (y is WaitForEndOfFrame) { c.endOfFrame = true; c.waitFrame = inFrame ? Time.frameCount : Time.frameCount + 1; }
-			else if (y is Coroutine) c.waitFor = y;
-			else if (y is IEnumerator) c.waitFor = StartCoroutine(c.owner, (IEnumerator)y, null);
-			else if (y is AsyncOperation || y is WWW) c.waitFor = y;
+			if (yielded is WaitForSeconds) c.waitTime = Time.time + ((WaitForSeconds)yielded).seconds;
+			else if (yielded is WaitForEndOfFrame) { c.endOfFrame = true; c.waitFrame = inFrame ? Time.frameCount : Time.frameCount + 1; }
+			else if (yielded is Coroutine) c.waitFor = yielded;
+			else if (yielded is IEnumerator) c.waitFor = StartCoroutine(c.owner, (IEnumerator)yielded, null);
+			else if (yielded is AsyncOperation || yielded is WWW) c.waitFor = yielded;
 			if (c.waitFor is Coroutine && ((Coroutine)c.waitFor).finished) c.waitFor = null;
 		}
 
@@ -231,7 +230,7 @@ namespace UnityEngine
 			c.finished = true;
 			coroutines.Remove(c);
 			foreach (Coroutine parent in coroutines.ToArray())
-				if (parent.waitFor == (object)c && !parent.finished) { parent.waitFor = null; Advance(parent); }
+				if (parent.waitFor == c && !parent.finished) { parent.waitFor = null; Advance(parent); }
 		}
 
 		internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
