@@ -97,24 +97,24 @@ public class FELevelIcon : UnityEngine.MonoBehaviour
                 this.levelText.Text = this.userLevelNo.ToString();
             }
         }
-        TFLevelManager instance = UtilsMonoSceneSingleton<TFLevelManager>.Instance;
+        TFLevelManager levelManager = UtilsMonoSceneSingleton<TFLevelManager>.Instance;
         if (this.score)
         {
-            bool flag = false;
+            bool showScore = false;
             if (this.wholeSeries)
             {
-                int consecutiveTotalScore = instance.GetConsecutiveTotalScore(this.series, this.area);
+                int consecutiveTotalScore = levelManager.GetConsecutiveTotalScore(this.series, this.area);
                 if (consecutiveTotalScore > 0)
                 {
-                    flag = true;
+                    showScore = true;
                     this.score.Text = consecutiveTotalScore.ToString();
                 }
             }
             // The score shows only for whole-series icons with a total above 0.
-            this.score.gameObject.active = flag;
+            this.score.gameObject.active = showScore;
         }
-        int numLevels = instance.GetNumLevels(this.series, this.area);
-        bool flag2 = false;
+        int numLevels = levelManager.GetNumLevels(this.series, this.area);
+        bool newlyUnlocked = false;
         if (this.wholeSeries)
         {
             UnityEngine.Debug.LogError("This code path is no longer supported tell JQ it's called!");
@@ -122,12 +122,12 @@ public class FELevelIcon : UnityEngine.MonoBehaviour
         else
         {
             // Locked when the area has no levels or this level isn't unlocked.
-            this.showLock = !(numLevels > 0 && instance.IsLevelUnLocked(this.series, this.area, this.level));
+            this.showLock = !(numLevels > 0 && levelManager.IsLevelUnLocked(this.series, this.area, this.level));
             if (!this.showLock)
             {
-                flag2 = instance.IsLevelNewlyUnLocked(this.series, this.area, this.level);
+                newlyUnlocked = levelManager.IsLevelNewlyUnLocked(this.series, this.area, this.level);
             }
-            int numStars = instance.GetNumStars(this.series, this.area, this.level);
+            int numStars = levelManager.GetNumStars(this.series, this.area, this.level);
             this.star1.enabled = (numStars >= 1);
             this.star2.enabled = (numStars >= 2);
             this.star3.enabled = (numStars >= 3);
@@ -136,21 +136,20 @@ public class FELevelIcon : UnityEngine.MonoBehaviour
         {
             // The lock object stays active for a newly unlocked level too, so its FSM can play the
             // unlock animation.
-            this.locked.SetActiveRecursively(this.showLock || flag2);
+            this.locked.SetActiveRecursively(this.showLock || newlyUnlocked);
         }
         // The newly-unlocked flag is cleared only when the animation plays. An update without
         // animation leaves it for a later one.
-        if (flag2 && ShowAnim)
+        if (newlyUnlocked && ShowAnim)
         {
-            PlayMakerFSM component = this.locked.GetComponent<PlayMakerFSM>();
-            component.SendEvent("Restart");
-            HutongGames.PlayMaker.FsmBool fsmBool = component.FsmVariables.GetFsmBool("ShowUnlock");
-            fsmBool.Value = true;
-            instance.ClearLevelNewlyUnLocked(this.series, this.area, this.level);
+            PlayMakerFSM lockFsm = this.locked.GetComponent<PlayMakerFSM>();
+            lockFsm.SendEvent("Restart");
+            lockFsm.FsmVariables.GetFsmBool("ShowUnlock").Value = true;
+            levelManager.ClearLevelNewlyUnLocked(this.series, this.area, this.level);
         }
         if (this.badge)
         {
-            TFLevelDefinition level = instance.GetLevel(this.series, this.area, this.level);
+            TFLevelDefinition level = levelManager.GetLevel(this.series, this.area, this.level);
             this.badge.Number = level.challenges.Count;
         }
     }

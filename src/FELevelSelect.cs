@@ -27,14 +27,14 @@ public class FELevelSelect : UnityEngine.MonoBehaviour
     private void OnEnter()
     {
         UtilsMonoSceneSingleton<FEInfoBar>.Instance.Visible = true;
-        // Restores the series and area of the level last chosen. The defaults are series 1 and area value 3.
+        // Restores the series and area of the level last chosen. The defaults are series 1 and the freestyle area.
         this.series = TDPlayerPrefs.GetInt("LvlMan_CurSeries", 1);
-        this.selectedArea = (TFLevelManager.AreaType)TDPlayerPrefs.GetInt("LvlMan_CurArea", 3);
+        this.selectedArea = (TFLevelManager.AreaType)TDPlayerPrefs.GetInt("LvlMan_CurArea", (int)TFLevelManager.AreaType.freestyle);
         if (this.levelSummary)
         {
-            TFLevelManager instance = UtilsMonoSceneSingleton<TFLevelManager>.Instance;
+            TFLevelManager levelManager = UtilsMonoSceneSingleton<TFLevelManager>.Instance;
             // Moves to the next level in the area before the summary reads it.
-            instance.SetLevelToNextInArea(this.series, this.selectedArea);
+            levelManager.SetLevelToNextInArea(this.series, this.selectedArea);
             this.levelSummary.UpdateState();
         }
         FECommonBackground.Show();

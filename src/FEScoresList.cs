@@ -73,7 +73,7 @@ public class FEScoresList : MonoBehaviour
             score += scoreElements[start].baseScore * scoreElements[start].multiplier;
             ++scoredUpTo;
             FsmFloat variable = scoreChangeFSM.FsmVariables.GetFsmFloat(scoreChangeVariableName);
-            variable.Value = (float)score;
+            variable.Value = score;
          }
 
          // Scrolls only once more pages exist than fit on screen. The fractional part is eased so

@@ -52,17 +52,17 @@ public class FEShopStunt : MonoBehaviour
 		// on the same object.
 		Object[] shopStunts = Resources.FindObjectsOfTypeAll(typeof(FEShopStunt));
 		
-		foreach (Object shopStunt in shopStunts)
+		foreach (Object found in shopStunts)
 		{
-			FEShopStunt shopStunt2 = shopStunt as FEShopStunt;
+			FEShopStunt shopStunt = found as FEShopStunt;
 			
-			ShopItemStunt itemStunt = shopStunt2.GetComponent<ShopItemStunt>();
+			ShopItemStunt itemStunt = shopStunt.GetComponent<ShopItemStunt>();
 			
 			if (itemStunt.stunt == stunt.stunt &&
 				itemStunt.stuntStage == stunt.stage &&
 				itemStunt.rotation == stunt.rotation)
 			{
-				shopStunt2.GoToStuntSchool();
+				shopStunt.GoToStuntSchool();
 				return true;
 			}
 		}

@@ -163,12 +163,12 @@ public class ShopItem : MonoBehaviour, IComparable<ShopItem>
 	public int GetNumForBadge(bool countThis)
 	{
 		int cost = NextCost();
-		int num = (countThis && cost > 0 && cost <= FEInfoBar.GetCoins()) ? 1 : 0;
+		int count = (countThis && cost > 0 && cost <= FEInfoBar.GetCoins()) ? 1 : 0;
 		foreach (ShopItem child in VisibleChildren())
 		{
-			num += child.GetNumForBadge(true);
+			count += child.GetNumForBadge(true);
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -194,15 +194,15 @@ public class ShopItem : MonoBehaviour, IComparable<ShopItem>
 	/// </summary>
 	public int GetNumItemsNotOwned(bool onlyAvailable)
 	{
-		int num = 0;
+		int count = 0;
 		foreach (ShopItem child in VisibleChildren())
 		{
 			if (!child.IsUnlocked() && (!onlyAvailable || child.IsAvailableToPurchase()))
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>

@@ -87,15 +87,15 @@ public class TFChallengeMgr : UtilsMonoSceneSingleton<TFChallengeMgr>
 	/// </summary>
 	public int GetNumCompletedChallenges(bool includeUnawarded, int bikeID)
 	{
-		int num = 0;
+		int numCompleted = 0;
 		for (int i = 0; i < challenges.Length; i++)
 		{
 			if (IsAwarded(bikeID, i) || (includeUnawarded && activeChallenges.Contains(challenges[i]) && challenges[i].challengeCompleted))
 			{
-				num++;
+				numCompleted++;
 			}
 		}
-		return num;
+		return numCompleted;
 	}
 
 	TFChallengeBase GetActiveChallenge(int slot)

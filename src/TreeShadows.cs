@@ -11,8 +11,8 @@ public class TreeShadows : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		foreach (GameObject gameObject in treeShadowObjects) {
-			gameObject.SetActive(false);
+		foreach (GameObject shadowObject in treeShadowObjects) {
+			shadowObject.SetActive(false);
 		}
 	}
 

@@ -59,20 +59,20 @@ public class UtilsShowHide : MonoBehaviour {
     /// the object is told to load first.
     /// </summary>
     private void RecursivelyDisable(Transform trans, bool includeShowHide) {
-        GameObject gameObject = trans.gameObject;
+        GameObject go = trans.gameObject;
         UtilsLoadScene sceneLoader = null;
         UtilsShowHide showHide = null;
-        if (gameObject.active) {
-            sceneLoader = gameObject.GetComponent<UtilsLoadScene>();
+        if (go.active) {
+            sceneLoader = go.GetComponent<UtilsLoadScene>();
             if (sceneLoader) {
                 sceneLoader.LoadLevel();
             }
             if (!includeShowHide) {
-                showHide = gameObject.GetComponent<UtilsShowHide>();
+                showHide = go.GetComponent<UtilsShowHide>();
             }
             if (showHide == null) {
-                gameObject.SetActive(false);
-                reenableList.Add(gameObject);
+                go.SetActive(false);
+                reenableList.Add(go);
             }
         }
     }
