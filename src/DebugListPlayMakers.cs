@@ -7,9 +7,9 @@ public class DebugListPlayMakers : UnityEngine.MonoBehaviour
 	void 
 	OnRelease(UIUser user)
 	{
-		UnityEngine.Object[] trans = UnityEngine.Object.FindSceneObjectsOfType(typeof(PlayMakerFSM));
+		UnityEngine.Object[] fsms = UnityEngine.Object.FindSceneObjectsOfType(typeof(PlayMakerFSM));
 		
-		foreach (UnityEngine.Object t in trans)
+		foreach (UnityEngine.Object t in fsms)
 		{
 			PlayMakerFSM fsm = t as PlayMakerFSM;
 			
@@ -23,13 +23,13 @@ public class DebugListPlayMakers : UnityEngine.MonoBehaviour
 	/// Walks up to the root and prepends each name, giving a path like "/Root/Child/Leaf".
 	/// </summary>
 	public static string 
-	GetGameObjectPath(UnityEngine.GameObject obj) 
+	GetGameObjectPath(UnityEngine.GameObject go) 
 	{
-		string path = "/" + obj.name;
-		while (obj.transform.parent != null) 
+		string path = "/" + go.name;
+		while (go.transform.parent != null) 
 		{
-			obj = obj.transform.parent.gameObject;
-			path = "/" + obj.name + path;
+			go = go.transform.parent.gameObject;
+			path = "/" + go.name + path;
 		}
 		return path;
 	}

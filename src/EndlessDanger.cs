@@ -55,7 +55,7 @@ public class EndlessDanger : UnityEngine.MonoBehaviour
 			
 			// Eases toward the target by about 2×deltaTime per frame, smoothing jumps when the
 			// danger moves.
-			HUDyPos = UnityEngine.Mathf.Lerp(HUDyPos, (float)dangersScreenPos.y, UnityEngine.Time.deltaTime * 2f);
+			HUDyPos = UnityEngine.Mathf.Lerp(HUDyPos, dangersScreenPos.y, UnityEngine.Time.deltaTime * 2f);
 			transform.position = new UnityEngine.Vector3(transform.position.x, HUDyPos, transform.position.z);
 			
 			// World position of the game camera's right edge. Distance is then measured along x

@@ -274,8 +274,7 @@ public class FEMapGroup : MonoBehaviour
 				if (badge)
 				{
 					DLeaderboard leaderboard = DLeaderboard.GetLeaderboard(levelMgr.GetLeaderboardID(series, area, -1));
-					int badgeValue = leaderboard.GetBadgeValue();
-					badge.Number = badgeValue;
+					badge.Number = leaderboard.GetBadgeValue();
 				}
 			}
 			else
@@ -330,12 +329,12 @@ public class FEMapGroup : MonoBehaviour
 		if (locked != null)
 		{
 			// Unlocked stays false while an unlock effect is pending.
-			bool v = !(showLock || showUnlockEffect);
+			bool showUnlocked = !(showLock || showUnlockEffect);
 			// Restarts the FSM only on a state change or a requested unlock animation. The
 			// newly-unlocked flag is cleared only when that animation is actually started.
-			if (fsmUnlockedBool.Value != v || (showUnlockEffect && showAnim))
+			if (fsmUnlockedBool.Value != showUnlocked || (showUnlockEffect && showAnim))
 			{
-				fsmUnlockedBool.Value = v;
+				fsmUnlockedBool.Value = showUnlocked;
 				fsmShowUnlockBool.Value = showUnlockEffect && showAnim;
 				lockfsm.SendEvent("Restart");
 				if (showUnlockEffect && showAnim)

@@ -215,9 +215,9 @@ public class FEMissionAward : MonoBehaviour
 		if (changingMask != 0)
 		{
 			bool playspinaudio = false;
-			for (int deviceIndex = 0; deviceIndex < numPowerUpTypes; ++deviceIndex)
+			for (int powerUpIndex = 0; powerUpIndex < numPowerUpTypes; ++powerUpIndex)
 			{
-				if (!UtilsMonoSceneSingleton<TFPowerUpManager>.Instance.GetIsPowerUpLocked((TFPowerUpBase.powerUpType)deviceIndex))
+				if (!UtilsMonoSceneSingleton<TFPowerUpManager>.Instance.GetIsPowerUpLocked((TFPowerUpBase.powerUpType)powerUpIndex))
 				{
 					playspinaudio = true;
 					break;

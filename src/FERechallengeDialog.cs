@@ -116,7 +116,7 @@ public class FERechallengeDialog : MonoBehaviour
             avatars[avatar++].gameObject.SetActive(false);
          }
 
-         string m;
+         string messageText;
          string coin = SpecialChars.MakeYellow(SpecialChars.CoinDyslexic(false) + totalCoins.ToString());
          // For example, ourScore 1200 against an old score of 1000 gives a delta of 200 in the
          // single-challenge text.
@@ -130,11 +130,11 @@ public class FERechallengeDialog : MonoBehaviour
             if ((numFBBeat + numGCBeat) == 1)
             {
                Debug.Log("ourScore = " + ourScore + " challenge score =" + firstFB.GetScore() + ", diff=" + delta);
-               m = string.Format(Language.Get("CompleteChallengeFB1"), coin, firstFB.GetChallenger().name, delta);
+               messageText = string.Format(Language.Get("CompleteChallengeFB1"), coin, firstFB.GetChallenger().name, delta);
             }
             else
             {
-               m = string.Format(Language.Get("CompleteChallengeFBm"), coin, numFBBeat + numGCBeat);
+               messageText = string.Format(Language.Get("CompleteChallengeFBm"), coin, numFBBeat + numGCBeat);
             }
          }
          else
@@ -143,15 +143,15 @@ public class FERechallengeDialog : MonoBehaviour
             gcButtons.SetActive(true);
             if (numGCBeat == 1)
             {
-               m = string.Format(Language.Get("CompleteChallengeGC1"), coin, firstGC.GetChallenger().name, delta);
+               messageText = string.Format(Language.Get("CompleteChallengeGC1"), coin, firstGC.GetChallenger().name, delta);
             }
             else
             {
-               m = string.Format(Language.Get("CompleteChallengeGCm"), coin, numGCBeat);
+               messageText = string.Format(Language.Get("CompleteChallengeGCm"), coin, numGCBeat);
             }
          }
 
-         message.Text = m;
+         message.Text = messageText;
 
          FEPopUp.Instance.Show(popUpHeight, gameObject, null, null);
          shown = true;
@@ -175,9 +175,9 @@ public class FERechallengeDialog : MonoBehaviour
 				{
 					TFGooglePlayServices.Instance.SubmitScore(leaderboard, ourScore);
 				}
-            string text = ourScore.ToString();
-            text = string.Format(Language.Get("DistanceMeters"), text);
-            TFHeyZap.Instance.SubmitScore(leaderboard, ourScore, text);
+            string distanceText = ourScore.ToString();
+            distanceText = string.Format(Language.Get("DistanceMeters"), distanceText);
+            TFHeyZap.Instance.SubmitScore(leaderboard, ourScore, distanceText);
             DLeaderboard lb = DLeaderboard.GetLeaderboard(leaderboard);
             lb.SubmitScore(ourScore, metaData);
             // Raised here so listeners refresh after the local submit.

@@ -347,8 +347,7 @@ public class FEScrollMap : UtilsMonoSceneSingleton<FEScrollMap>
       {
          // World units per pixel, measured between two screen points one pixel apart.
          Vector3 zero = mapCamera.ScreenToWorldPoint(Vector3.zero);
-         Vector3 screen2 = new Vector3(1, 0, 0);
-         Vector3 one = mapCamera.ScreenToWorldPoint(screen2);
+         Vector3 one = mapCamera.ScreenToWorldPoint(new Vector3(1, 0, 0));
          float screen1Scale = one.x - zero.x;
          Vector3 delta = new Vector3(user.Position.x - startDrag.x, user.Position.y - startDrag.y, 0);
          delta.x *= screen1Scale;

@@ -154,7 +154,7 @@ public class FEShopBikeDescription : UtilsMonoSceneSingleton<FEShopBikeDescripti
 		TFBikeDefinition.BikeStats stats1 = currentBikeDef.fittedStats;
 		TFBikeDefinition.BikeStats stats2 = otherItemBikeDef.fittedStats;
 		
-		for (int stat = 0; stat < 4; ++stat)
+		for (int stat = 0; stat < (int)TFBikeDefinition.BikeStats.Stats.NumStats; ++stat)
 		{
 			TFBikeDefinition.BikeStats.Stats current = (TFBikeDefinition.BikeStats.Stats)stat;
 			

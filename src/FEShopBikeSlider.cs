@@ -98,9 +98,9 @@ public class FEShopBikeSlider : MonoBehaviour
 		{
 			// The text shows only the first value, scaled and rounded to a multiple of units. With
 			// multiplier 10, value 3.27 and units 5: 32.7/5 = 6.54, which rounds to 7, giving 35.
-			float units1 = Mathf.Round(visualMultiplier * currentValue / units) * units;
+			float shownValue = Mathf.Round(visualMultiplier * currentValue / units) * units;
 			
-			textBox.Text = string.Format(format, units1, max);
+			textBox.Text = string.Format(format, shownValue, max);
 		}
 		
 		if (deltaText)
@@ -116,15 +116,15 @@ public class FEShopBikeSlider : MonoBehaviour
 				value = -value;
 			}
 			
-			int units = Mathf.RoundToInt(value);
+			int roundedDelta = Mathf.RoundToInt(value);
 			
-			bool visible = (units != 0);
+			bool visible = (roundedDelta != 0);
 			
 			if (visible != deltaText.gameObject.active) {
 				deltaText.gameObject.SetActiveRecursively(visible);
 			}		
 			
-			deltaText.Text = string.Format("{0}{1}", dir, units);
+			deltaText.Text = string.Format("{0}{1}", dir, roundedDelta);
 		}
 	}
 	

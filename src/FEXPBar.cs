@@ -67,10 +67,10 @@ public class FEXPBar : UtilsMonoSceneSingleton<FEXPBar>
 				{
 					target = xp;
 				}
-				float tween = Time.deltaTime * 2.0f;
+				float snapThreshold = Time.deltaTime * 2.0f;
 				// Lerp only approaches the target, so once the gap is below deltaTime*2 the value
 				// snaps to it. A target below displayedXP also snaps straight down.
-				if((target - displayedXP) < tween)
+				if((target - displayedXP) < snapThreshold)
 				{
 					displayedXP = target;
 				}
@@ -83,8 +83,8 @@ public class FEXPBar : UtilsMonoSceneSingleton<FEXPBar>
 				// top, so currentLevelXPMax moves to the next level.
 				if(displayedXP >= currentLevelXPMax)
 				{
-					FEMissionAward mp = FEResultsScreen.Instance.GetAwardPopUp();
-                	mp.Show(ShowAwardComplete, 1, 1, Language.Get("LevelUpAward"), string.Empty, 1, false);
+					FEMissionAward awardPopUp = FEResultsScreen.Instance.GetAwardPopUp();
+                	awardPopUp.Show(ShowAwardComplete, 1, 1, Language.Get("LevelUpAward"), string.Empty, 1, false);
 					UpdateXPBar(true);
 				}
 				else
@@ -103,9 +103,9 @@ public class FEXPBar : UtilsMonoSceneSingleton<FEXPBar>
 				// cleared before the call, so the callback may set a new one.
 				if (onComplete != null && FEPopUp.GetCurrentPopupDetails() == null)
 				{
-					System.Action del = onComplete;
+					System.Action callback = onComplete;
 					onComplete = null;
-					del();
+					callback();
 				}
 			}
 		}
@@ -125,9 +125,9 @@ public class FEXPBar : UtilsMonoSceneSingleton<FEXPBar>
 		{
 			TFStunts.StuntDef stunt = new TFStunts.StuntDef(newUnlock, amount, TFBikeRotation.RotationType.none);
 
-			string str = string.Format(Language.Get("Stunt_Unlocked"), TFStunts.GetStuntString(newUnlock, amount == 2));
+			string unlockText = string.Format(Language.Get("Stunt_Unlocked"), TFStunts.GetStuntString(newUnlock, amount == 2));
 
-		    UtilsMonoSceneSingleton<FEQuestion>.Instance.Ask(str,
+		    UtilsMonoSceneSingleton<FEQuestion>.Instance.Ask(unlockText,
                                                              Language.Get("Mechanic_Go_To_Shop"),
                                                              Language.Get("ButtonNotNow"),
                                                              UnlockQuestionAnswered,
@@ -141,8 +141,8 @@ public class FEXPBar : UtilsMonoSceneSingleton<FEXPBar>
 	{
 		if(answer==1)
 		{
-			FEScreenTransition tarScript = FEResultsScreen.Instance.GetComponent<FEScreenTransition>();
-			tarScript.enabled = true;
+			FEScreenTransition transition = FEResultsScreen.Instance.GetComponent<FEScreenTransition>();
+			transition.enabled = true;
 
 			TFStunts.StuntDef stunt = userData as TFStunts.StuntDef;
 
@@ -267,9 +267,9 @@ public class FEXPBar : UtilsMonoSceneSingleton<FEXPBar>
 			}
 			else
 			{
-				float diff = levelMin;
+				float previousLevelMin = levelMin;
 				levelMin = levelMax;
-				levelMax += Mathf.Pow(levelMax-diff, levelXPPower);
+				levelMax += Mathf.Pow(levelMax-previousLevelMin, levelXPPower);
 				level++;
 			}
 		}

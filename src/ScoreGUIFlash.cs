@@ -43,7 +43,7 @@ public class ScoreGUIFlash : MonoBehaviour
 			}
 		}
 		
-		meshSizeY = Mathf.Lerp(meshSizeY, (float)meshSizeYTar, Time.deltaTime * 5);
+		meshSizeY = Mathf.Lerp(meshSizeY, meshSizeYTar, Time.deltaTime * 5);
 		
 		meshScript.Size = new Vector2(meshScript.Size.x, 1 + meshSizeY);
 	}

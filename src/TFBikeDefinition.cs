@@ -54,21 +54,21 @@ public class TFBikeDefinition:MonoBehaviour
 			}
 		}
 
-		public void SetStat(Stats stat, float v)
+		public void SetStat(Stats stat, float value)
 		{
 			switch(stat)
 			{
 				case Stats.Power:
-					power = v;
+					power = value;
 					break;
 				case Stats.Suspension:
-					suspension = v;
+					suspension = value;
 					break;
 				case Stats.Grip:
-					grip = v;
+					grip = value;
 					break;
 				case Stats.Weight:
-					weight = v;
+					weight = value;
 					break;
 			}
 		}
@@ -270,7 +270,7 @@ public class TFBikeDefinition:MonoBehaviour
 
 	public int purchasedAchievementID=-1;
 
-	private string name;
+	private string localizedName;
 	private Dictionary<BikePart.Parts, BikePart> partsByID;
 
 
@@ -425,7 +425,7 @@ public class TFBikeDefinition:MonoBehaviour
 	{
 		get
 		{
-			return name;
+			return localizedName;
 		}
 	}
 
@@ -438,7 +438,7 @@ public class TFBikeDefinition:MonoBehaviour
 			partsByID.Add(part.id, part);
 		}
 
-		name = Language.Get("Bike_" + id + "Name");
+		localizedName = Language.Get("Bike_" + id + "Name");
 
 		//get the server values
 		ServerStats.Instance.serverStatsReceivedEvent += GetServerStats;

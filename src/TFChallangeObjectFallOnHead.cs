@@ -50,8 +50,7 @@ public class TFChallangeObjectFallOnHead:TFChallengeBase
 	//display text
 	public override string GetString()
 	{
-		string text = Language.Get("Challenge_Rock_Fall_On_Head");
-		return text;
+		return Language.Get("Challenge_Rock_Fall_On_Head");
 	}
 	
 	

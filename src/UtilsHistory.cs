@@ -415,27 +415,27 @@ public class UtilsHistory : UtilsMonoSingleton<UtilsHistory>
 		
 		if( doGoToStartEvent != null ) doGoToStartEvent( gO.name );
 		
-		HistoryGoToOperation hgto = new HistoryGoToOperation();
+		HistoryGoToOperation operation = new HistoryGoToOperation();
 		
-		hgto.begun = false;
+		operation.begun = false;
 		
-		hgto.timeToHideScene = Time.realtimeSinceStartup + delayHidingfromScene;
-		hgto.timeToShowScene = Time.realtimeSinceStartup + delayInEnteringToScene; 
+		operation.timeToHideScene = Time.realtimeSinceStartup + delayHidingfromScene;
+		operation.timeToShowScene = Time.realtimeSinceStartup + delayInEnteringToScene; 
 		
-		hgto.enterScene = enterScene;
-		hgto.leaveCurrentScene = leaveCurrentScene;
+		operation.enterScene = enterScene;
+		operation.leaveCurrentScene = leaveCurrentScene;
 		
-		hgto.showScene = gO;
+		operation.showScene = gO;
 		// dissableHide affects exactly one move and is reset here.
 		if( dissableHide ) {
 			dissableHide = false;
-			hgto.hideScene = null;
+			operation.hideScene = null;
 		}
 		else {
-			hgto.hideScene = CurrentHistory();
+			operation.hideScene = CurrentHistory();
 		}
 		
-		hgto.forwards = forwards;
+		operation.forwards = forwards;
 		
 		if( history.Count > 0 ) 
 		{
@@ -449,7 +449,7 @@ public class UtilsHistory : UtilsMonoSingleton<UtilsHistory>
 			history.RemoveAt( history.Count-1 );
 		}
 		
-		operations.Add( hgto );
+		operations.Add( operation );
 		
 		enabled = true;
 		lastMoveDirection = forwards? 1: -1;

@@ -203,7 +203,7 @@ public class UtilsLoadScene : MonoBehaviour {
 		
 		// this check is incase Start function (which also checks if it should load is slow to get to, incase we are loading
 		//  a LOT of UtilsLoadScenes at once (i.e merging Eddie and Rider into one scene)
-		Object[] objects = Resources.FindObjectsOfTypeAll( typeof(UtilsLoadScene) ) as Object[] ;
+		Object[] objects = Resources.FindObjectsOfTypeAll( typeof(UtilsLoadScene) );
 		foreach(Object o in objects)
 		{
 			UtilsLoadScene uls = o as UtilsLoadScene;

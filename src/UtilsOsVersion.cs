@@ -21,11 +21,11 @@ public class UtilsOsVersion {
             if (verSplit.Length > 1) {
                 verString += "."+verSplit[1];
             }
-            float gv;
-            if (float.TryParse( verString, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out gv )) {
-                if (gv > 0) {
-                    Debug.Log("Os Version = "+gv);
-                    version = gv;
+            float parsedVersion;
+            if (float.TryParse( verString, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out parsedVersion )) {
+                if (parsedVersion > 0) {
+                    Debug.Log("Os Version = "+parsedVersion);
+                    version = parsedVersion;
                     return version;
                 }
             }

@@ -41,11 +41,11 @@ public class UtilsScene : MonoBehaviour {
     /// Each scene gets OnLoaded at most once. Callbacks waiting on "ALLLOADED" are then resolved.
     /// </summary>
     public static void SendAllLoaded() {
-        foreach(System.Collections.Generic.KeyValuePair<string, UtilsScene> obj in loadedScenes) {
-            UtilsScene s = obj.Value;
-            if (!s.sentAllLoaded) {
-                s.sentAllLoaded = true;
-                s.gameObject.SendMessage("OnLoaded", SendMessageOptions.DontRequireReceiver);
+        foreach(System.Collections.Generic.KeyValuePair<string, UtilsScene> entry in loadedScenes) {
+            UtilsScene scene = entry.Value;
+            if (!scene.sentAllLoaded) {
+                scene.sentAllLoaded = true;
+                scene.gameObject.SendMessage("OnLoaded", SendMessageOptions.DontRequireReceiver);
             }
         }
         CallCallBacks("ALLLOADED");
@@ -151,8 +151,7 @@ public class UtilsScene : MonoBehaviour {
         else {
             loadedScenes.Add(s, this);
         }
-        bool sd = startDisabled;
-        if (sd) {
+        if (startDisabled) {
             RecursivelyDisable();
         }
         // Callbacks run only after this scene is registered and optionally hidden, so they see a
