@@ -128,11 +128,11 @@ public class FELevelGroup : UtilsMonoSceneSingleton<FELevelGroup>
         TFLevelManager.AreaType area = this.currentGroup.area;
         if (!this.currentGroup.singleLevel)
         {
-            TFLevelManager instance = UtilsMonoSceneSingleton<TFLevelManager>.Instance;
+            TFLevelManager levelManager = UtilsMonoSceneSingleton<TFLevelManager>.Instance;
             // Icon i shows user level i+1 of the group.
             for (int i = 0; i < this.levelIcons.Length; i++)
             {
-                TFLevelDefinition level = instance.GetLevel(series, area, i + 1);
+                TFLevelDefinition level = levelManager.GetLevel(series, area, i + 1);
                 this.levelIcons[i].level = level.LevelNumber;
                 this.levelIcons[i].userLevelNo = i + 1;
                 this.levelIcons[i].series = level.LevelSeries;
@@ -174,11 +174,11 @@ public class FELevelGroup : UtilsMonoSceneSingleton<FELevelGroup>
         }
         // Visibility falls off with flat distance, ignoring z. With maxDist 350, a distance of 175
         // gives 0.5, and 350 or more gives 0, before scrollMap reshapes it.
-        UnityEngine.Vector3 vector = this.mapCamera.transform.position - this.currentGroup.GetCenter();
-        vector.z = 0f;
-        float f = vector.magnitude;
-        f = UnityEngine.Mathf.Min(f, this.maxDist);
-        float groupDetailsVisibility = 1.0f - f / this.maxDist;
+        UnityEngine.Vector3 offset = this.mapCamera.transform.position - this.currentGroup.GetCenter();
+        offset.z = 0f;
+        float distance = offset.magnitude;
+        distance = UnityEngine.Mathf.Min(distance, this.maxDist);
+        float groupDetailsVisibility = 1.0f - distance / this.maxDist;
         this.Visibility = this.scrollMap.GetGroupDetailsVisibility(groupDetailsVisibility);
         if (this.showing)
         {
@@ -223,16 +223,15 @@ public class FELevelGroup : UtilsMonoSceneSingleton<FELevelGroup>
     public void AutoClick(TFLevelDefinition level, bool dailyChallenge)
     {
         // Uses the first UIUser found in the scene.
-        UIUser uIUser = UnityEngine.Object.FindObjectOfType(typeof(UIUser)) as UIUser;
-        UnityEngine.GameObject gameObject = null;
+        UIUser user = UnityEngine.Object.FindObjectOfType(typeof(UIUser)) as UIUser;
+        UnityEngine.GameObject iconObject = null;
         if (this.currentGroup.singleLevel)
         {
             if (dailyChallenge)
             {
                 FELevelStadium.PlayUserChallenge = null;
             }
-            FELevelSelectMapScreen instance = UtilsMonoSceneSingleton<FELevelSelectMapScreen>.Instance;
-            instance.StartLevel(uIUser, 
+            UtilsMonoSceneSingleton<FELevelSelectMapScreen>.Instance.StartLevel(user, 
                 this.currentGroup.series, 
                 this.currentGroup.area, 
                 1, 
@@ -245,15 +244,15 @@ public class FELevelGroup : UtilsMonoSceneSingleton<FELevelGroup>
                 this.levelIcons[i].series == level.LevelSeries && 
                 this.levelIcons[i].area == level.LevelArea)
             {
-                gameObject = this.levelIcons[i].gameObject;
+                iconObject = this.levelIcons[i].gameObject;
                 break;
             }
         }
-        if (!(gameObject != null))
+        if (!(iconObject != null))
         {
             return;
         }
-        gameObject.SendMessage("OnPress", uIUser);
-        gameObject.SendMessage("OnRelease", uIUser);
+        iconObject.SendMessage("OnPress", user);
+        iconObject.SendMessage("OnRelease", user);
     }
 }

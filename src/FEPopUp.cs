@@ -209,14 +209,14 @@ public class FEPopUp : UtilsMonoSceneSingleton<FEPopUp>
         contents.transform.MoveToLayer(LayerMask.NameToLayer("hidden"));
     }
 
-    UIUser layerMask = UtilsPrefabSingleton.instances["UIUser"].GetComponent<UIUser>();
+    UIUser user = UtilsPrefabSingleton.instances["UIUser"].GetComponent<UIUser>();
     // Each entry remembers the input mask from before it, and EndHide restores it.
-    details.restoreLayerMask = layerMask.LayerMask;
+    details.restoreLayerMask = user.LayerMask;
     popUpStack.Add(details);
     showInProgress = true;
     animating = true;
     // Input stays blocked until ShowNextPopUp opens the popup layers.
-    layerMask.LayerMask = 0;//turn them all off
+    user.LayerMask = 0;//turn them all off
     
     // First popup: re-enable the scene, start from zero height and alpha, and fade the alpha in
     // over 0.75 seconds.
@@ -273,9 +273,9 @@ public class FEPopUp : UtilsMonoSceneSingleton<FEPopUp>
     }
     
     DoTweenHeightTo(popUpStack[popUpStack.Count - 1].height, null);
-    UIUser layerMask = UtilsPrefabSingleton.instances["UIUser"].GetComponent<UIUser>();
+    UIUser user = UtilsPrefabSingleton.instances["UIUser"].GetComponent<UIUser>();
     // Only the two popup layers take input while a popup is up.
-    layerMask.LayerMask = (1 << LayerMask.NameToLayer("maskPopUp")) | (1 << LayerMask.NameToLayer("unmaskedPopUp"));
+    user.LayerMask = (1 << LayerMask.NameToLayer("maskPopUp")) | (1 << LayerMask.NameToLayer("unmaskedPopUp"));
     showInProgress = false;
     animating = false;
   }
@@ -354,11 +354,11 @@ public class FEPopUp : UtilsMonoSceneSingleton<FEPopUp>
         scene.RecursivelyDisable();
     }
     tween = null;
-    UIUser layerMask = UtilsPrefabSingleton.instances["UIUser"].GetComponent<UIUser>();
+    UIUser user = UtilsPrefabSingleton.instances["UIUser"].GetComponent<UIUser>();
     // Callback, user data and mask are read before the entry is removed.
     HideCompleted callback = popUpStack[popUpStack.Count - 1].callback;
     object userData = popUpStack[popUpStack.Count - 1].userData;
-    layerMask.LayerMask = popUpStack[popUpStack.Count - 1].restoreLayerMask;//restore layer maps
+    user.LayerMask = popUpStack[popUpStack.Count - 1].restoreLayerMask;//restore layer maps
     
     popUpStack.RemoveAt(popUpStack.Count - 1);
     if ( popUpStack.Count > 0 )

@@ -205,12 +205,12 @@ public class FESeriesScreen : MonoBehaviour
 		{
 			prevIcon = null;
 			
-			int progressPlus = TFLevelManager.GetConsecutiveModeProgress();
+			int currentLevel = TFLevelManager.GetConsecutiveModeProgress();
 
 			UnityEngine.Object[] objs = FindSceneObjectsOfType(typeof(FESeriesLevelIcon));	
 
 			// Never below 1, so on level 1 the previous and current icons are the same.
-			int prevLevel = Math.Max(1, progressPlus-1);
+			int prevLevel = Math.Max(1, currentLevel-1);
 			
 			prevLevelPos = curLevelPos = currentLevelPointer.transform.localPosition;
 			
@@ -218,8 +218,8 @@ public class FESeriesScreen : MonoBehaviour
 			{
 				FESeriesLevelIcon	levelIcon = obj as FESeriesLevelIcon;
 				// Only finished levels show a score. The rest get -1, which hides their text.
-				if ( levelIcon.level < progressPlus )
-					levelIcon.SetScore( Mathf.RoundToInt( (float) levelManager.GetConsecutiveScore( levelIcon.level ) ) );
+				if ( levelIcon.level < currentLevel )
+					levelIcon.SetScore( Mathf.RoundToInt( levelManager.GetConsecutiveScore( levelIcon.level ) ) );
 				else
 					levelIcon.SetScore( -1 );
 				
@@ -229,7 +229,7 @@ public class FESeriesScreen : MonoBehaviour
 					prevLevelPos = levelIcon.transform.localPosition;
 				}
 				
-				if ( levelIcon.level == progressPlus )
+				if ( levelIcon.level == currentLevel )
 				{
 					curLevelPos = levelIcon.transform.localPosition;
 				}
@@ -278,9 +278,9 @@ public class FESeriesScreen : MonoBehaviour
 		
 		VisualTotalScore = totalScoreLessLastScore;
 		
-		int ld = Math.Min( 0, progress - ( TFLevelManager.GetShownConsecutiveModeProgress() ? 0 : 1 ) );
+		int shownProgress = Math.Min( 0, progress - ( TFLevelManager.GetShownConsecutiveModeProgress() ? 0 : 1 ) );
 		
-		if ( ld >= 5 )
+		if ( shownProgress >= 5 )
 		{
 			currentLevelPointer.transform.localScale = new Vector3( 0, 0, 0 );
 		}
@@ -320,7 +320,7 @@ public class FESeriesScreen : MonoBehaviour
 		
 		
 		//if you have already completed all levels
-		if (progress > 5) {
+		if (progress > TFLevelManager.numLevelsPlayedInConsecutiveGameMode) {
 			currentLevelPointer.transform.localScale = new Vector3( 0, 0, 0 );
 			
 			// On a finish not yet shown, the buttons and retry stay hidden until
@@ -346,8 +346,7 @@ public class FESeriesScreen : MonoBehaviour
 
 	public void UpdateNumChallenges()
 	{
-		int number = leaderboard.leaderboard.GetBadgeValue();
-		challengesBadge.Number = number;
+		challengesBadge.Number = leaderboard.leaderboard.GetBadgeValue();
 	}
 	
 	/// <summary>
@@ -362,14 +361,14 @@ public class FESeriesScreen : MonoBehaviour
 		
 		if ( retryCharge >= 0 )
 		{
-			int text = Math.Min( 5, TFLevelManager.GetConsecutiveModeNumRetries()+1 );
+			int questionNo = Math.Min( 5, TFLevelManager.GetConsecutiveModeNumRetries()+1 );
 			
 			if ( retryCharge == 0 )
-				text = 0;
+				questionNo = 0;
 			
 			string	coinText = GetCoinText(retryCharge);
 			
-			string	question = String.Format( Language.Get( "Retry"+text ), coinText );
+			string	question = String.Format( Language.Get( "Retry"+questionNo ), coinText );
 			
 			UtilsMonoSceneSingleton<FEQuestion>.Instance.Ask( question, Language.Get( "Back" ), Language.Get( "Retry" ), OnAnswer, null, false, FEQuestion.Characters.Bouncer );
 		}
@@ -468,13 +467,13 @@ public class FESeriesScreen : MonoBehaviour
             .localPosition(newPos)
             .setEaseType(GoEaseType.QuartInOut));
 		
-		restoreUserMask		= (int) user.layerMask;
-		user.layerMask		= (UnityEngine.LayerMask) 0;
+		restoreUserMask		= user.layerMask;
+		user.layerMask		= 0;
 	}
 
 	void	RetryRewindAnimDone( AbstractGoTween tween )
 	{
-		user.layerMask 		= (UnityEngine.LayerMask)restoreUserMask;
+		user.layerMask 		= restoreUserMask;
 		this.tween			= null;
 		
 		UtilsMonoSingleton<UtilsHistory>.Instance.GoTo( "PowerUpSelect", 0.0f, 0.5f );
@@ -515,7 +514,7 @@ public class FESeriesScreen : MonoBehaviour
 	/// </summary>
 	void	LevelScoreTweenComplete( AbstractGoTween tween )
 	{
-		if ( TFLevelManager.GetConsecutiveModeProgress() > TFLevelManager.CONSECUTIVE_MODE_NUM )
+		if ( TFLevelManager.GetConsecutiveModeProgress() > TFLevelManager.numLevelsPlayedInConsecutiveGameMode )
 		{
 			Go.to( currentLevelPointer.transform, curLevelPointerEaseDuration/2.0f, new GoTweenConfig()
       				.scale(Vector3.zero)
@@ -539,7 +538,7 @@ public class FESeriesScreen : MonoBehaviour
 	          .setEaseType(curLevelPointerEaseType) );
 		}
 
-		if (TFLevelManager.GetConsecutiveModeProgress() == TFLevelManager.CONSECUTIVE_MODE_NUM)
+		if (TFLevelManager.GetConsecutiveModeProgress() == TFLevelManager.numLevelsPlayedInConsecutiveGameMode)
 		{
 			SubmitScore();
 		}
@@ -573,7 +572,7 @@ public class FESeriesScreen : MonoBehaviour
 	{
 		// From the last level on, the list opens in send mode. Before that it shows received
 		// challenges.
-		if ( TFLevelManager.GetConsecutiveModeProgress() >= TFLevelManager.CONSECUTIVE_MODE_NUM )
+		if ( TFLevelManager.GetConsecutiveModeProgress() >= TFLevelManager.numLevelsPlayedInConsecutiveGameMode )
 			UtilsMonoSceneSingleton<FESendChallengeScreen>.Instance.Open( leaderboard.leaderboard, FESendChallengeScreen.Modes.SendChallenge);
 		else
 			UtilsMonoSceneSingleton<FESendChallengeScreen>.Instance.Open( leaderboard.leaderboard, FESendChallengeScreen.Modes.ReceivedChallenge);

@@ -36,15 +36,15 @@ public class FESeriesScreenButtons : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Visibility by progress: Quit from 2 up to CONSECUTIVE_MODE_NUM, Back at 1 or below, Play up
-	/// to CONSECUTIVE_MODE_NUM, Continue only past it.
+	/// Visibility by progress: Quit from 2 up to numLevelsPlayedInConsecutiveGameMode, Back at 1 or
+	/// below, Play up to numLevelsPlayedInConsecutiveGameMode, Continue only past it.
 	/// </summary>
 	public void OnEnter()
 	{
 		switch( action )
 		{
 			case ButtonAction.Quit:
-				gameObject.SetActive( TFLevelManager.GetConsecutiveModeProgress() > 1 && TFLevelManager.GetConsecutiveModeProgress() <= TFLevelManager.CONSECUTIVE_MODE_NUM );
+				gameObject.SetActive( TFLevelManager.GetConsecutiveModeProgress() > 1 && TFLevelManager.GetConsecutiveModeProgress() <= TFLevelManager.numLevelsPlayedInConsecutiveGameMode );
 				break;
 				
 			case ButtonAction.Back:
@@ -52,11 +52,11 @@ public class FESeriesScreenButtons : MonoBehaviour
 				break;
 				
 			case ButtonAction.Play:
-				gameObject.SetActive( TFLevelManager.GetConsecutiveModeProgress() <= TFLevelManager.CONSECUTIVE_MODE_NUM );
+				gameObject.SetActive( TFLevelManager.GetConsecutiveModeProgress() <= TFLevelManager.numLevelsPlayedInConsecutiveGameMode );
 				break;
 				
 			case ButtonAction.Continue:
-				gameObject.SetActive( TFLevelManager.GetConsecutiveModeProgress() > TFLevelManager.CONSECUTIVE_MODE_NUM );
+				gameObject.SetActive( TFLevelManager.GetConsecutiveModeProgress() > TFLevelManager.numLevelsPlayedInConsecutiveGameMode );
 				break;
 		}		
 	}

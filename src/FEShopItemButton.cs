@@ -163,23 +163,23 @@ public class FEShopItemButton : MonoBehaviour
 			}
 		}
 		
-		Color color2 = Color.white;
+		Color quadColor = Color.white;
 		
 		if (tier != null)
 		{
-			ShopItemBike bike1 = item as ShopItemBike;
+			ShopItemBike bike = item as ShopItemBike;
 			
-			if (bike1 != null && bike1.IsUnlocked())
+			if (bike != null && bike.IsUnlocked())
 			{
 				tier.gameObject.SetActive(true);
-				tier.Text = string.Format(Language.Get("MissionsOf"), UtilsMonoSceneSingleton<TFChallengeMgr>.Instance.GetNumCompletedChallenges(false, bike1.definition.id), UtilsMonoSceneSingleton<TFChallengeMgr>.Instance.GetNumChallenges());
+				tier.Text = string.Format(Language.Get("MissionsOf"), UtilsMonoSceneSingleton<TFChallengeMgr>.Instance.GetNumCompletedChallenges(false, bike.definition.id), UtilsMonoSceneSingleton<TFChallengeMgr>.Instance.GetNumChallenges());
 			}
 			else {
 				tier.gameObject.SetActive(false);
 			}
 			
 			// A bike with a best message gets the premium look whatever isPremium says.
-			if (bike1 != null && bike1.definition.bestMessage.Length > 0 && background != null && premiumBackground != null) {
+			if (bike != null && bike.definition.bestMessage.Length > 0 && background != null && premiumBackground != null) {
 				background.Bitmap = premiumBackground;
 				title.Color = Color.white;
 			}
@@ -257,7 +257,7 @@ public class FEShopItemButton : MonoBehaviour
 			quad.SizeMode = TDQStretch.SizeModes.Absolute;
 		}
 		
-		quad.Color = color2;
+		quad.Color = quadColor;
 		
 		quad.AnchorVector = Vector3.one * 0.5f;
 		

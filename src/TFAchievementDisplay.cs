@@ -95,10 +95,10 @@ public class TFAchievementDisplay : UtilsMonoSceneSingleton<TFAchievementDisplay
 			title.Text = d.title;
 			// True for user notifications, which show user pictures and userDesc. False gives the
 			// achievement layout.
-			bool userDesKey = false;
+			bool isUserNotification = false;
 			if (d.user1!= null || d.user2 != null)
 			{
-				userDesKey = true;
+				isUserNotification = true;
 				userDesc.Text = d.desc;
 				if (d.user1 != null) 
 				{
@@ -116,8 +116,8 @@ public class TFAchievementDisplay : UtilsMonoSceneSingleton<TFAchievementDisplay
 				user2.Bitmap = null;
 			}
 			
-			user1.gameObject.SetActive(user1.Bitmap!=null && userDesKey);
-			user2.gameObject.SetActive(user2.Bitmap!=null && userDesKey);
+			user1.gameObject.SetActive(user1.Bitmap!=null && isUserNotification);
+			user2.gameObject.SetActive(user2.Bitmap!=null && isUserNotification);
 
 			// d.id must index achievementIcons. User notifications leave id at 0.
 			if(achievementIcons[d.id] != null)
@@ -133,23 +133,23 @@ public class TFAchievementDisplay : UtilsMonoSceneSingleton<TFAchievementDisplay
 			}
 			if (achievement1)
 			{
-				achievement1.gameObject.SetActive(achievement1.Bitmap!=null && !userDesKey);
+				achievement1.gameObject.SetActive(achievement1.Bitmap!=null && !isUserNotification);
 			}
 			if (achievement2)
 			{
-				achievement2.gameObject.SetActive(achievement2.Bitmap!=null && !userDesKey);
+				achievement2.gameObject.SetActive(achievement2.Bitmap!=null && !isUserNotification);
 			}
 			
-			userDesc.gameObject.SetActive(userDesKey);
-			description.gameObject.SetActive(!userDesKey);
+			userDesc.gameObject.SetActive(isUserNotification);
+			description.gameObject.SetActive(!isUserNotification);
 			
 			if (visibleForAchievements)
 			{
-				visibleForAchievements.SetActive(!userDesKey);	
+				visibleForAchievements.SetActive(!isUserNotification);	
 			}
 			if (visibleForChallenges)
 			{
-				visibleForChallenges.SetActive(userDesKey);	
+				visibleForChallenges.SetActive(isUserNotification);	
 			}
 
 

@@ -8,7 +8,6 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
 {
     const   int             numConfigBits = 16;
     public const    int     numLevelsPlayedInConsecutiveGameMode = 5;               // changing this number will require extensive test
-    public const    int     CONSECUTIVE_MODE_NUM = numLevelsPlayedInConsecutiveGameMode;   // the name the series screens read
     #region Public Properties
     public Transform seriesParent;                                      //the gameObject that contains all the series gameObjects
     #endregion
@@ -152,18 +151,18 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
         // Remove the 'leaderboard' text at the start of the ID
         if (id.StartsWith("leaderboard"))
         {
-            string text = id.Substring(11);
-            int level = 0;
-            if (Int32.TryParse(text, out level))
+            string suffix = id.Substring(11);
+            int boardNum = 0;
+            if (Int32.TryParse(suffix, out boardNum))
             {
-                if (level == 0)
+                if (boardNum == 0)
                 {
                     TFLevelSeries series = GetSeries(5);
                     return series.GetArea(TFLevelManager.AreaType.arena);
                 }
                 else
                 {
-                    TFLevelSeries series = GetSeries(level);
+                    TFLevelSeries series = GetSeries(boardNum);
                     return series.GetArea(TFLevelManager.AreaType.freestyle);
                 }
             }
@@ -447,8 +446,7 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
     /// </summary>
     public void SetCurrentLevel(int series, AreaType levelType, int level)
     {
-        TFLevelDefinition levelDefinition = GetLevel(series, levelType, level);
-        CurrentLevel = levelDefinition;
+        CurrentLevel = GetLevel(series, levelType, level);
     }
 
     /// <summary>
@@ -565,18 +563,18 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
         {
             // The config field is always written as numConfigBits wide, whatever NumBits reports,
             // so the decoder's fixed 16-bit read at bit 6 stays in step.
-            int num = FELevelStadium.NumBits;
+            int numBits = FELevelStadium.NumBits;
             ulong config = FELevelStadium.PackedSettings;
-            if (num < numConfigBits)
+            if (numBits < numConfigBits)
             {
-                num = numConfigBits;
+                numBits = numConfigBits;
             }
             else
             {
                 Debug.LogError("TFLevelConfigurable.GetPackedData Using too many Bits!!! Let QZ know");
-                num = numConfigBits;
+                numBits = numConfigBits;
             }
-            bp = new BitPair(config, num);
+            bp = new BitPair(config, numBits);
             pairs.Add(bp);
         }
 
@@ -695,8 +693,8 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
         TFStadiumLevelDefinition stadium = CurrentLevel.GetComponent<TFStadiumLevelDefinition>();
         if (stadium != null)
         {
-            int[] levelObjects = new int[3];
-            for (int i = 0; i < 3; i++)
+            int[] levelObjects = new int[(int)FEStadiumParam.Stats.max];
+            for (int i = 0; i < (int)FEStadiumParam.Stats.max; i++)
             {
                 levelObjects[i] = stadium.GetNumObjects((FEStadiumParam.Stats)i);
             }
@@ -718,7 +716,7 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
     string GetArenaScoreKey(int[] levelObjects)
     {
         string key = "ArenaScore";
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < (int)FEStadiumParam.Stats.max; i++)
         {
             key += ",";
             key += levelObjects[i];
@@ -945,8 +943,7 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
     /// </summary>
     public static int GetConsecutiveModeProgress()
     {
-        int result = TDPlayerPrefs.GetInt("LvlMan_ConsecutiveProgress", 0);
-        return result;
+        return TDPlayerPrefs.GetInt("LvlMan_ConsecutiveProgress", 0);
     }
     /// <summary>
     /// Clears the stored score slots from i upward, so setting progress back drops the scores from
@@ -1250,8 +1247,8 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
                 // unless we are subUnlockes
                 if (!unlocker.isSubRequirement)
                 {
-                    bool locked = unlocker.CheckLock();
-                    if (locked)
+                    bool due = unlocker.CheckLock();
+                    if (due)
                     {
                         // For sub unlockers, all unlockers sharing the same gameobject must have been met
                         TFLevelUnlockBase[] subUnlockers = unlocker.GetComponents<TFLevelUnlockBase>();
@@ -1337,8 +1334,8 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
         int areaNum = ServerStats.GetInt(name + "Area", (int)defaultArea);
         int levelNum = ServerStats.GetInt(name + "Level", defaultLevel);
 
-        TFLevelDefinition tutorial1 = UtilsMonoSceneSingleton<TFLevelManager>.Instance.GetLevel(seriesNum, (AreaType)areaNum, levelNum);
-        if (tutorial1 != null && tutorial1.GetUnlocked())
+        TFLevelDefinition level = UtilsMonoSceneSingleton<TFLevelManager>.Instance.GetLevel(seriesNum, (AreaType)areaNum, levelNum);
+        if (level != null && level.GetUnlocked())
         {
             return true;
         }
