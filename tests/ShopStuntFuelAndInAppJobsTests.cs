@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class ShopJobs2Tests : GameTest
+public class ShopStuntFuelAndInAppJobsTests : GameTest
 {
 	static CCText Text(string name) { return GameObject.Find(name).GetComponent<CCText>(); }
 
