@@ -1161,7 +1161,8 @@ public class TFLevelManager : UtilsMonoSceneSingleton<TFLevelManager>
         }
         // An area without a leaderboard of its own gets the fallback id, which leads to no area, so
         // its own targets are used.
-        int[] targets = GetAreaFromLeaderboardID(leaderboard.ID) != null ? GetMedalScores(leaderboard) : GetArea(series, area).seriesTargets;
+        TFLevelArea boardArea = GetAreaFromLeaderboardID(leaderboard.ID);
+        int[] targets = (boardArea != null ? boardArea : GetArea(series, area)).seriesTargets;
         for (int i = 2; i >= 0; i--)
         {
             // Walk down the leaderboard while a bot reaches the target or the score reaches it
